@@ -1,0 +1,476 @@
+using System;
+using System.Collections.Generic;
+using GartaLix.ObjectSystem.Model;
+using GartaLix.ObjectSystem.UI;
+using GartaLix.ObjectSystem.UI.Generic.Components;
+using GartaLix.ObjectSystem.UI.Generic.Events;
+using GartaLix.ObjectSystem.UI.Generic.InputHandlerUi;
+using GartaLix.ObjectSystem.Utils;
+using Engine.Framework;
+using GartaLix.ObjectSystem.GameData;
+using GartaLix.UI.Components;
+using GartaLix.ObjectSystem.Managers;
+using GartaLix.ObjectSystem.Graphics.Generic;
+using GartaLix.ObjectSystem.Graphics.MapEntity;
+using GartaLix.ObjectSystem.Graphics;
+using Engine.Graphics;
+namespace GartaLix.UI.Stages
+{
+	public class MenuPageTurretUpgrades : MenuPageCommon
+	{
+		protected override string ImagePath
+		{
+			get
+			{
+				return GlobalConfig.UI_FILE_MAIN_MENU_TURRET_UPGRADES;
+			}
+		}
+
+		public string SoundIdHover
+		{
+			get
+			{
+				return this.soundIdHover_;
+			}
+			set
+			{
+				this.soundIdHover_ = value;
+			}
+		}
+
+		public override string CameraStateName
+		{
+			get
+			{
+				return "camera_4";
+			}
+		}
+
+		public TurretUpgradeButton CurrentButton
+		{
+			get
+			{
+				return this.butCurrentUpgrade_;
+			}
+		}
+
+		private void InitLabels(DisplayClip rootClip)
+		{
+			this.titleLbl_ = rootClip.CreateTextChild("title_label", MenuWrapper.GetFont(FontType.MENU_H1), false);
+			this.titleLbl_.Text = Helpers.GetStringtableText("upgrade_chrome_title", new string[0]);
+			this.titleLbl_.TextAlignment = TextAlignment.CENTER;
+			this.skillPointsLbl_ = rootClip.CreateTextChild("skill_point_label", MenuWrapper.GetFont(FontType.MENU_H1), false);
+			this.skillPointsLbl_.TextAlignment = TextAlignment.RIGHT;
+			this.infoTitleLbl_ = rootClip.CreateTextChild("title_info_label", MenuWrapper.GetFont(FontType.MENU_H1), false);
+			this.infoTitleLbl_.Text = string.Empty;
+			this.infoSubtitleLbl_ = rootClip.CreateTextChild("subtitle_info_label", MenuWrapper.GetFont(FontType.MENU_HL), false);
+			this.infoSubtitleLbl_.Text = string.Empty;
+			this.infoContentLbl_ = rootClip.CreateTextChild("info_label", MenuWrapper.GetFont(FontType.MENU_P), false);
+			this.infoContentLbl_.Text = string.Empty;
+		}
+
+		private void InitStaticClips(DisplayClip rootClip)
+		{
+			rootClip.CreateChild("frame_top", false);
+			rootClip.CreateChild("chrome", false);
+			rootClip.CreateChild("upgrade_info_bg", false);
+			Helpers.InitEarlyAccessStamps(rootClip);
+		}
+
+		private void InitButtons(DisplayClip rootClip)
+		{
+			this.butBack_ = base.InitBottomButton(base.RootClip, "back_label", "back_icon", "upgrade_back", false, false, delegate(UiActionEventArgs e)
+			{
+				this.OnClickBackBtn();
+			});
+			this.butBack_.SetTextAlign(TextAlignment.CENTER);
+			this.butBuy_ = base.InitBottomButton(base.RootClip, "status_label", "status_x_icon", "upgrade_buy", false, false, delegate(UiActionEventArgs e)
+			{
+				this.OnClickBuyBtn();
+			});
+			this.butBuy_.SetTextAlign(TextAlignment.RIGHT);
+			this.butReset_ = base.InitBottomButton(base.RootClip, "reset_label", "reset_icon", "upgrade_reset", false, false, delegate(UiActionEventArgs e)
+			{
+				this.OnClickResetBtn();
+			});
+			this.butReset_.SetTextAlign(TextAlignment.RIGHT);
+		}
+
+		private void InitUpgradeButtons(DisplayClip rootClip)
+		{
+			if (this.playerProfile_ == null)
+			{
+				return;
+			}
+			this.upgradeListGrip_ = rootClip.CreateChild(null, false);
+			this.upgradeList_ = new Dictionary<PowerDefinition.PowerType, Dictionary<PowerDefinition.PowerUpgradeType, TurretUpgradeButton>>();
+			this.weaponListGrip_ = rootClip.CreateChild(null, false);
+			this.weaponList_ = new Dictionary<PowerDefinition.PowerType, DisplayClip>();
+			this.iconList_ = new Dictionary<PowerDefinition.PowerType, DisplayClip>();
+			this.lockList_ = new Dictionary<PowerDefinition.PowerType, DisplayClip>();
+			this.inactiveList_ = new Dictionary<PowerDefinition.PowerType, DisplayClip>();
+			int num = 1;
+			using (List<PowerDefinition>.Enumerator enumerator = GameModel.ConfigRaw.PowerDefinitions.GetEnumerator())
+			{
+				while (enumerator.MoveNext())
+				{
+					PowerDefinition powerDefinition = enumerator.Current;
+					if (powerDefinition.ObjectClass == PowerDefinition.PowerClass.WEAPON)
+					{
+						PowerInfo powerInfo = this.playerProfile_.FindPowerInfoForPowerDef(powerDefinition);
+						bool flag = powerInfo.Status == PowerInfo.InfoStatus.LOCKED;
+						DisplayClip displayClip = this.weaponListGrip_.CreateChild("weapon_background_" + num, true);
+						this.weaponList_.Add(powerDefinition.ObjectType, displayClip);
+						DisplayClip displayClip2 = displayClip.CreateChild(powerDefinition.ObjectType.ToString(), true);
+						displayClip2.Opacity = (flag ? 0f : 1f);
+						this.iconList_.Add(powerDefinition.ObjectType, displayClip2);
+						DisplayClip displayClip3 = displayClip.CreateChild("lock_icon", true);
+						displayClip3.Opacity = (flag ? 1f : 0f);
+						this.lockList_.Add(powerDefinition.ObjectType, displayClip3);
+						DisplayClip displayClip4 = displayClip.CreateChild("inactive_upgrades", true);
+						displayClip4.Opacity = (flag ? 1f : 0f);
+						this.inactiveList_.Add(powerDefinition.ObjectType, displayClip4);
+						Dictionary<PowerDefinition.PowerUpgradeType, TurretUpgradeButton> dictionary = new Dictionary<PowerDefinition.PowerUpgradeType, TurretUpgradeButton>();
+						int num2 = 1;
+						using (List<UpgradeInfo>.Enumerator enumerator2 = powerInfo.UpgradeInfoSet.GetEnumerator())
+						{
+							while (enumerator2.MoveNext())
+							{
+								UpgradeInfo info = enumerator2.Current;
+								TurretUpgradeButton turretUpgradeButton = new TurretUpgradeButton(this, info, "button_" + num + "_" + num2, "selector_" + num2, string.Concat(new object[]
+								{
+									"SP_",
+									powerDefinition.ObjectType,
+									"_",
+									num2
+								}), MenuWrapper.GetFont(FontType.MENU_H2));
+								turretUpgradeButton.SetUpgradeLocked(powerInfo.Status == PowerInfo.InfoStatus.LOCKED);
+								turretUpgradeButton.OnClick = delegate(UiActionEventArgs e)
+								{
+									this.OnClickUpgradeBtn();
+								};
+								this.upgradeListGrip_.AddChild(turretUpgradeButton);
+								dictionary.Add(info.Type, turretUpgradeButton);
+								num2++;
+							}
+						}
+						if (dictionary.Count != MenuPageTurretUpgrades.chromeUpgradeTypesNumber_)
+						{
+							Console.WriteLine(string.Concat(new object[]
+							{
+								"WARNING: ",
+								powerDefinition.ObjectType,
+								" has wrong update number: ",
+								dictionary.Count
+							}));
+							this.wrongConf_ = true;
+						}
+						this.upgradeList_.Add(powerDefinition.ObjectType, dictionary);
+						num++;
+					}
+				}
+			}
+		}
+
+		protected override void InitDisplayClips(DisplayClip rootClip)
+		{
+			base.InitDisplayClips(rootClip);
+			this.playerProfile_ = Helpers.GetCurrentPlayerProfile();
+			if (this.playerProfile_ == null)
+			{
+				Console.WriteLine("NO PLAYER PROFILE!");
+			}
+			this.InitStaticClips(rootClip);
+			this.InitButtons(rootClip);
+			this.InitLabels(rootClip);
+			this.InitUpgradeButtons(rootClip);
+		}
+
+		protected override void OnCreationCompleted()
+		{
+			base.OnCreationCompleted();
+			base.InputMgr.HandlerClickedBack = this.butBack_.OnClick;
+			base.InputMgr.SetDefaultInteractiveItem(this.butBack_);
+			base.InputMgr.HandlerClickedActionButton = this.butReset_.OnClick;
+			if (this.wrongConf_)
+			{
+				Console.WriteLine("Wrong upgrade configuration - button rearrangement not possible");
+				return;
+			}
+			using (Dictionary<PowerDefinition.PowerType, DisplayClip>.Enumerator enumerator = this.weaponList_.GetEnumerator())
+			{
+				while (enumerator.MoveNext())
+				{
+					KeyValuePair<PowerDefinition.PowerType, DisplayClip> keyValuePair = enumerator.Current;
+					keyValuePair.Value.SetHorizontalAlign(DisplayClip.HorizontalAlign.LEFT);
+					keyValuePair.Value.SetVerticalAlign(DisplayClip.VerticalAlign.BOTTOM);
+					this.iconList_[keyValuePair.Key].PosX = 0f;
+					this.iconList_[keyValuePair.Key].PosY = 0f;
+					this.lockList_[keyValuePair.Key].PosX = 0f;
+					this.lockList_[keyValuePair.Key].PosY = 0f;
+					this.inactiveList_[keyValuePair.Key].PosX = 0f;
+					this.inactiveList_[keyValuePair.Key].PosY = 0f;
+					this.inactiveList_[keyValuePair.Key].PosX = this.inactiveList_[keyValuePair.Key].PosX + MenuPageTurretUpgrades.startingUpgradePosX_;
+					this.inactiveList_[keyValuePair.Key].PosY = this.inactiveList_[keyValuePair.Key].PosY + MenuPageTurretUpgrades.inactiveOffsetPosY_;
+				}
+			}
+			List<TurretUpgradeButton> list = new List<TurretUpgradeButton>();
+			foreach (KeyValuePair<PowerDefinition.PowerType, Dictionary<PowerDefinition.PowerUpgradeType, TurretUpgradeButton>> keyValuePair2 in this.upgradeList_)
+			{
+				int num = 0;
+				foreach (KeyValuePair<PowerDefinition.PowerUpgradeType, TurretUpgradeButton> keyValuePair3 in keyValuePair2.Value)
+				{
+					keyValuePair3.Value.PosX = this.weaponList_[keyValuePair2.Key].PosX + MenuPageTurretUpgrades.startingUpgradePosX_;
+					keyValuePair3.Value.UpdateClipsPositionX(MenuPageTurretUpgrades.startingUpgradePosX_);
+					keyValuePair3.Value.PosY = this.weaponList_[keyValuePair2.Key].PosY + MenuPageTurretUpgrades.startingUpgradePosY_ + (float)num * MenuPageTurretUpgrades.upgradeButtonsOffsetY_;
+					keyValuePair3.Value.UpdateClipsPositionY(MenuPageTurretUpgrades.startingUpgradePosY_ + (float)num * MenuPageTurretUpgrades.upgradeButtonsOffsetY_);
+					num++;
+					list.Add(keyValuePair3.Value);
+				}
+			}
+			for (int i = 0; i < list.Count; i++)
+			{
+				if (i > 0)
+				{
+					list[i].FocusSiblingUp = list[i - 1];
+				}
+				if (i < list.Count - 1)
+				{
+					list[i].FocusSiblingDown = list[i + 1];
+				}
+			}
+			this.soundIdHover_ = "default_button_hover";
+			this.skillPointsLbl_.Text = Helpers.GetStringtableText("upgrade_sp", new string[]
+			{
+				this.playerProfile_.ChromeSkillPoints.ToString()
+			});
+			base.InputMgr.SetDefaultInteractiveItem(list[0]);
+			base.InputMgr.SetFocusedItem(list[0]);
+			base.InputMgr.InitAdditionalHandlersForUpgrades();
+		}
+
+		public override void OnUpdate(UpdateEventArgs e)
+		{
+			base.OnUpdate(e);
+			if (this.butCurrentUpgrade_ != null)
+			{
+				this.butCurrentUpgrade_.ShowHighlight(true);
+			}
+			TurretUpgradeButton turretUpgradeButton = base.InputMgr.GetFocusedItem() as TurretUpgradeButton;
+			if (turretUpgradeButton != null)
+			{
+				if (this.butCurrentUpgrade_ != null)
+				{
+					this.butCurrentUpgrade_.ShowHighlight(false);
+				}
+				this.UpdateUpgradeInfo(turretUpgradeButton);
+				this.butCurrentUpgrade_ = turretUpgradeButton;
+				this.butCurrentUpgrade_.ShowHighlight(true);
+			}
+			if (this.butCurrentUpgrade_ != null)
+			{
+				this.butCurrentUpgrade_.ShowHighlight(true);
+				this.butBuy_.Opacity = (this.butCurrentUpgrade_.UpgradeLocked ? 0.5f : 1f);
+				this.butBuy_.SetEnable(!this.butCurrentUpgrade_.UpgradeLocked);
+				this.butReset_.Opacity = (this.butCurrentUpgrade_.UpgradeLocked ? 0.5f : 1f);
+				this.butReset_.SetEnable(!this.butCurrentUpgrade_.UpgradeLocked);
+			}
+		}
+
+		internal void UpdateUpgradeInfo(TurretUpgradeButton button)
+		{
+			if (this.butCurrentUpgrade_ == button)
+			{
+				return;
+			}
+			if (button == null)
+			{
+				this.infoTitleLbl_.Text = string.Empty;
+				this.infoSubtitleLbl_.Text = string.Empty;
+				this.infoContentLbl_.Text = string.Empty;
+				return;
+			}
+			foreach (KeyValuePair<PowerDefinition.PowerType, Dictionary<PowerDefinition.PowerUpgradeType, TurretUpgradeButton>> keyValuePair in this.upgradeList_)
+			{
+				foreach (KeyValuePair<PowerDefinition.PowerUpgradeType, TurretUpgradeButton> keyValuePair2 in keyValuePair.Value)
+				{
+					if (keyValuePair2.Value == button)
+					{
+						this.UpdateTextInfo(keyValuePair.Key, keyValuePair2.Key);
+					}
+				}
+			}
+		}
+
+		private void UpdateTextInfo(PowerDefinition.PowerType powType, PowerDefinition.PowerUpgradeType upType)
+		{
+			PowerInfo powerInfo = this.playerProfile_.FindPowerInfoByType(powType);
+			UpgradeInfo upgradeInfoByType = (powerInfo != null) ? powerInfo.GetUpgradeInfoByType(upType) : null;
+			int num = (upgradeInfoByType != null) ? upgradeInfoByType.Rank : 0;
+			PowerUpgradeDefinition powerUpgradeDefinition = GameModel.FindPowerUpgradeDefinition(powType, upType);
+			float num2 = (powerUpgradeDefinition != null) ? Math.Abs(powerUpgradeDefinition.ParamValue) : 0f;
+			num2 *= 100f;
+			string current = num2.ToString();
+			num2 *= (float)num;
+			string newValue = (100f + num2).ToString();
+			this.infoTitleLbl_.Text = Helpers.GetStringtableText("power_name_" + powType, new string[0]);
+			this.infoSubtitleLbl_.Text = Helpers.GetStringtableText("upgrade_subinfo_" + upType, new string[0]);
+			this.infoContentLbl_.Text = Helpers.GetStringtableText("chrome_upgrade_info_" + upType, new string[]
+			{
+				current
+			}) + Helpers.EOL + Helpers.GetStringtableText("common_upgrade_level_Info", new string[]
+			{
+				newValue
+			});
+			this.infoTitleLbl_.TextAlignment = TextAlignment.LEFT;
+			this.infoSubtitleLbl_.TextAlignment = TextAlignment.LEFT;
+			this.infoContentLbl_.TextAlignment = TextAlignment.LEFT;
+		}
+
+		private void PlayClickSnd()
+		{
+			if (!string.IsNullOrEmpty(this.soundIdHover_))
+			{
+				base.PlaySound(this.soundIdHover_);
+			}
+		}
+
+		private void OnClickBackBtn()
+		{
+			MenuWrapper.SetActivePage(MainMenuPageId.Overwiew, MenuSoundAction.Leave);
+			this.PlayClickSnd();
+		}
+
+		private void OnClickBuyBtn()
+		{
+			if (this.butCurrentUpgrade_ == null)
+			{
+				return;
+			}
+			if (this.butCurrentUpgrade_.UpgradeLocked)
+			{
+				return;
+			}
+			if (this.playerProfile_.CanSpendSkillPoints(true) && this.butCurrentUpgrade_.Info.Rank < GlobalConfig.TURRET_UPGRADE_LIMIT)
+			{
+				this.butCurrentUpgrade_.Upgrade();
+				this.playerProfile_.SpendSkillPoints(true);
+				this.playerProfile_.SaveData();
+				this.skillPointsLbl_.Text = Helpers.GetStringtableText("upgrade_sp", new string[]
+				{
+					this.playerProfile_.ChromeSkillPoints.ToString()
+				});
+				foreach (KeyValuePair<PowerDefinition.PowerType, Dictionary<PowerDefinition.PowerUpgradeType, TurretUpgradeButton>> keyValuePair in this.upgradeList_)
+				{
+					foreach (KeyValuePair<PowerDefinition.PowerUpgradeType, TurretUpgradeButton> keyValuePair2 in keyValuePair.Value)
+					{
+						if (keyValuePair2.Value == this.butCurrentUpgrade_)
+						{
+							this.UpdateTextInfo(keyValuePair.Key, keyValuePair2.Key);
+						}
+					}
+				}
+			}
+			this.PlayClickSnd();
+		}
+
+		private void OnClickUpgradeBtn()
+		{
+			if (base.InputMgr.GetInputMode() != InputHandlerUi.InputMode.TOUCH)
+			{
+				this.OnClickBuyBtn();
+				return;
+			}
+			this.butCurrentUpgrade_.ShowHighlight(true);
+		}
+
+		private void OnClickResetBtn()
+		{
+			if (this.butCurrentUpgrade_ == null)
+			{
+				return;
+			}
+			MenuWrapper.ShowPopupRus(Helpers.GetStringtableText("upgrade_rus_message", new string[0]), delegate(UiActionEventArgs e)
+			{
+				this.DoActionReset();
+			}, delegate(UiActionEventArgs e)
+			{
+				MenuWrapper.CloseLastPopup();
+			});
+		}
+
+		private void DoActionReset()
+		{
+			int rank = this.butCurrentUpgrade_.Info.Rank;
+			this.butCurrentUpgrade_.Reset();
+			this.playerProfile_.RestoreSkillPoints(rank, true);
+			this.playerProfile_.SaveData();
+			this.skillPointsLbl_.Text = Helpers.GetStringtableText("upgrade_sp", new string[]
+			{
+				this.playerProfile_.ChromeSkillPoints.ToString()
+			});
+			foreach (KeyValuePair<PowerDefinition.PowerType, Dictionary<PowerDefinition.PowerUpgradeType, TurretUpgradeButton>> keyValuePair in this.upgradeList_)
+			{
+				foreach (KeyValuePair<PowerDefinition.PowerUpgradeType, TurretUpgradeButton> keyValuePair2 in keyValuePair.Value)
+				{
+					if (keyValuePair2.Value == this.butCurrentUpgrade_)
+					{
+						this.UpdateTextInfo(keyValuePair.Key, keyValuePair2.Key);
+					}
+				}
+			}
+			this.PlayClickSnd();
+			MenuWrapper.CloseLastPopup();
+		}
+
+		public static readonly int chromeUpgradeTypesNumber_ = 3;
+
+		public static readonly float startingUpgradePosY_ = -30f;
+
+		public static readonly float startingUpgradePosX_ = 540f;
+
+		public static readonly float upgradeButtonsOffsetY_ = 35f;
+
+		public static readonly float inactiveOffsetPosX_ = 545f;
+
+		public static readonly float inactiveOffsetPosY_ = 6f;
+
+		private PlayerProfile playerProfile_;
+
+		private PushButton butBack_;
+
+		private PushButton butBuy_;
+
+		private PushButton butReset_;
+
+		private string soundIdHover_ = string.Empty;
+
+		private TurretUpgradeButton butCurrentUpgrade_;
+
+		private DisplayClip weaponListGrip_;
+
+		private Dictionary<PowerDefinition.PowerType, GartaLix.ObjectSystem.UI.Generic.Components.DisplayClip> weaponList_;
+
+		private Dictionary<PowerDefinition.PowerType, DisplayClip> iconList_;
+
+		private Dictionary<PowerDefinition.PowerType, DisplayClip> lockList_;
+
+		private Dictionary<PowerDefinition.PowerType, DisplayClip> inactiveList_;
+
+		private DisplayClip upgradeListGrip_;
+
+		private Dictionary<PowerDefinition.PowerType, Dictionary<PowerDefinition.PowerUpgradeType, TurretUpgradeButton>> upgradeList_;
+
+		private bool wrongConf_;
+
+		private TextClip titleLbl_;
+
+		private TextClip skillPointsLbl_;
+
+		private TextClip infoTitleLbl_;
+
+		private TextClip infoSubtitleLbl_;
+
+		private TextClip infoContentLbl_;
+	}
+}

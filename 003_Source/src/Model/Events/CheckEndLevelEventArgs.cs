@@ -1,0 +1,10 @@
+using System;
+
+
+namespace GartaLix.ObjectSystem.Events
+{
+    public class CheckEndLevelEventArgs : EventArgs
+    {
+        
+    }
+}

@@ -1,0 +1,42 @@
+using System.ComponentModel;
+
+using GartaLix.ObjectSystem.Utils;
+
+using Engine.Serialization;
+using Engine.Attributes;
+using Engine.Framework;
+using Engine.Collections;
+
+namespace GartaLix.ObjectSystem.Model.Patterns
+{
+	#region Base classes
+
+	public abstract class PMobileItem : CharacterPattern
+	{
+		public abstract MobileItem CreateInstance();
+	}
+
+	#endregion
+
+	#region Trap
+
+  public class PTrap : PMobileItem
+	{
+    [Category( "Trap" )]
+    [DisplayName( "Activation radius" )]
+    public float ActivationRadius
+    {
+      get { return activationRadius_; }
+      set { activationRadius_ = value; }
+    }
+    
+    private float activationRadius_ = 5;
+
+    public override MobileItem CreateInstance()
+    {
+      return new MobileTrap();
+    }
+	}
+
+	#endregion
+}

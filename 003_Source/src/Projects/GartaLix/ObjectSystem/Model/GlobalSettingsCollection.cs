@@ -1,0 +1,10 @@
+using System.ComponentModel;
+using GartaLix.ObjectSystem.Model.GlobalSettings;
+
+namespace GartaLix.ObjectSystem.Model
+{
+    [TypeConverter(typeof(Engine.ExpandableListConverter))]
+    public class GlobalSettingsCollection : ListEx<SettingsBase>
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using Engine.ObjectSystem;
+using System.ComponentModel;
+
+namespace GartaLix.ObjectSystem.Templates
+{
+    [Engine.ObjectSystem.GameObjectComponent]
+    public abstract class TemplateBase : Component
+    {
+    }
+}

@@ -1,0 +1,7 @@
+#region References
+#endregion
+
+namespace GartaLix.ObjectSystem.Events
+{
+    public delegate void CheckEndLevelEventHandler(CheckEndLevelEventArgs e);
+}

@@ -1,0 +1,10 @@
+#region References
+#endregion
+
+namespace GartaLix.ObjectSystem.Interfaces
+{
+    public interface ICloningListener
+    {
+        void OnClone();
+    }
+}

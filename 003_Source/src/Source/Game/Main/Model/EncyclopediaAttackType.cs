@@ -1,0 +1,12 @@
+#region References
+#endregion
+
+namespace GartaLix.ObjectSystem.Model
+{
+	public enum EncyclopediaAttackType
+	{
+		Close,
+		Ranged,
+		Special
+	}
+}

@@ -1,0 +1,19 @@
+using GartaLix.ObjectSystem.Model.Weapons.WeaponPattern;
+
+namespace GartaLix.ObjectSystem.Model
+{
+	public interface IEncyclopediaEntry
+	{
+		string GetTypeName();
+
+		string GetStringIdName();
+
+		string GetDescription();
+
+		string GetStringPrice();
+
+		bool ShouldDisplayPrice();
+
+		WeaponElementType GetElementType();
+	}
+}

@@ -1,0 +1,7 @@
+#region References
+#endregion
+
+namespace GartaLix.ObjectSystem.StateMachines
+{
+    public delegate bool TransitionCondition();
+}

@@ -1,0 +1,7 @@
+#region References
+#endregion
+
+namespace GartaLix.ObjectSystem.UI.Generic.Events
+{
+	public delegate void UiActionEventHandler(UiActionEventArgs e);
+}

@@ -1,0 +1,20 @@
+#region References
+#endregion
+
+namespace GartaLix.ObjectSystem.Utils
+{
+	public enum IntervalActionId
+	{
+		None,
+		DisableSteerByVelocity,
+		DisableInputByWeapon,
+		RessurectionAllowed,
+		WeaponMeeleDelayedHit,
+		WeaponMeeleOneShootDelayedHit,
+		CelebrationWon,
+		CelebrationLoss,
+        AurasManagerRejuvenatingAura,
+        DoDelayedShoot,
+        CheckHints
+	}
+}

@@ -1,0 +1,11 @@
+#region References
+#endregion
+
+namespace GartaLix.ObjectSystem.Utils
+{
+    public enum IntervalActionType
+    {
+        Continuous,
+        OneTime
+    }
+}

@@ -1,0 +1,7 @@
+#region References
+#endregion
+
+namespace GartaLix.ObjectSystem.Utils
+{
+	public delegate void ValueChangedEventHandler(GameplayStatusEventArgs e);
+}
