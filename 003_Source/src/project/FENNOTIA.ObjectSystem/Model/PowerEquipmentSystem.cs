@@ -12,7 +12,7 @@ using GartaLix.ObjectSystem.Exploder;
 using Engine.Math;
 using GartaLix.ObjectSystem.Utils;
 using Engine.Utils;
-using SteamAPIdotNET.Steam;
+using SteamApiNet;
 
 namespace GartaLix.ObjectSystem.Model
 {
