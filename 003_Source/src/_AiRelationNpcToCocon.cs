@@ -54,7 +54,7 @@ namespace GartaLix.ObjectSystem.AI.PotentialSystem.Relations
                 SetForceDescriptorOther(forceRepulsiveGoOut_);
                 SetRaycastValidator(false, false, false, 0, 0, 0);
             }
-            else if (coconTarget_.ObjType == Cocon.ObjectType.InfectedBase || coconTarget_.ObjType == Cocon.ObjectType.BaseWreck)
+            else if (coconTarget_.ObjType == Cocon.ObjectType.BaseInfected || coconTarget_.ObjType == Cocon.ObjectType.BaseWreck)
             {   // add a repulsive force
 
                 SetForceDescriptorAttractive(null);

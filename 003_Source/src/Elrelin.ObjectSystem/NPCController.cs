@@ -887,7 +887,7 @@ namespace GartaLix.ObjectSystem
             dir.Normalize();
 
             var impulseValue = 10.0f * InternalRigidBody.Mass;
-            InternalRigidBody.ApplyLinearImpulse(impulseValue * Vector3.UnitX);
+            InternalRigidBody.ApplyLinearImpulse(impulseValue * dir);
 
             IntervalActionsMgr.RegisterOneTimeAction(
                 IntervalActionId.DisableSteerByVelocity, GlobalConfig.RESPAWN_DISABLE_STEER_TIME, 0.0f, true);
@@ -1761,7 +1761,7 @@ namespace GartaLix.ObjectSystem
                 {
                     var labelText = Helpers.GetStringtableText("add_xp_str", points.ToString());
                     var color = new Color4(0.0f, 1.0f, 0.0f, 1.0f);
-                    var infoBG = this == LevelMgr.Player1 ? InfoNumber.InfoBGType.BGPlayer1 : InfoNumber.InfoBGType.BGPlayer2;
+                    var infoBG = this == LevelMgr.Player1 ? InfoNumber.InfoBGType.Cye : InfoNumber.InfoBGType.Chrome;
                     var offsetLabel = new Vector2(71.0f, 0.0f);
                     LevelMgr.UiWrapper.Hud.InfoNumManager.ShowLabel(
                         positionComponent,

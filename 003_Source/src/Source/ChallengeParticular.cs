@@ -22,7 +22,7 @@ namespace GartaLix.ObjectSystem.Model.Challenges
             int powers = 0;
             foreach (var c in lvlMgr.Player1.WeaponUsageCounter)
             {
-                if (c.Key != PowerDefinition.PowerType.Normal)
+                if (c.Key != PowerDefinition.PowerType.None)
                 {
                     powers++; 
                 }

@@ -212,7 +212,7 @@ namespace GartaLix.ObjectSystem.Utils
 
 			SingleWave toSpawn = currentGroup_.FindWaveToSpawn();
 
-            if (currentWave_ != null && currentWave_.SelectedSpawner != null && currentWave_.SelectedSpawner.GetSpawnerState() == EnemySpawner.SpawnerState.Waiting && currentWave_.SelectedSpawner.HasObjectsToSpawn())
+            if (currentWave_ != null && currentWave_.SelectedSpawner != null && currentWave_.SelectedSpawner.GetSpawnerState() == EnemySpawner.SpawnerState.Ready && currentWave_.SelectedSpawner.HasObjectsToSpawn())
             {
                 currentWave_.SelectedSpawner.SetState(EnemySpawner.SpawnerState.Spawning);
             }

@@ -307,7 +307,7 @@ namespace GartaLix.ObjectSystem.Utils
                 if (!npc.IsZombie || npc.PatternName != pattern.Name)
                     continue; //not a good kind
 
-                if (npc.GetGameplayState() != GameplayStatesUser.GameplayStates.Undefined &&
+                if (npc.GetGameplayState() != GameplayStatesUser.GameplayStates.NotSpawned &&
                     npc.GetGameplayState() != GameplayStatesUser.GameplayStates.ReadyToReuse)
                 {
                     continue; //in use
@@ -329,7 +329,7 @@ namespace GartaLix.ObjectSystem.Utils
                 spawner.AddObjectToSpawn(npc);
             }
 
-            if (spawner.GetSpawnerState() == EnemySpawner.SpawnerState.Idle)
+            if (spawner.GetSpawnerState() == EnemySpawner.SpawnerState.Ready)
                 spawner.SetState(EnemySpawner.SpawnerState.Spawning);
         }
 

@@ -23,7 +23,7 @@ using GartaLix.ObjectSystem.SoltaNia.Sound;
 using GartaLix.GameStates;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.UI.Generic.Stages;
-using GartaLix.ObjectSystem.UI.Generic.InputHandlerUi;
+using static GartaLix.ObjectSystem.UI.Generic.InputHandlerUi;
 using GartaLix.UI.Stages;
 using GartaLix.ObjectSystem.UI.Generic.Events;
 using GartaLix.ObjectSystem.SoltaNia.Utils;
@@ -136,7 +136,7 @@ namespace GartaLix.UI
             if (voicesContainer_ == null)
                 return null;
 
-            return voicesContainer_.AddVoice(voiceKey, voicePath, attenuationDistance, gain);
+            return voicesContainer_.AddVoice(voiceKey, voicePath, attenuationDistance, gain, false);
         }
 
         public void SetFrontDimmerSpeed(float speed)
@@ -238,11 +238,11 @@ namespace GartaLix.UI
             if (currentPage_.InputMgr.GetInputMode() == InputMode.Mouse ||
                 currentPage_.InputMgr.GetInputMode() == InputMode.Keyboard)
             {
-                equip.CyeControllerType = LevelEquipment.ControllerType.Joypad;
+                equip.CyeControllerType = LevelEquipment.ControllerType.Keyboard;
             }
-            else if (currentPage_.InputMgr.GetInputMode() == InputMode.Joypad)
+            else if (currentPage_.InputMgr.GetInputMode() == InputMode.Pad)
             {
-                equip.CyeControllerType = LevelEquipment.ControllerType.XBoxController;
+                equip.CyeControllerType = LevelEquipment.ControllerType.Pad1;
             }
 
             if (oldCyeCtrType != equip.CyeControllerType)
@@ -286,7 +286,7 @@ namespace GartaLix.UI
             {
                 var quad = RenderableQuad.Fullscreen;
                 quad.Render(renderer, Color3.Black, frontDimmerOpacity_.GetValue(),
-                    BlendMode.Normal);
+                    BlendMode.Alpha);
             }
         }
 

@@ -78,6 +78,7 @@ namespace GartaLix.ObjectSystem.Model
 			/// Equipment for the game feature.
 			/// </summary>
 			GameFeature,
+			NoMechanics,
 		}
 
 		/// <summary>

@@ -208,7 +208,7 @@ namespace GartaLix.ObjectSystem.Weapons
                 targets.Add(target);
             });
 
-            if (Debug.Category == Debug.Type.Weapons)
+            if (Debug.Category == GlobalConfig.DEBUG_CATEGORY_WEAPONS)
             {
                 foreach (DestroyableComponent target in targets)
                 {

@@ -282,7 +282,7 @@ namespace GartaLix.ObjectSystem.Utils
                 riggedObject_.Lighting = definition_.UseLighting;
 
                 fxBinderRaw_ = new FxBinderRaw();
-                fxBinderRaw_.ParseJointsNames(world_, riggedObject_);
+                fxBinderRaw_.ParseJointsNames(world_, riggedObject_, null);
             }
 
             RiggedObject animObject = GetRiggedObjectToAnimate();
@@ -399,7 +399,7 @@ namespace GartaLix.ObjectSystem.Utils
         internal void SetDissolve(float dissolve)
         {
             if (definition_.UseGameObject)
-                Helpers.SetDissolveWithShaderTechnique(gameObject_.MeshRenderer, dissolve);
+                Helpers.SetDissolveWithShaderTechnique(gameObject_.MeshRenderer, dissolve, true);
             else
                 Helpers.SetDissolveWithShaderTechnique(riggedObject_, dissolve);
         }

@@ -72,7 +72,7 @@ namespace GartaLix.ObjectSystem.WeaponControllers
                     if (randomRotationTimer_ < 0)
                     {
                         randomRotationTimer_ = RndManager.GetRandomSingle(RndManager.GenType.Common, GlobalConfig.TURRET_RANDOM_ROTATION_TIMER_MIN, GlobalConfig.TURRET_RANDOM_ROTATION_TIMER_MAX);
-                        tower.SetInputYaw(RndManager.GetRandomSingle(RndManager.GenType.Common, 0, 2 * MathHelper.Pi));
+                        tower.SetInputYaw(RndManager.GetRandomSingle(RndManager.GenType.Common, 0, 2 * Functions.Pi));
                     }
                 }
             }

@@ -244,7 +244,7 @@ namespace GartaLix.ObjectSystem.UI
 			if (levelManager_.UiWrapper.Hud.MsgLarge == null)                       return;
 			if (levelManager_.UiWrapper.Hud.MsgCounter == null)                     return;
 			if (levelManager_.UiWrapper.Hud.MsgLarge.Visible() == false &&
-				levelManager_.UiWrapper.Hud.MsgCounter.Visible() == false)
+				levelManager_.UiWrapper.Hud.MsgCounter.IsVisible() == false)
 			{
 				SetMessage(MessageType.None, null);
 			}

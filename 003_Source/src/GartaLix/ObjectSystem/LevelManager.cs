@@ -1283,7 +1283,7 @@ namespace GartaLix.ObjectSystem
           Vector3 midPoint = CalculatePosBetweenPlayers();
 
           markerCooperativeLink_.SetPosition(midPoint + Vector3.UnitY * 1.0f, Vector3.UnitX);
-          markerCooperativeLink_.SetScale(GlobalConfig.COOPERATIVE_MODE_SAFE_DISTANCE, horizontalOnly: (true));
+          markerCooperativeLink_.SetScale(GlobalConfig.COOPERATIVE_MODE_SAFE_DISTANCE, immediately: (true));
 
           float dissolveAmount = 1f;
           if (BothPlayersStillPlaying())
@@ -1694,10 +1694,11 @@ namespace GartaLix.ObjectSystem
             debugInitialGameObjectsCount_ = GameWorld.GameObjects.Count;
             InitHelperLists();
             enemiesMgr_.Initialize(this);
+            if (GlobalConfig.GAMEPLAY_LOGGER_ENABLED) gsLogger_ = new GameplaySessionLogger(this); // the logger must exist before PrepareAll logs the session start
             PrepareAll(e);
          }
 
-		 if (GlobalConfig.GAMEPLAY_LOGGER_ENABLED)
+		 if (GlobalConfig.GAMEPLAY_LOGGER_ENABLED && gsLogger_ == null)
 		 {
             gsLogger_ = new GameplaySessionLogger(this);
          }
@@ -2334,7 +2335,7 @@ namespace GartaLix.ObjectSystem
 
       #region Public Methods
 
-      internal static NPCController InitNpc(GameWorld gameWorld, Patterns.PCharacter pattern, string gameObjectName)
+      internal static NPCController InitNpc(GameWorld gameWorld, Model.Patterns.PCharacter pattern, string gameObjectName)
       {
          if (string.IsNullOrEmpty(pattern.PatternName))
          {
@@ -2506,7 +2507,7 @@ namespace GartaLix.ObjectSystem
             killFrenzyCounter_ = GlobalConfig.KILL_FRENZY_COUNTER_MAX;
          }
 
-         uiWrapper_.Hud.UpdateKillFrenzy(playSound: (true));
+         uiWrapper_.Hud.UpdateKillFrenzy(increment: (true));
 
          return killFrenzyCounter_;
       }
@@ -2531,7 +2532,7 @@ namespace GartaLix.ObjectSystem
             killFrenzyTimer_ = GlobalConfig.KILL_FRENZY_TIMER_MAX;
          }
 
-         uiWrapper_.Hud.UpdateKillFrenzy(playSound: (true));
+         uiWrapper_.Hud.UpdateKillFrenzy(increment: (true));
       }
 
       internal void KillFrenzyUpdate(float timeStep)
@@ -2539,13 +2540,13 @@ namespace GartaLix.ObjectSystem
          killFrenzyTimer_ -= timeStep;
          if (killFrenzyTimer_ > 0.0f)
          {
-            uiWrapper_.Hud.UpdateKillFrenzy(playSound: (false));
+            uiWrapper_.Hud.UpdateKillFrenzy(increment: (false));
          }
          else
          {
             killFrenzyTimer_ = 0.0f;
             killFrenzyCounter_ = 0;
-            uiWrapper_.Hud.UpdateKillFrenzy(playSound: (false));
+            uiWrapper_.Hud.UpdateKillFrenzy(increment: (false));
          }
       }
 
@@ -2747,7 +2748,7 @@ namespace GartaLix.ObjectSystem
       public void IncreaseMoney(int val)
       {
          money_ += val;
-         uiWrapper_.Hud.UpdateMoney(playSound: (true), influxOfMoney: (true));
+         uiWrapper_.Hud.UpdateMoney(blink: (true), increase: (true));
 
          TryToAddHint(GameFeatureInfo.CrystalEnergy);
 		 if (HasAnyItemAvailableForBuy(true))
@@ -2767,7 +2768,7 @@ namespace GartaLix.ObjectSystem
          {
             money_ = 0;
          }
-         uiWrapper_.Hud.UpdateMoney(playSound: (true), influxOfMoney: (false));
+         uiWrapper_.Hud.UpdateMoney(blink: (true), increase: (false));
       }
 
       public void PauseGame(bool pause)
@@ -2973,7 +2974,7 @@ namespace GartaLix.ObjectSystem
            cyeExperienceStatusForLevel_.ChangeMaxValue(ExperienceSystemManager.CalculateExpFromLevel(cyeLevelStatusForLevel_));
            cyeExperienceStatusForLevel_.ResetCurrentValue();
 
-           UiWrapper.Hud.SetLevelUp(isChrome: (false));
+           UiWrapper.Hud.SetLevelUp(isEngineer: (false));
            Player1.PlaySound("player_level_up");
         }
 
@@ -2985,7 +2986,7 @@ namespace GartaLix.ObjectSystem
            chromeExperienceStatusForLevel_.ChangeMaxValue(ExperienceSystemManager.CalculateExpFromLevel(chromeLevelStatusForLevel_));
            chromeExperienceStatusForLevel_.ResetCurrentValue();
 
-           UiWrapper.Hud.SetLevelUp(isChrome: (true));
+           UiWrapper.Hud.SetLevelUp(isEngineer: (true));
            Player2.PlaySound("player_level_up");
         }
 

@@ -8,8 +8,8 @@ namespace GartaLix.ObjectSystem.Model.Challenges
     {
         public override bool IsChallengeCompleted(LevelManager lvlMgr)
         {
-            PlayerCharacter pl1 = lvlMgr.Player1;
-            PlayerCharacter pl2 = lvlMgr.Player2;
+            NPCController pl1 = lvlMgr.Player1;
+            NPCController pl2 = lvlMgr.Player2;
 
             if (pl1.HasUsedBoost || pl2.HasUsedBoost)
             {

@@ -365,7 +365,7 @@ namespace GartaLix.ObjectSystem.Bosses
 
             foreach(EnemySpawner spawner in spawners)
             {
-                if(spawner.GetSpawnerState() != SpawnerState.FinishedSpawning)
+                if(spawner.GetSpawnerState() != EnemySpawner.SpawnerState.Ready)
                   return false;
             }
 

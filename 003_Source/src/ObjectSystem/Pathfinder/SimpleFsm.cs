@@ -1,5 +1,6 @@
 using System;
 using Engine.Framework;
+using GartaLix.ObjectSystem.StateMachines;
 
 namespace GartaLix.ObjectSystem.Utils
 {

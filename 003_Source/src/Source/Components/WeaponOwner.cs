@@ -434,7 +434,7 @@ namespace GartaLix.ObjectSystem.BasicComponents
 
 			//raycastovani
 			GameObject collGw = GameWorld.PhysicsRayCaster.Cast(posFrom, posTo,
-				(CollisionCategories)ElrelinCollisionCategories.ElrelinWorld, xzCategory, out cpointWorld);
+				(CollisionCategories)ElrelinCollisionCategories.Wall, xzCategory, out cpointWorld);
 
 			if (collGw == null)
 			{

@@ -380,7 +380,7 @@ namespace GartaLix.ObjectSystem.Tools
                 statusDesc += "Number of 'capture' events: " + loggerData_.QuickReport.CountDefStructCaptured.ToString() + "\n";
                 statusDesc += "Number of 'lose' events:    " + loggerData_.QuickReport.CountDefStructLost.ToString() + "\n";
 
-                font_.Type(statusDesc, spaceX, spaceY, TextAlignment.UpperLeft, Color4.White);
+                font_.Type(statusDesc, spaceX, spaceY, TextAlignment.TopLeft, Color4.White);
             }
 
             // Bottoml-left part

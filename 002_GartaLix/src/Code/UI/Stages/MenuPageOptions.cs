@@ -9,7 +9,7 @@ using Engine.Graphics;
 using GartaLix.ObjectSystem.UI.Generic.Events;
 using GartaLix.ObjectSystem.UI.Generic.Components;
 using GartaLix.ObjectSystem.UI.Components;
-using GartaLix.ObjectSystem.UI.Generic.InputHandlerUi;
+using static GartaLix.ObjectSystem.UI.Generic.InputHandlerUi;
 using GartaLix.ObjectSystem.UI;
 using GartaLix.UI.Components;
 using GartaLix.ObjectSystem.UI.Generic.Stages;
@@ -183,10 +183,10 @@ namespace GartaLix.UI.Stages
 
         private void InitTextClips(DisplayClip rootClip)
         {
-            titleLabel_ = rootClip.CreateTextChild("title_label", MenuWrapper.GetFont(FontType.Default), false);
+            titleLabel_ = rootClip.CreateTextChild("title_label", MenuWrapper.GetFont(FontType.PageTitle), false);
             titleLabel_.Text = Helpers.GetStringtableText("page_main_options");
 
-            infoLabel_ = rootClip.CreateTextChild("info_label", MenuWrapper.GetFont(FontType.Minor), true);
+            infoLabel_ = rootClip.CreateTextChild("info_label", MenuWrapper.GetFont(FontType.DescriptionSmall), true);
             infoLabel_.Text = Helpers.GetStringtableText("options_restart");
         }
 
@@ -197,7 +197,7 @@ namespace GartaLix.UI.Stages
                 // RESOLUTION
                 {
                     ArrowOptionClip resolutionOption = new ArrowOptionClip(this, OptionName.video_resolution, indexer,
-                        MenuWrapper.GetFont(FontType.Minor), fontSelectionRu_);
+                        MenuWrapper.GetFont(FontType.DescriptionSmall), fontSelectionRu_);
    
                     resolutionOption.Selections.Add(new ArrowOptionClip.OptionSelection("options_video_resolution_default", Vector2.Zero));
 
@@ -215,7 +215,7 @@ namespace GartaLix.UI.Stages
                 // GAMMA
                 {
                     SlideBarOptionClip gammaOption = new SlideBarOptionClip(this, OptionName.video_gamma, indexer,
-                        MenuWrapper.GetFont(FontType.Minor), fontSelectionRu_, 0.1f, 3.5f);
+                        MenuWrapper.GetFont(FontType.DescriptionSmall), fontSelectionRu_, 0.1f, 3.5f);
 
                     gammaOption.Slidebar.HandlerValueChanged += (e) =>
                     {
@@ -231,7 +231,7 @@ namespace GartaLix.UI.Stages
                 // ANTIALIASING
                 {
                     ArrowOptionClip antiAliasingOption = new ArrowOptionClip(this, OptionName.video_antialiasing, indexer,
-                        MenuWrapper.GetFont(FontType.Minor), fontSelectionRu_);
+                        MenuWrapper.GetFont(FontType.DescriptionSmall), fontSelectionRu_);
 
                     foreach (AntialiasingMode aamode in Enum.GetValues(typeof(AntialiasingMode)))
                     {
@@ -252,7 +252,7 @@ namespace GartaLix.UI.Stages
                 // SHADOWS
                 {
                     ArrowOptionClip shadowsOption = new ArrowOptionClip(this, OptionName.video_shadows, indexer,
-                        MenuWrapper.GetFont(FontType.Minor), fontSelectionRu_);
+                        MenuWrapper.GetFont(FontType.DescriptionSmall), fontSelectionRu_);
 
                     shadowsOption.Selections.Add(new ArrowOptionClip.OptionSelection("options_video_shadows", false));
                     shadowsOption.Selections.Add(new ArrowOptionClip.OptionSelection("options_video_shadows", true));
@@ -272,7 +272,7 @@ namespace GartaLix.UI.Stages
                 // VSYNC
                 {
                     ArrowOptionClip vsyncOption = new ArrowOptionClip(this, OptionName.video_vsync, indexer,
-                        MenuWrapper.GetFont(FontType.Minor), fontSelectionRu_);
+                        MenuWrapper.GetFont(FontType.DescriptionSmall), fontSelectionRu_);
 
                     foreach (DisplaySynchronization vSync in Enum.GetValues(typeof(DisplaySynchronization)))
                     {
@@ -296,7 +296,7 @@ namespace GartaLix.UI.Stages
             {// audio options
                 // sfx:
                 SlideBarOptionClip sfxOption = new SlideBarOptionClip(this, OptionName.audio_sfx, 2,
-                    MenuWrapper.GetFont(FontType.Minor), fontSelectionRu_, 0.0f, 1.0f);
+                    MenuWrapper.GetFont(FontType.DescriptionSmall), fontSelectionRu_, 0.0f, 1.0f);
 
                 sfxOption.Slidebar.HandlerValueChanged += (e) =>
                 {
@@ -308,7 +308,7 @@ namespace GartaLix.UI.Stages
 
                 // music:
                 SlideBarOptionClip musicOption = new SlideBarOptionClip(this, OptionName.audio_music, 3,
-                    MenuWrapper.GetFont(FontType.Minor), fontSelectionRu_, 0.0f, 1.0f);
+                    MenuWrapper.GetFont(FontType.DescriptionSmall), fontSelectionRu_, 0.0f, 1.0f);
 
                 musicOption.Slidebar.HandlerValueChanged += (e) =>
                 {
@@ -327,7 +327,7 @@ namespace GartaLix.UI.Stages
             {
                 // language
                 ArrowOptionClip languageOption = new ArrowOptionClip(this, OptionName.language, 2,
-                    MenuWrapper.GetFont(FontType.Minor), fontSelectionRu_);
+                    MenuWrapper.GetFont(FontType.DescriptionSmall), fontSelectionRu_);
 
                 gameplayOptionsPanel.AddChild(languageOption);
                 gameplayOptionsPanel.Options.Add(languageOption);
@@ -361,8 +361,8 @@ namespace GartaLix.UI.Stages
             const UInt32 sizeForHeaderRu = 30;
 
             bool isRussian = ZombiePlanetOptions.Instance.LanguageCode == "ru";
-            String contentFontPath = FontsManager.GetFontPath(ZombiePlanetOptions.Instance.LanguageCode, FontsManager.FontsPathType.HeaderFonts);
-            String headerFontPath = FontsManager.GetFontPath(ZombiePlanetOptions.Instance.LanguageCode, FontsManager.FontsPathType.TitleFonts);
+            String contentFontPath = FontsManager.GetFontPath(ZombiePlanetOptions.Instance.LanguageCode, FontsManager.FontsPathType.Messages);
+            String headerFontPath = FontsManager.GetFontPath(ZombiePlanetOptions.Instance.LanguageCode, FontsManager.FontsPathType.Titles);
 
             RenderableFont fontCreditsHeader = new RenderableFont(headerFontPath, isRussian ? sizeForHeaderRu : sizeForHeader);
             fontCreditsHeader.SubpixelAccuracy = true;
@@ -531,7 +531,7 @@ namespace GartaLix.UI.Stages
 
             mainGrip_ = rootClip.CreateChild();
 
-            String fontPath = FontsManager.GetFontPath("ru", FontsManager.FontsPathType.HeaderFonts);
+            String fontPath = FontsManager.GetFontPath("ru", FontsManager.FontsPathType.Messages);
             fontSelectionRu_ = new RenderableFont(fontPath, 26);
             fontSelectionRu_.SubpixelAccuracy = true;
             fontSelectionRu_.CoordSystem = FontCoordSystem.Window;
@@ -591,7 +591,7 @@ namespace GartaLix.UI.Stages
 
             }
 
-            if (InputMgr.GetInputMode() != InputMode.Touch)
+            if (InputMgr.GetInputMode() != InputMode.Mouse)
             {
                 if (videoBtn_.HasFocus())
                 {
@@ -857,7 +857,7 @@ namespace GartaLix.UI.Stages
 
         private void OnClickBack()
         {
-            if (isFocusedOnPanel_ && InputMgr.GetInputMode() != InputMode.Touch)
+            if (isFocusedOnPanel_ && InputMgr.GetInputMode() != InputMode.Mouse)
             {
                 isFocusedOnPanel_ = false;
                 InputMgr.SetDefaultInteractiveItem(lastFocusedBtn_ != null ? lastFocusedBtn_ : videoBtn_);

@@ -57,7 +57,7 @@ namespace GartaLix.UI.Stages
 			// background area
 			rootClip.CreateChild( "background" );
 
-			TextClip titleLabel = rootClip.CreateTextChild( "title_label", MenuWrapper.GetFont( FontType.MenuTitle ) ) as TextClip;
+			TextClip titleLabel = rootClip.CreateTextChild( "title_label", MenuWrapper.GetFont( FontType.PageTitle ) ) as TextClip;
 			titleLabel.Text = Helpers.GetStringtableText( "page_levels_title" );
 
 			#region Bottom
@@ -71,10 +71,10 @@ namespace GartaLix.UI.Stages
 
 			#endregion
 
-			TextClip chapterLabel_One = rootClip.CreateTextChild( "title_chapter_0_label", MenuWrapper.GetFont( FontType.MenuTitle ) ) as TextClip;
-			TextClip chapterLabel_Two = rootClip.CreateTextChild( "title_chapter_1_label", MenuWrapper.GetFont( FontType.MenuTitle ) ) as TextClip;
-			TextClip chapterLabel_TriThirteen = rootClip.CreateTextChild( "title_chapter_2_label", MenuWrapper.GetFont( FontType.MenuTitle ) ) as TextClip;
-			TextClip chapterLabel_Four = rootClip.CreateTextChild( "title_chapter_3_label", MenuWrapper.GetFont( FontType.MenuTitle ) ) as TextClip;
+			TextClip chapterLabel_One = rootClip.CreateTextChild( "title_chapter_0_label", MenuWrapper.GetFont( FontType.PageTitle ) ) as TextClip;
+			TextClip chapterLabel_Two = rootClip.CreateTextChild( "title_chapter_1_label", MenuWrapper.GetFont( FontType.PageTitle ) ) as TextClip;
+			TextClip chapterLabel_TriThirteen = rootClip.CreateTextChild( "title_chapter_2_label", MenuWrapper.GetFont( FontType.PageTitle ) ) as TextClip;
+			TextClip chapterLabel_Four = rootClip.CreateTextChild( "title_chapter_3_label", MenuWrapper.GetFont( FontType.PageTitle ) ) as TextClip;
 
 			chapterLabel_One.TextAlignment = TextAlignment.TopLeft;
 			chapterLabel_Two.TextAlignment = TextAlignment.TopLeft;
@@ -98,7 +98,7 @@ namespace GartaLix.UI.Stages
 
 		internal void InitThumbButtons( DisplayClip rootClip )
 		{
-			RenderableFont font = MenuWrapper.GetFont( FontType.MenuSmall );
+			RenderableFont font = MenuWrapper.GetFont( FontType.DescriptionSmall );
 
 			for( int i = 1; i <= buttonGridCnt_; ++i )
 			{
@@ -285,9 +285,9 @@ namespace GartaLix.UI.Stages
 
 				for( int starIdx = 0; starIdx < levelButton.ChallengeStars.Length; ++starIdx )
 				{
-					levelButton.ChallengeStars[0][1].Opacity = (mapInfo.Challenge1Completed) ? 1.0f : 0.0f;
-					levelButton.ChallengeStars[1][1].Opacity = (mapInfo.Challenge2Completed) ? 1.0f : 0.0f;
-					levelButton.ChallengeStars[2][1].Opacity = (mapInfo.Challenge3Completed) ? 1.0f : 0.0f;
+					if( starIdx == 0 ) levelButton.ChallengeStars[starIdx][1].Opacity = (mapInfo.Challenge1Completed) ? 1.0f : 0.0f;
+					if( starIdx == 1 ) levelButton.ChallengeStars[starIdx][1].Opacity = (mapInfo.Challenge2Completed) ? 1.0f : 0.0f;
+					if( starIdx == 2 ) levelButton.ChallengeStars[starIdx][1].Opacity = (mapInfo.Challenge3Completed) ? 1.0f : 0.0f;
 				}
 
 			}
@@ -314,11 +314,11 @@ namespace GartaLix.UI.Stages
 				return;
 			}
 
-			player.LevelEquip.ChromeControllerType = LevelEquipment.ControllerType.Touchpad;
+			player.LevelEquip.ChromeControllerType = LevelEquipment.ControllerType.Keyboard;
 
-			if( player.LevelEquip.CyeControllerType == LevelEquipment.ControllerType.Touchpad )
+			if( player.LevelEquip.CyeControllerType == LevelEquipment.ControllerType.Keyboard )
 			{
-				player.LevelEquip.CyeControllerType = LevelEquipment.ControllerType.Gamepad;
+				player.LevelEquip.CyeControllerType = LevelEquipment.ControllerType.Pad1;
 			}
 
 			SetActiveLevel( levelIndex );

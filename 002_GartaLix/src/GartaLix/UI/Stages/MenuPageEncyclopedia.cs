@@ -290,7 +290,7 @@ namespace GartaLix.UI.Stages
                     }));             
             
             // Create the title
-            TextClip title = mainGrip_.CreateTextChild("title_label", MenuWrapper.GetFont(ObjectSystem.UI.FontType.Bold), false);
+            TextClip title = mainGrip_.CreateTextChild("title_label", MenuWrapper.GetFont(ObjectSystem.UI.FontType.PageTitle), false);
             title.TextColor = Engine.Imaging.Color3.White;
             title.Text = Helpers.GetStringtableText("page_encyclopedia_title");
             

@@ -18,7 +18,7 @@ namespace GartaLix.UI.Stages
 		protected override void InitDisplayClips(DisplayClip rootClip)
 		{
 			base.InitDisplayClips(rootClip);
-			this.rus_ = new DialogYesNo(this, null, MenuWrapper.GetFont(FontType.MENU_STATUS_TEXT), MenuWrapper.GetFont(FontType.MENU_BUTTON), MenuWrapper.GetFont(FontType.MENU_STATUS_VALUE), null, null);
+			this.rus_ = new DialogYesNo(this, null, MenuWrapper.GetFont(ObjectSystem.UI.FontType.DescriptionNormal), MenuWrapper.GetFont(ObjectSystem.UI.FontType.BottomButtons), MenuWrapper.GetFont(ObjectSystem.UI.FontType.BottomButtonsFocus), null, null);
 			rootClip.AddChild(this.rus_);
 			base.InputMgr.SetDefaultInteractiveItem(this.rus_.GetDefaultButton());
 		}

@@ -4,7 +4,7 @@ using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.UI;
 using GartaLix.ObjectSystem.UI.Generic.Components;
 using GartaLix.ObjectSystem.UI.Generic.Events;
-using GartaLix.ObjectSystem.UI.Generic.InputHandlerUi;
+using GartaLix.ObjectSystem.UI.Generic;
 using GartaLix.ObjectSystem.Utils;
 using Engine.Framework;
 using GartaLix.ObjectSystem.GameData;
@@ -56,16 +56,16 @@ namespace GartaLix.UI.Stages
 
 		private void InitLabels(DisplayClip rootClip)
 		{
-			this.titleLbl_ = rootClip.CreateTextChild("title_label", MenuWrapper.GetFont(FontType.MENU_H1), false);
+			this.titleLbl_ = rootClip.CreateTextChild("title_label", MenuWrapper.GetFont(FontType.PageTitle), false);
 			this.titleLbl_.Text = Helpers.GetStringtableText("upgrade_chrome_title", new string[0]);
-			this.titleLbl_.TextAlignment = TextAlignment.CENTER;
-			this.skillPointsLbl_ = rootClip.CreateTextChild("skill_point_label", MenuWrapper.GetFont(FontType.MENU_H1), false);
-			this.skillPointsLbl_.TextAlignment = TextAlignment.RIGHT;
-			this.infoTitleLbl_ = rootClip.CreateTextChild("title_info_label", MenuWrapper.GetFont(FontType.MENU_H1), false);
+			this.titleLbl_.TextAlignment = TextAlignment.Center;
+			this.skillPointsLbl_ = rootClip.CreateTextChild("skill_point_label", MenuWrapper.GetFont(FontType.SubTitle), false);
+			this.skillPointsLbl_.TextAlignment = TextAlignment.Right;
+			this.infoTitleLbl_ = rootClip.CreateTextChild("title_info_label", MenuWrapper.GetFont(FontType.SubTitle), false);
 			this.infoTitleLbl_.Text = string.Empty;
-			this.infoSubtitleLbl_ = rootClip.CreateTextChild("subtitle_info_label", MenuWrapper.GetFont(FontType.MENU_HL), false);
+			this.infoSubtitleLbl_ = rootClip.CreateTextChild("subtitle_info_label", MenuWrapper.GetFont(FontType.DescriptionNormal), false);
 			this.infoSubtitleLbl_.Text = string.Empty;
-			this.infoContentLbl_ = rootClip.CreateTextChild("info_label", MenuWrapper.GetFont(FontType.MENU_P), false);
+			this.infoContentLbl_ = rootClip.CreateTextChild("info_label", MenuWrapper.GetFont(FontType.DescriptionSmall), false);
 			this.infoContentLbl_.Text = string.Empty;
 		}
 
@@ -83,17 +83,17 @@ namespace GartaLix.UI.Stages
 			{
 				this.OnClickBackBtn();
 			});
-			this.butBack_.SetTextAlign(TextAlignment.CENTER);
+			this.butBack_.SetTextAlign(TextAlignment.Center);
 			this.butBuy_ = base.InitBottomButton(base.RootClip, "status_label", "status_x_icon", "upgrade_buy", false, false, delegate(UiActionEventArgs e)
 			{
 				this.OnClickBuyBtn();
 			});
-			this.butBuy_.SetTextAlign(TextAlignment.RIGHT);
+			this.butBuy_.SetTextAlign(TextAlignment.Right);
 			this.butReset_ = base.InitBottomButton(base.RootClip, "reset_label", "reset_icon", "upgrade_reset", false, false, delegate(UiActionEventArgs e)
 			{
 				this.OnClickResetBtn();
 			});
-			this.butReset_.SetTextAlign(TextAlignment.RIGHT);
+			this.butReset_.SetTextAlign(TextAlignment.Right);
 		}
 
 		private void InitUpgradeButtons(DisplayClip rootClip)
@@ -115,10 +115,10 @@ namespace GartaLix.UI.Stages
 				while (enumerator.MoveNext())
 				{
 					PowerDefinition powerDefinition = enumerator.Current;
-					if (powerDefinition.ObjectClass == PowerDefinition.PowerClass.WEAPON)
+					if (powerDefinition.ObjectClass == PowerDefinition.PowerClass.EquipmentPlayerChrome)
 					{
 						PowerInfo powerInfo = this.playerProfile_.FindPowerInfoForPowerDef(powerDefinition);
-						bool flag = powerInfo.Status == PowerInfo.InfoStatus.LOCKED;
+						bool flag = powerInfo.Status == PowerInfo.InfoStatus.NotAvailable;
 						DisplayClip displayClip = this.weaponListGrip_.CreateChild("weapon_background_" + num, true);
 						this.weaponList_.Add(powerDefinition.ObjectType, displayClip);
 						DisplayClip displayClip2 = displayClip.CreateChild(powerDefinition.ObjectType.ToString(), true);
@@ -143,8 +143,8 @@ namespace GartaLix.UI.Stages
 									powerDefinition.ObjectType,
 									"_",
 									num2
-								}), MenuWrapper.GetFont(FontType.MENU_H2));
-								turretUpgradeButton.SetUpgradeLocked(powerInfo.Status == PowerInfo.InfoStatus.LOCKED);
+								}), MenuWrapper.GetFont(FontType.DescriptionSmall));
+								turretUpgradeButton.SetUpgradeLocked(powerInfo.Status == PowerInfo.InfoStatus.NotAvailable);
 								turretUpgradeButton.OnClick = delegate(UiActionEventArgs e)
 								{
 									this.OnClickUpgradeBtn();
@@ -322,9 +322,9 @@ namespace GartaLix.UI.Stages
 			{
 				newValue
 			});
-			this.infoTitleLbl_.TextAlignment = TextAlignment.LEFT;
-			this.infoSubtitleLbl_.TextAlignment = TextAlignment.LEFT;
-			this.infoContentLbl_.TextAlignment = TextAlignment.LEFT;
+			this.infoTitleLbl_.TextAlignment = TextAlignment.Left;
+			this.infoSubtitleLbl_.TextAlignment = TextAlignment.Left;
+			this.infoContentLbl_.TextAlignment = TextAlignment.Left;
 		}
 
 		private void PlayClickSnd()
@@ -376,7 +376,7 @@ namespace GartaLix.UI.Stages
 
 		private void OnClickUpgradeBtn()
 		{
-			if (base.InputMgr.GetInputMode() != InputHandlerUi.InputMode.TOUCH)
+			if (base.InputMgr.GetInputMode() != InputHandlerUi.InputMode.Mouse)
 			{
 				this.OnClickBuyBtn();
 				return;

@@ -11,8 +11,8 @@ namespace GartaLix.UI.Components
 		{
 			this.DynaOpacity.InitializeLinear(6f, true);
 
-			TextClip labelClip = CreateTextChild(labelLayerName, page.MenuWrapper.GetFont(ObjectSystem.UI.FontType.ButtonNormal), false);
-			labelClip.TextAlignment = Engine.Graphics.TextAlignment.VCENTER_LEFT;
+			TextClip labelClip = CreateTextChild(labelLayerName, page.MenuWrapper.GetFont(ObjectSystem.UI.FontType.BottomButtons), false);
+			labelClip.TextAlignment = Engine.Graphics.TextAlignment.MiddleLeft;
 			labelClip.Text = Helpers.GetStringtableText(textId);
 
 			MenuPageCommon.InitControlsIcon(page, this, iconLayerName);
@@ -22,7 +22,7 @@ namespace GartaLix.UI.Components
 		{
 			base.Update(e);
 
-			bool gamepadMode = (this.Stage.InputMgr.GetInputMode() == ObjectSystem.UI.Generic.InputHandlerUi.InputMode.Gamepad);
+			bool gamepadMode = (this.Stage.InputMgr.GetInputMode() == ObjectSystem.UI.Generic.InputHandlerUi.InputMode.Pad);
 			this.Opacity = gamepadMode ? 1f : 0f;
 		}
 	}

@@ -142,9 +142,9 @@ namespace GartaLix.UI.Stages
 		protected SlideButton InitBottomButton(DisplayClip parent, string labelLayerName, string iconLayerName, string textId, bool vertical, bool addToMainButtons, RenderableFont fontNormal, RenderableFont fontFocused, UiActionEventHandler clickHandler)
 		{
 			if(fontNormal == null)
-				fontNormal = menuWrapper_.GetFont(FontType.ButtonNormal);
+				fontNormal = menuWrapper_.GetFont(FontType.BottomButtons);
 			if(fontFocused == null)
-				fontFocused = menuWrapper_.GetFont(FontType.ButtonFocused);
+				fontFocused = menuWrapper_.GetFont(FontType.BottomButtonsFocus);
 
 			SlideButton button = new SlideButton(this, labelLayerName, fontNormal, fontFocused, 0f, 0f);
 			parent.AddChild(button);
@@ -176,12 +176,12 @@ namespace GartaLix.UI.Stages
 		protected GraphicsButton InitEncyclopediaButton(DisplayClip parent, string labelLayerName, string graphicsLayerName, string graphicsHoverLayerName, string graphicsCheckMarkerLayerName, string textId, bool addToMainButtons, UiActionEventHandler clickHandler)
 		{
 			return InitMainButton(parent, labelLayerName, graphicsLayerName, graphicsHoverLayerName, graphicsCheckMarkerLayerName, textId, addToMainButtons, clickHandler,
-				menuWrapper_.GetFont(FontType.ButtonMedium), menuWrapper_.GetFont(FontType.ButtonMediumFocused));
+				menuWrapper_.GetFont(FontType.MainButtons), menuWrapper_.GetFont(FontType.MainButtonsFocus));
 		}
 		protected GraphicsButton InitMainButton(DisplayClip parent, string labelLayerName, string graphicsLayerName, string graphicsHoverLayerName, string textId, bool addToMainButtons, UiActionEventHandler clickHandler)
 		{
 			return InitMainButton(parent, labelLayerName, graphicsLayerName, graphicsHoverLayerName, null, textId, addToMainButtons, clickHandler,
-				menuWrapper_.GetFont(FontType.ButtonMedium), menuWrapper_.GetFont(FontType.ButtonMediumFocused));
+				menuWrapper_.GetFont(FontType.MainButtons), menuWrapper_.GetFont(FontType.MainButtonsFocus));
 		}
 		
 		protected GraphicsButton InitMainButton(DisplayClip parent, string labelLayerName, string graphicsLayerName, string graphicsHoverLayerName, string graphicsCheckMarkerLayerName, string textId, bool addToMainButtons, UiActionEventHandler clickHandler, RenderableFont font, RenderableFont fontFocus)

@@ -94,7 +94,7 @@ namespace GartaLix.ObjectSystem.Weapons
                 if (mobileItem != null)
                 {
                     UpgradeSlot s = mobileItem.GetUpgradeSlot();
-                    if (s != null && s.ObjType == UpgradeSlot.ObjectType.DynamicRange)
+                    if (s != null && s.ObjType == UpgradeSlot.ObjectType.BoostRange)
                         modifier = 2.0f;
                 }
 

@@ -59,26 +59,26 @@ namespace GartaLix.ObjectSystem.Pathfinder
             //calc right side
             sideStartR = pointB - pointA;
             sideStartR.Normalize();
-            sideStartR.Rotate(EngineMath.Axis.Y, EngineMath.Functions.PI_OVER_2);
+            sideStartR.Rotate(EngineMath.Axis.Y, EngineMath.Functions.HalfPi);
             sideStartR = sideStartR * radiusA;
             sideStartR = sideStartR + start.GetTestPosition();
 
             sideEndR = pointB - pointA;
             sideEndR.Normalize();
-            sideEndR.Rotate(EngineMath.Axis.Y, EngineMath.Functions.PI_OVER_2);
+            sideEndR.Rotate(EngineMath.Axis.Y, EngineMath.Functions.HalfPi);
             sideEndR = sideEndR * radiusB;
             sideEndR = sideEndR + end.GetTestPosition();
 
             //calc left side
             sideStartL = pointB - pointA;
             sideStartL.Normalize();
-            sideStartL.Rotate(EngineMath.Axis.Y, -EngineMath.Functions.PI_OVER_2);
+            sideStartL.Rotate(EngineMath.Axis.Y, -EngineMath.Functions.HalfPi);
             sideStartL = sideStartL * radiusA;
             sideStartL = sideStartL + start.GetTestPosition();
 
             sideEndL = pointB - pointA;
             sideEndL.Normalize();
-            sideEndL.Rotate(EngineMath.Axis.Y, -EngineMath.Functions.PI_OVER_2);
+            sideEndL.Rotate(EngineMath.Axis.Y, -EngineMath.Functions.HalfPi);
             sideEndL = sideEndL * radiusB;
             sideEndL = sideEndL + end.GetTestPosition();
         }
@@ -115,7 +115,7 @@ namespace GartaLix.ObjectSystem.Pathfinder
                 }
 
                 RenderableQuad quad = new RenderableQuad(sideStartR_, sideEndR_, sideEndL_, sideStartL_);
-                quad.Render(fillColor, Engine.Imaging.BlendMode.AlphaBlend);
+                quad.Render(fillColor, Engine.Imaging.BlendMode.Alpha);
             }
         }
 

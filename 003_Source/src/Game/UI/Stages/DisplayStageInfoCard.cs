@@ -56,7 +56,7 @@ namespace GartaLix.ObjectSystem.UI.Stages
 				{
 					OnClickClose();
 				});
-			butClose_.SetTextAlign(TextAlignment.CENTER_CENTER);
+			butClose_.SetTextAlign(TextAlignment.Center);
 
 			InputMgr.HandlerClickedBack = butClose_.OnClick;
 			InputMgr.HandlerClickedAccept = butClose_.OnClick;

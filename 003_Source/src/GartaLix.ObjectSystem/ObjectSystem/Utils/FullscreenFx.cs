@@ -100,7 +100,7 @@ namespace GartaLix.ObjectSystem.Utils
                     return;
 
                 RenderableQuad quad = RenderableQuad.Fullscreen;
-                quad.Render( e.Renderer, color_, a, Engine.Imaging.BlendMode.AlphaBlend );
+                quad.Render( e.Renderer, color_, a, Engine.Imaging.BlendMode.Alpha );
             }
         }
 
@@ -121,7 +121,7 @@ namespace GartaLix.ObjectSystem.Utils
 
         private DynamicFloat opacity_ = DynamicFloat.Zero;
         private Color3 color_ = Color3.White;
-        private BlendMode blendMode_ = BlendMode.AlphaBlend;
+        private BlendMode blendMode_ = BlendMode.Alpha;
 
         float pulseFrequency_ = 0.9f;
         float pulseAmplitude_ = 0.1f;
@@ -160,7 +160,7 @@ namespace GartaLix.ObjectSystem.Utils
             if( minLifePoints01 < LIFE_POINTS_CRITICAL_01 )
             {
                 opacity_.SetValue( 0.7f );
-                finalOpacity_ = opacity_.GetValue() + pulseAmplitude_ * Functions.Sin( e.Time * pulseFrequency_ * Functions.PI * 2.0f );
+                finalOpacity_ = opacity_.GetValue() + pulseAmplitude_ * Functions.Sin( e.Time * pulseFrequency_ * Functions.Pi * 2.0f );
             }
             else
             {

@@ -164,7 +164,7 @@ namespace GartaLix.ObjectSystem.Weapons
 
                 if( target != null )
                 {
-                    Launcher.DoDamageSimple( target );
+                    Launcher.DoDamageSimple( target, IsPowerShoot );
                 }
 
 

@@ -170,13 +170,13 @@ namespace GartaLix.ObjectSystem.Model
             List<ComboMix> ComboMixes = new List<ComboMix>();
             foreach (PowerDefinition first in GameModel.ConfigRaw.PowerDefinitions)
             {
-                if( first.ObjectType == PowerDefinition.PowerType.Empty )
+                if( first.ObjectType == PowerDefinition.PowerType.None )
                     continue;
                 if( first.ObjectClass == PowerDefinition.PowerClass.GameFeature )
                     continue;
                 foreach (PowerDefinition second in GameModel.ConfigRaw.PowerDefinitions)
                 {
-                    if( second.ObjectType == PowerDefinition.PowerType.Empty )
+                    if( second.ObjectType == PowerDefinition.PowerType.None )
                         continue;
                     if( second.ObjectClass == PowerDefinition.PowerClass.GameFeature )
                         continue;
@@ -185,9 +185,9 @@ namespace GartaLix.ObjectSystem.Model
                     if( first == second )
                         continue;
 
-                    if (first.ObjectMechanics != PowerDefinition.PowerMechanicsType.NoMechanics || second.ObjectMechanics != PowerDefinition.PowerMechanicsType.NoMechanics)
+                    if (first.ObjectMechanics != PowerDefinition.PowerMechanics.NoMechanics || second.ObjectMechanics != PowerDefinition.PowerMechanics.NoMechanics)
                     {
-                        if (first.ObjectMechanics != PowerDefinition.PowerMechanicsType.NoMechanics && second.ObjectMechanics != PowerDefinition.PowerMechanicsType.NoMechanics)
+                        if (first.ObjectMechanics != PowerDefinition.PowerMechanics.NoMechanics && second.ObjectMechanics != PowerDefinition.PowerMechanics.NoMechanics)
                         {
                             continue; //add only mechanics definitions that are not same mechanics types - search for a different mechanic type (we want result other than upgrading mechanic type)                    
                         }
@@ -210,7 +210,7 @@ namespace GartaLix.ObjectSystem.Model
             string secondText;
             foreach (ComboMix cm in ComboMixes)
             {
-                if (cm.Ingredient1.ObjectMechanics != PowerDefinition.PowerMechanicsType.NoMechanics)
+                if (cm.Ingredient1.ObjectMechanics != PowerDefinition.PowerMechanics.NoMechanics)
                     continue;
 
                 firstText = Helpers.GetStringtableText(cm.Ingredient1.StringIdName);

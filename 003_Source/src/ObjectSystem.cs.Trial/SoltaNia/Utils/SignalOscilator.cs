@@ -40,7 +40,7 @@ namespace Utils
 
             time_ += timeStep*Frequency.GetValue();
 
-            finalValue_ = ValueOffset.GetValue() + Amplitude.GetValue()*Functions.Sin((PhaseOffset.GetValue() + time_)*Functions.PI*2);
+            finalValue_ = ValueOffset.GetValue() + Amplitude.GetValue()*Functions.Sin((PhaseOffset.GetValue() + time_)*Functions.Pi*2);
         }
 
 

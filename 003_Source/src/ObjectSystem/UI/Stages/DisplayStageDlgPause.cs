@@ -62,10 +62,10 @@ namespace GartaLix.ObjectSystem.UI.Stages
             this.butBackToMenu_ = InitGraphicsButton(mainGrip_, "Back", "Back_button", "Back_button_hover", "page_pause_back", (UiActionEventArgs e) => ShowRUS(true, PopUpMode.ExitGame));
             this.butRestart_ = InitGraphicsButton(mainGrip_, "Restart", "Restart_button", "Restart_button_hover", "page_pause_restart", (UiActionEventArgs e) => ShowRUS(true, PopUpMode.RestartGame));
 
-            butResume_.SetTextAlign(TextAlignment.MiddleCenter);
-            butOptions_.SetTextAlign(TextAlignment.MiddleCenter);
-            butBackToMenu_.SetTextAlign(TextAlignment.MiddleCenter);
-            butRestart_.SetTextAlign(TextAlignment.MiddleCenter);
+            butResume_.SetTextAlign(TextAlignment.Center);
+            butOptions_.SetTextAlign(TextAlignment.Center);
+            butBackToMenu_.SetTextAlign(TextAlignment.Center);
+            butRestart_.SetTextAlign(TextAlignment.Center);
 
             butResume_.SlideOffsetY = btnSlideOffset_;
             butOptions_.SlideOffsetY = btnSlideOffset_;

@@ -244,14 +244,14 @@ namespace GartaLix.ObjectSystem
 
             if (IsZombie)
             {
-                col.CollisionCategory = (Engine.Physics.CollisionCategories)ElrelinCollisionCategories.EnemyTower;
+                col.CollisionCategory = (Engine.Physics.CollisionCategories)ElrelinCollisionCategories.Tower;
                 col.CollisionMask = (Engine.Physics.CollisionCategories)ElrelinCollisionGroups.FightingLivingObjects;
             }
             else
             {
-                col.CollisionCategory = (Engine.Physics.CollisionCategories)ElrelinCollisionCategories.PlayerTower;
+                col.CollisionCategory = (Engine.Physics.CollisionCategories)ElrelinCollisionCategories.Tower;
                 col.CollisionMask = (Engine.Physics.CollisionCategories)ElrelinCollisionGroups.AllAgainstPlayerTower;
-                col.CollisionMask |= (Engine.Physics.CollisionCategories)ElrelinCollisionCategories.PlayerRrigidBody;
+                col.CollisionMask |= (Engine.Physics.CollisionCategories)ElrelinCollisionCategories.Player;
             }
 
             col.Radius = RigidBodyRadius;

@@ -374,16 +374,16 @@ namespace GartaLix.ObjectSystem.UI.Stages
             #region labels
 
             InitDlgLabel(out scoreLabel_, rootClip, fontScoreTitles_, "score_label", null, Color3.White);
-            scoreLabel_.TextAlignment = Engine.Graphics.TextAlignment.Centered;
+            scoreLabel_.TextAlignment = Engine.Graphics.TextAlignment.Center;
 
             InitDlgLabel(out timeLabel_, rootClip, fontScoreTitles_, "time_label", null, Color3.White);
-            timeLabel_.TextAlignment = Engine.Graphics.TextAlignment.Centered;
+            timeLabel_.TextAlignment = Engine.Graphics.TextAlignment.Center;
 
             InitDlgLabel(out scoreCounterLabel_, rootClip, fontScoreNumbers_, "score_counter_label", null, Color3.White);
-            scoreCounterLabel_.TextAlignment = Engine.Graphics.TextAlignment.Centered;
+            scoreCounterLabel_.TextAlignment = Engine.Graphics.TextAlignment.Center;
 
             InitDlgLabel(out timeCounterLabel_, rootClip, fontScoreNumbers_, "time_counter_label", null, Color3.White);
-            timeCounterLabel_.TextAlignment = Engine.Graphics.TextAlignment.Centered;
+            timeCounterLabel_.TextAlignment = Engine.Graphics.TextAlignment.Center;
 
             InitDlgLabel(out levelScoreTitleLabel_, rootClip, fontCategoryTitles_, "level_score_title_label", "debriefing_label_level_score_title", Color3.White);
 
@@ -425,9 +425,9 @@ namespace GartaLix.ObjectSystem.UI.Stages
             InitDlgLabel(out chromeXpLabel_, rootClip, fontScoreNumbers_, "chrome_xp_label", null, Color3.White);
             InitDlgLabel(out cyXpLabel_, rootClip, fontScoreNumbers_, "cye_xp_label", null, Color3.White);
 
-            cyXpLabel_.TextAlignment = Engine.Graphics.TextAlignment.Centered;
-            chromeXpLabel_.TextAlignment = Engine.Graphics.TextAlignment.Centered;
-            cyScoreLabel_.TextAlignment = Engine.Graphics.TextAlignment.Centered;
+            cyXpLabel_.TextAlignment = Engine.Graphics.TextAlignment.Center;
+            chromeXpLabel_.TextAlignment = Engine.Graphics.TextAlignment.Center;
+            cyScoreLabel_.TextAlignment = Engine.Graphics.TextAlignment.Center;
             chromeScoreLabel_.TextAlignment = Engine.Graphics.TextAlignment.Right;
 
             #endregion labels
@@ -474,13 +474,13 @@ namespace GartaLix.ObjectSystem.UI.Stages
             challengeLabels_ = new List<TextClip>();
             TextClip lbl1 = null, lbl2 = null, lbl3 = null;
             InitDlgLabel(out lbl1, rootClip, fontChallengeTitles_, "challenge_label_1", null, Color3.White);
-            lbl1.TextAlignment = Engine.Graphics.TextAlignment.Centered;
+            lbl1.TextAlignment = Engine.Graphics.TextAlignment.Center;
 
             InitDlgLabel(out lbl2, rootClip, fontChallengeTitles_, "challenge_label_2", null, Color3.White);
-            lbl2.TextAlignment = Engine.Graphics.TextAlignment.Centered;
+            lbl2.TextAlignment = Engine.Graphics.TextAlignment.Center;
 
             InitDlgLabel(out lbl3, rootClip, fontChallengeTitles_, "challenge_label_3", null, Color3.White);
-            lbl3.TextAlignment = Engine.Graphics.TextAlignment.Centered;
+            lbl3.TextAlignment = Engine.Graphics.TextAlignment.Center;
 
             challengeLabels_.Add(lbl1);
             challengeLabels_.Add(lbl2);
@@ -558,9 +558,9 @@ namespace GartaLix.ObjectSystem.UI.Stages
             statsScreenGrip_ = rootClip.CreateChild();
             statsScreenGfx_ = statsScreenGrip_.CreateChild("stats_screen_gfx");
             statsScreenLblNames_ = statsScreenGrip_.CreateTextChild("stats_screen_label_names", fontStats_);
-            statsScreenLblNames_.TextAlignment = Engine.Graphics.TextAlignment.Centered;
+            statsScreenLblNames_.TextAlignment = Engine.Graphics.TextAlignment.Center;
             statsScreenLblValues_ = statsScreenGrip_.CreateTextChild("stats_screen_label_values", fontStats_);
-            statsScreenLblValues_.TextAlignment = Engine.Graphics.TextAlignment.Centered;
+            statsScreenLblValues_.TextAlignment = Engine.Graphics.TextAlignment.Center;
             statsTitleLbl_ = statsScreenGrip_.CreateTextChild("title__stats_label", fontCategoryTitles_);
             statsTitleLbl_.TextAlignment = Engine.Graphics.TextAlignment.Left;
             statsTitleLbl_.Text = Helpers.GetStringtableText("debriefing_label_stats_title");
@@ -615,7 +615,7 @@ namespace GartaLix.ObjectSystem.UI.Stages
         {
             base.OnCreationCompleted();
 
-            this.buttonLeft_.SetTextAlign(Engine.Graphics.TextAlignment.Centered);
+            this.buttonLeft_.SetTextAlign(Engine.Graphics.TextAlignment.Center);
             this.buttonMid_.SetTextAlign(Engine.Graphics.TextAlignment.Left);
             this.buttonRight_.SetTextAlign(Engine.Graphics.TextAlignment.Right);
             this.SetDisplayState(VisiblityState.Hidden);
@@ -947,8 +947,8 @@ namespace GartaLix.ObjectSystem.UI.Stages
 
             int chromeCurrentExp = profile.ChromeExpPoints;
             int cyeCurrentExp = profile.CyeExpPoints;
-            int chromeBonusForMission = LevelMgr.Player1.BonusScore;
-            int cyeBonusForMission = LevelMgr.Player2.BonusScore;
+            int chromeBonusForMission = LevelMgr.Player2.BonusScore;
+            int cyeBonusForMission = LevelMgr.Player1.BonusScore;
 
             int chromeCurrentExpLessBonus = chromeCurrentExp - chromeBonusForMission;
             int cyeCurrentExpLessBonus = cyeCurrentExp - cyeBonusForMission;

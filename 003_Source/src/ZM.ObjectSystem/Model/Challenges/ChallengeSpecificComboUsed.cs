@@ -9,7 +9,7 @@ namespace GartaLix.ObjectSystem.Model.Challenges
     {
         #region --- Fields ---
 
-        ComboElementsDefinition.ComboType comboType_ = ComboElementsDefinition.ComboType.ComboNone;
+        ComboElementsDefinition.ComboType comboType_ = ComboElementsDefinition.ComboType.None;
         int usageCnt_ = 0;
 
         #endregion

@@ -10,7 +10,7 @@ namespace GartaLix.ObjectSystem.Model.Challenges
     {
         #region --- Fields ---
 
-        PowerDefinition.PowerType demandedType_ = PowerDefinition.PowerType.PowerNone;
+        PowerDefinition.PowerType demandedType_ = PowerDefinition.PowerType.None;
         
         #endregion
 

@@ -49,7 +49,7 @@ namespace GartaLix.ObjectSystem.Model.Weapons
         /// 90 - pionowo w górę 
         /// 180 - za siebie
         /// </summary>
-        [ValueRange(0.0f, ( MathFunctions.Pi / 2.0f ))]
+        [ValueRange(0.0f, ( Functions.Pi / 2.0f ))]
         [RightAngle]
         [Category( "Missle Launcher (physical)" )]
         [DisplayName( "Shoot angle" )]

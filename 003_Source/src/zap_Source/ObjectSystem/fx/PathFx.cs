@@ -59,7 +59,7 @@ namespace GartaLix.ObjectSystem.Fx
             if (fxStarted_)
                 return;
 
-            bool isDanger = (levelMgr_.EnemiesMgr.GetCurrentState() == EnemiesManager.WaveArrivalState.Attack)
+            bool isDanger = (levelMgr_.EnemiesMgr.GetCurrentState() == EnemiesManager.ManagerState.WaitForDie)
                             && levelMgr_.EnemiesMgr.CheckCurrentGroupAllEnemiesAreDead();
 
             string fxName = isDanger ? VfxType.PathFxNormal.ToString() : VfxType.PathFxAttack.ToString();

@@ -28,7 +28,7 @@ namespace GartaLix.UI.Components
 
 
             controllerIcons_ = new Dictionary<ControllerType, DisplayClip>();
-            controllerIcons_.Add(ControllerType.Ai, CreateChild(prefix + "_ai_icon", false));
+            controllerIcons_.Add(ControllerType.AiControl, CreateChild(prefix + "_ai_icon", false));
             controllerIcons_.Add(ControllerType.Keyboard, CreateChild(prefix + "_keyboard_icon", false));
             controllerIcons_.Add(ControllerType.Pad1, CreateChild(prefix + "_pad_icon_1", false));
             controllerIcons_.Add(ControllerType.Pad2, CreateChild(prefix + "_pad_icon_2", false));
@@ -103,7 +103,7 @@ namespace GartaLix.UI.Components
             {
                 return;
             }
-            AppSession.Instance.ActiveProfile.LevelEquip.CycleControllers(playerChrome_);
+            AppSession.Instance.ActiveProfile.LevelEquip.CycleControllers(!playerChrome_);
             SaveAndRefresh();
         }
 

@@ -192,7 +192,7 @@ namespace GartaLix.UI.Components
         {
             base.Update(e);
 
-            bool isTouchInput = Stage.InputMgr.GetInputMode() == InputHandlerUi.InputMode.PointerInput;
+            bool isTouchInput = Stage.InputMgr.GetInputMode() == InputHandlerUi.InputMode.Mouse;
             bool hasFocusExclusive = HasFocus();
             bool isButtonSelected = (parentPage_.CurrentButton == this);
             bool hoverFocused = hitArea_.IsMouseOver() || hasFocusExclusive || isButtonSelected;

@@ -117,7 +117,7 @@ namespace GartaLix.UI.Stages
       enemyIconSlotsLabels_ = new List<TextClip>();
       for (int i = 1; i <= enemyIconSlotsCnt_; i++)
       {
-        var lb = rootClip.CreateTextChild("enemyIconSlot" + i + "_label", MenuWrapper.GetFont(FontType.Basic), false);
+        var lb = rootClip.CreateTextChild("enemyIconSlot" + i + "_label", MenuWrapper.GetFont(FontType.DescriptionTiny), false);
         lb.TextAlignment = Engine.Graphics.TextAlignment.Center;
         lb.Opacity = 0f;//hide all lables        
         enemyIconSlotsLabels_.Add(lb);
@@ -146,18 +146,18 @@ namespace GartaLix.UI.Stages
     }
     internal void InitLabels(DisplayClip rootClip)
     {
-      lblMapTitle_ = rootClip.CreateTextChild("title_label", MenuWrapper.GetFont(FontType.Title), false);
+      lblMapTitle_ = rootClip.CreateTextChild("title_label", MenuWrapper.GetFont(FontType.PageTitle), false);
       lblMapTitle_.TextColor = Engine.Imaging.Color3.White;
       
       InitBottomActionHint(RootClip,"info_label", "select_icon", "page_overview_select_info");
 
-      scoreSumLabel_ = rootClip.CreateTextChild("score_sum_label", MenuWrapper.GetFont(FontType.Description), false);
+      scoreSumLabel_ = rootClip.CreateTextChild("score_sum_label", MenuWrapper.GetFont(FontType.DescriptionSmall), false);
       scoreSumLabel_.TextColor = Engine.Imaging.Color3.White;
       scoreSumLabel_.TextAlignment = Engine.Graphics.TextAlignment.Center;
       levelScoreLabels_ = new List<TextClip>();
       for (int i = 0; i < scoreStarsCnt_; i++)
       {
-        var lb = rootClip.CreateTextChild("level_score_" + (i + 1) + "_label", MenuWrapper.GetFont(FontType.Basic), false);
+        var lb = rootClip.CreateTextChild("level_score_" + (i + 1) + "_label", MenuWrapper.GetFont(FontType.DescriptionTiny), false);
         lb.TextColor = Engine.Imaging.Color3.White;
         lb.TextAlignment = Engine.Graphics.TextAlignment.Center;
         levelScoreLabels_.Add(lb);
@@ -166,7 +166,7 @@ namespace GartaLix.UI.Stages
       challengeStarsLabel_ = new List<TextClip>();
       for (int i = 0; i < challengeStarsCnt_; i++)
       {
-        var lb = rootClip.CreateTextChild("challenge_" + (i + 1) + "_label", MenuWrapper.GetFont(FontType.Basic), false);
+        var lb = rootClip.CreateTextChild("challenge_" + (i + 1) + "_label", MenuWrapper.GetFont(FontType.DescriptionTiny), false);
         lb.TextColor = Engine.Imaging.Color3.White;
         lb.TextAlignment = Engine.Graphics.TextAlignment.Center;
         challengeStarsLabel_.Add(lb);
@@ -227,7 +227,7 @@ namespace GartaLix.UI.Stages
       butTurretUpgrades_.SetTextAlign(Engine.Graphics.TextAlignment.Left);
 
       butEncyclopedia_ = InitMainButton(rootClip, "encyclopedia_label", "encyclopedia_button", "encyclopedia_button_hover",null,"page_overview_encyclopedia", false,
-        (UiActionEventArgs e) => { MenuWrapper.ShowPopup(MainMenuPageId.Encyclopedia, MenuSoundAction.Enter); }, MenuWrapper.GetFont(FontType.Description), MenuWrapper.GetFont(FontType.DescriptionHover));
+        (UiActionEventArgs e) => { MenuWrapper.ShowPopup(MainMenuPageId.Encyclopedia, MenuSoundAction.Enter); }, MenuWrapper.GetFont(FontType.BottomButtons), MenuWrapper.GetFont(FontType.BottomButtonsFocus));
       butEncyclopedia_.SetTextAlign(Engine.Graphics.TextAlignment.Center);
 
       InitControlsIcon(this, rootClip, "encyclopedia_icon");
@@ -280,11 +280,11 @@ namespace GartaLix.UI.Stages
       rootClip.AddChild(cyeXPBar_);
 
 
-      chromeXPLevel_ = rootClip.CreateTextChild("chrome_level_label", MenuWrapper.GetFont(FontType.Description), false);
-      chromeXPParams_ = rootClip.CreateTextChild("chrome_xp_label", MenuWrapper.GetFont(FontType.Description), false);
+      chromeXPLevel_ = rootClip.CreateTextChild("chrome_level_label", MenuWrapper.GetFont(FontType.DescriptionSmall), false);
+      chromeXPParams_ = rootClip.CreateTextChild("chrome_xp_label", MenuWrapper.GetFont(FontType.DescriptionSmall), false);
 
-      cyeXPLevel_ = rootClip.CreateTextChild("cye_level_label", MenuWrapper.GetFont(FontType.Description), false);
-      cyeXPParams_ = rootClip.CreateTextChild("cye_xp_label", MenuWrapper.GetFont(FontType.Description), false);
+      cyeXPLevel_ = rootClip.CreateTextChild("cye_level_label", MenuWrapper.GetFont(FontType.DescriptionSmall), false);
+      cyeXPParams_ = rootClip.CreateTextChild("cye_xp_label", MenuWrapper.GetFont(FontType.DescriptionSmall), false);
 
       chromeXPLevel_.TextAlignment = Engine.Graphics.TextAlignment.Center;
       chromeXPParams_.TextAlignment = Engine.Graphics.TextAlignment.Left;

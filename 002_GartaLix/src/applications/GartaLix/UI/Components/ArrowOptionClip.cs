@@ -99,7 +99,7 @@ namespace GartaLix.UI.Components
 		protected override void OnClickLeft ()
 		{
 			// don't allow interaction to invisible clips
-			if ( !focused_ && Stage.InputMgr.GetInputMode () != InputHandlerUi.InputMode.MOUSE ) return;
+			if ( !focused_ && Stage.InputMgr.GetInputMode () != InputHandlerUi.InputMode.Mouse ) return;
 
 			// handle
 			base.OnClickLeft ();
@@ -116,10 +116,10 @@ namespace GartaLix.UI.Components
 		protected override void OnClickRight ()
 		{
 			// don't allow interaction to invisible clips
-			if ( !focused_ && Stage.InputMgr.GetInputMode () != InputHandlerUi.InputMode.MOUSE ) return;
+			if ( !focused_ && Stage.InputMgr.GetInputMode () != InputHandlerUi.InputMode.Mouse ) return;
 
 			// handle
-			base.OnClickLeft ();
+			base.OnClickRight ();
 
 			if ( curSelectionIndex_ < selections_.Count - 1 )
 				curSelectionIndex_++;

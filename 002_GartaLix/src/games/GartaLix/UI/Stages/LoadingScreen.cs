@@ -54,10 +54,10 @@ namespace GartaLix.UI.Stages
     
     public LoadingScreen(string languageCode)
     {
-      font_ = new RenderableFont(FontsManager.GetFontPath(languageCode, FontsManager.FontsPathType.MENU), 45);
+      font_ = new RenderableFont(FontsManager.GetFontPath(languageCode, FontsManager.FontsPathType.MainMenu), 45);
       font_.SubpixelAccuracy = true;
       font_.CoordSystem = FontCoordSystem.PixelBased;
-      font_.FontEffects = FontEffects.Shadowed;
+      font_.FontEffects = FontEffects.Shadow;
       font_.OutlineColor = Color3.Black;
       font_.OutlineOpacity = 1.0f;
       font_.OutlineWidth = 2;

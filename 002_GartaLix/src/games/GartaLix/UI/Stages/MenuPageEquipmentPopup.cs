@@ -107,7 +107,7 @@ namespace GartaLix.UI.Stages
 
     internal void InitLabels(DisplayClip rootClip)
     {
-      labelSelectedItems_ = RootClip.CreateTextChild("selected_items_label", MenuWrapper.GetFont(FontType.Common), false);
+      labelSelectedItems_ = RootClip.CreateTextChild("selected_items_label", MenuWrapper.GetFont(FontType.DescriptionSmall), false);
       butBack_ = InitBottomButton(RootClip, "back_label", "back_icon", "page_common_back", true, false, (e) =>
       {
         MenuWrapper.SetActivePage(MainMenuPageId.Overwiew, MenuSoundAction.Leave);

@@ -31,7 +31,7 @@ namespace GartaLix.ObjectSystem.Tests
             trailGfx.Modifiers.Add(trail);
 
             Material trailMaterial = new Material();
-            trailMaterial.BlendMode = Engine.Imaging.BlendMode.Add;
+            trailMaterial.BlendMode = Engine.Imaging.BlendMode.Additive;
             trailMaterial.Shader = "shaders\\Trail.cgfx";
             trailMaterial.ColorMap = "effects\\particle_cloud1.png";
             trailMaterial.DoubleSided = true;

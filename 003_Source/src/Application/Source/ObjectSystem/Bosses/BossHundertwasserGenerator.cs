@@ -124,8 +124,8 @@ namespace GartaLix.ObjectSystem.Bosses
             colliderCylinder = new CylinderCollider();
             colliderCylinder.CollisionDetection = true;
             colliderCylinder.CollisionResponse = false;
-            colliderCylinder.CollisionCategory = GlobalConfig.CollisionCategory_BossPart;
-            colliderCylinder.CollisionMask = GlobalConfig.CollisionCategory_All_Except_Character_Sensor;
+            colliderCylinder.CollisionCategory = ZPPhysicsCategories.ENEMIES;
+            colliderCylinder.CollisionMask = ZPPhysicsCategories.NPC_TARGETS;
             colliderCylinder.Radius = GlobalConfig.NPC_LOGIC_COLLISIONS_ENLARGE * pattern.RigidBodyRadius;
             colliderCylinder.Height = 2;
             colliderCylinder.Center = Vector3.UnitY * GlobalConfig.WEAPON_GUN_OFFSET_Y;

@@ -45,7 +45,7 @@ namespace GartaLix.ObjectSystem.Weapons
                 return;
 
             timeToExplode_ = timeToExplode;
-            ShowLabelBonus(timeToExplode_.ToString(), false, new Color4(1, 0, 0, 1));
+            ShowLabelBonus(timeToExplode_.ToString(), false, new Color4(1, 0, 0, 1), GlobalConfig.OSD_LABEL_BONUS_DURATION, GlobalConfig.OSD_LABEL_BONUS_OFFSET, GlobalConfig.OSD_LABEL_BONUS_ANIM_OFFSET, Engine.Math.Vector2.Zero);
         }
     }
 }

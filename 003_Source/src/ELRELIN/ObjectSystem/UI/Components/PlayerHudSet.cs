@@ -316,7 +316,7 @@ namespace GartaLix.ObjectSystem.UI.Components
 				// Optional blinking effect is override by barState
 				boostBar_.State = (player_.BoostPoints<GlobalConfig.BOOST_POINTS_MIN_TO_USE
 					|| player_.IsDyingOrDead?
-					PushOverBar.BarState.Normal : PushOverBar.BarState.Dead);	// "Nitro" hint class
+					PushOverBar.BarState.Normal : PushOverBar.BarState.PowerUp);	// "Nitro" hint class
 
 				float ratioBoostToUse = (player_.BoostPoints*1.0f / (GlobalConfig.BOOST_POINTS_MAX*1.0f));
 				boostBar_.SetValue(ratioBoostToUse);
@@ -362,7 +362,7 @@ namespace GartaLix.ObjectSystem.UI.Components
 
 			// Show level-up color over bar
 			xpBar_.State = (levelUpInfoCnt_>=0
-					? PushOverBar.BarState.LevelUp : PushOverBar.BarState.Normal);
+					? PushOverBar.BarState.PowerUp : PushOverBar.BarState.Normal);
 
 			// Update visual value
 			xpBar_.SetValue(levelUpInfoCnt_ >= 0 ? 1 :

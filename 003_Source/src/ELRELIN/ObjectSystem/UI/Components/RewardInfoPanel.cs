@@ -35,11 +35,11 @@ namespace GartaLix.ObjectSystem.UI.Components
 			// Prepare required fonts
 
 			FontType fontType = (useSmallFonts ?
-				FontType.GenericSmallReadable : FontType.GenericMediumReadabe);
+				FontType.DescriptionSmall : FontType.DescriptionNormal);
 
 			// Create data labels
 			this.labelName_ = CreateTextChild("name_label", fontsManager_.GetFont(FontType.PageTitle), true);
-			labelName_.TextAlignment = TextAlignment.CenterCenter;
+			labelName_.TextAlignment = TextAlignment.Center;
 			labelName_.Text = Helpers.GetStringtableText(data.GetStringIdName());
 
 			if (useRichText)
@@ -56,7 +56,7 @@ namespace GartaLix.ObjectSystem.UI.Components
 				this.labelInfo_ = CreateTextChild("info_label", fontsManager_.GetFont(fontType), true);
 			}
 			
-			labelInfo_.TextAlignment = TextAlignment.CenterCenter;
+			labelInfo_.TextAlignment = TextAlignment.Center;
 			labelInfo_.Text = data.GetDescription();
 
 			if (showPrice)

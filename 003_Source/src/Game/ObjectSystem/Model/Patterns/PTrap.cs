@@ -64,7 +64,7 @@ namespace GartaLix.ObjectSystem
 
 		internal override ElrelinCollisionCategories GhostCollisionMask
 		{
-			get { return ElrelinCollisionCategories.Vehicle | ElrelinCollisionCategories.Trap | ElrelinCollisionCategories.TowerPlace | ElrelinCollisionCategories.Missle; }
+			get { return ElrelinCollisionCategories.Vehicle | ElrelinCollisionCategories.Trap | ElrelinCollisionCategories.TowerPlace | ElrelinCollisionCategories.PhysicalWeapon; }
 		}
 
 		internal override bool IsUsingUpgradeSlots()
@@ -83,7 +83,7 @@ namespace GartaLix.ObjectSystem
 		{
 			base.RigidBodySetup(body);
 
-			body.CollisionMask &= ~(CollisionCategories)ElrelinCollisionCategories.Missle;
+			body.CollisionMask &= ~(CollisionCategories)ElrelinCollisionCategories.PhysicalWeapon;
 		}
 
 		internal override void InitAdditionalComponents(List<Component> componentsList)

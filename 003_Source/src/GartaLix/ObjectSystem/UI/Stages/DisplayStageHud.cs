@@ -698,7 +698,7 @@ namespace GartaLix.ObjectSystem.UI.Stages
         private void UpdateHackMessage(List<Cocon> cocons, float timeStep)
         {
             //display new messages only if wave is in progress and not defeated
-            bool enemiesOfWaveAreDead = (LevelMgr.EnemiesMgr.GetCurrentState() == EnemiesManager.SpawningState.InProgress) &&
+            bool enemiesOfWaveAreDead = (LevelMgr.EnemiesMgr.GetCurrentState() == EnemiesManager.ManagerState.WaitForDie) &&
                                         LevelMgr.EnemiesMgr.CheckCurrentGroupAllEnemiesAreDead();
 
             bool readyToCheck = !MsgLarge.IsVisible() && 
@@ -710,7 +710,7 @@ namespace GartaLix.ObjectSystem.UI.Stages
                 bool ready = false;
                 foreach (Cocon c in cocons)
                 {
-                    if (c.ObjType == Cocon.ObjectType.Reactor &&
+                    if (c.ObjType == Cocon.ObjectType.BaseInfected &&
                         !c.IsShieldEnabled())
                     {
                         ready = true;
@@ -747,7 +747,7 @@ namespace GartaLix.ObjectSystem.UI.Stages
                 LevelMgr.Player2.IsDyingOrDead)
             {
 
-                bool enemiesOfWaveAreDead = (LevelMgr.EnemiesMgr.GetCurrentState() == EnemiesManager.SpawningState.InProgress) &&
+                bool enemiesOfWaveAreDead = (LevelMgr.EnemiesMgr.GetCurrentState() == EnemiesManager.ManagerState.WaitForDie) &&
                                             LevelMgr.EnemiesMgr.CheckCurrentGroupAllEnemiesAreDead();
                 bool anyCoconReadyForSave = false;
                 foreach (Cocon c in cocons)
@@ -759,7 +759,7 @@ namespace GartaLix.ObjectSystem.UI.Stages
                         anyCoconReadyForSave = true;
                     }
                     else
-                        if (c.ObjType == Cocon.ObjectType.Reactor &&
+                        if (c.ObjType == Cocon.ObjectType.BaseInfected &&
                         !c.IsShieldEnabled())
                     {
                         c.ShowSaveMarker(true);
@@ -827,12 +827,12 @@ namespace GartaLix.ObjectSystem.UI.Stages
                 enemyIconNewList_ = false;
             }
 
-            if (enemyIconsGrip_.Opacity > 0 && !msgCounter_.Visible() )
+            if (enemyIconsGrip_.Opacity > 0 && !msgCounter_.IsVisible() )
             {
                 msgSmall_.ShowMessage(Helpers.GetStringtableText("msg_enemy_content"), HUD_MESSAGE_TIME, HudMessage.HudMsgEffect.None);
             }
 
-            if (enemyIconListCounter_ > GlobalConfig.ENEMY_LIST_CENTER_TIMER && !msgCounter_.Visible() && readyToCheck != false)
+            if (enemyIconListCounter_ > GlobalConfig.ENEMY_LIST_CENTER_TIMER && !msgCounter_.IsVisible() && readyToCheck != false)
                 msgSmall_.HideMessageWithFade();
             else
             {
@@ -850,7 +850,7 @@ namespace GartaLix.ObjectSystem.UI.Stages
             }
 
             SingleWave nextWave = levelMgr_.EnemiesMgr.GetWaveForEnemyList();
-            if (!msgCounter_.Visible() && waveForContent_ != nextWave)
+            if (!msgCounter_.IsVisible() && waveForContent_ != nextWave)
             {
                 enemyIconNewList_ = true;
 
@@ -928,7 +928,7 @@ namespace GartaLix.ObjectSystem.UI.Stages
             if (levelMgr_.IsGameFinished())
                 return false;
 
-            if (MsgCounter.Visible())
+            if (MsgCounter.IsVisible())
                 return true;
 
             if(LevelMgr.EnemiesMgr.GetCurrentWave() != null)
@@ -936,7 +936,7 @@ namespace GartaLix.ObjectSystem.UI.Stages
                 return true;
 
             if (LevelMgr.EnemiesMgr.GetCurrentWave() == null &&
-                LevelMgr.EnemiesMgr.GetCurrentState() == EnemiesManager.SpawningState.InProgress)
+                LevelMgr.EnemiesMgr.GetCurrentState() == EnemiesManager.ManagerState.WaitForDie)
                 return true;
 
             return false;
@@ -952,7 +952,7 @@ namespace GartaLix.ObjectSystem.UI.Stages
             {
                 if(c.ObjType == Cocon.ObjectType.Base)
                     baseIntactCounter   ++;
-                if (c.ObjType == Cocon.ObjectType.Reactor)
+                if (c.ObjType == Cocon.ObjectType.BaseInfected)
                     reactorIntactCounter++;
             }
             reactorIntactCounter += baseIntactCounter;

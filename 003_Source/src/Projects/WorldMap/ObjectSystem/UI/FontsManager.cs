@@ -134,7 +134,7 @@ using GartaLix.ObjectSystem.Utils;
             RenderableFont fontDescriptionTiny = new RenderableFont(pathMessages, 18);
             fontDescriptionTiny.SubpixelAccuracy = true;
             fontDescriptionTiny.CoordSystem = FontCoordSystem.Screen;
-            fontDescriptionTiny.FontEffects = FontEffects.Shadowed;
+            fontDescriptionTiny.FontEffects = FontEffects.Shadow;
             fontDescriptionTiny.OutlineColor = Color3.Black;
             fontDescriptionTiny.OutlineOpacity = 1.0f;
             fontDescriptionTiny.OutlineWidth = 2.0f;

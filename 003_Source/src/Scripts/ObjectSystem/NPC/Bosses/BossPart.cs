@@ -183,7 +183,7 @@ namespace GartaLix.ObjectSystem.Bosses
 			CylinderCollider collider = new CylinderCollider();
 			collider.CollisionDetection = true;
 			collider.CollisionResponse = false;
-			collider.CollisionCategory = (CollisionCategories)ElrelinCollisionCategories.EnemyRrigidBody;
+			collider.CollisionCategory = (CollisionCategories)ElrelinCollisionCategories.Npc;
 			collider.CollisionMask = (CollisionCategories)ElrelinCollisionGroups.FightingLivingObjects;
 			collider.Radius = GlobalConfig.NPC_LOGIC_COLLISIONS_ENLARGE * pattern.RigidBodyRadius;
 			collider.Height = 2;

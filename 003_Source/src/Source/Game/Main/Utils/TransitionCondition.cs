@@ -3,5 +3,4 @@
 
 namespace GartaLix.ObjectSystem.Utils
 {
-    public delegate bool TransitionCondition();
 }

@@ -211,7 +211,7 @@ namespace GartaLix.ObjectSystem.Utils
         internal void LogPlayerPosition( NPCController player )
         {
             if ( null == player.GameObject ) { return; }
-            int playerId = ( player.GameObject.Name == GlobalConfig.NAME_PLAYER_2 ) ? 1 : 2;
+            int playerId = ( player.GameObject.Name == GlobalConfig.NAME_PLAYER_2 ) ? 2 : 1;
             loggedActions_.Add( new GSActionPlayerPosition( levelMgr_.GameWorld.Time, playerId, player.IsControlledByAi(), player.IsDyingOrDead, player.GameObject.Position ) );
         }
 

@@ -57,7 +57,7 @@ namespace GartaLix.ObjectSystem.BasicComponents
 
         public bool HasComboEffect(WeaponPattern.WeaponElementType otherElemental)
         {
-            if (otherElemental == WeaponPattern.WeaponElementType.None)
+            if (otherElemental == WeaponPattern.WeaponElementType.NoElement)
             {
                 return false;
             }

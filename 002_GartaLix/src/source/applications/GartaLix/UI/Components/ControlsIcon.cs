@@ -23,7 +23,7 @@ namespace GartaLix.UI.Components
         {
             base.Update(e);
 
-            bool pad = Stage.InputMgr.GetInputMode() == InputHandlerUi.InputMode.PAD;
+            bool pad = Stage.InputMgr.GetInputMode() == InputHandlerUi.InputMode.Pad;
             Opacity = (pad) ? 1f : 0f;
             ScaleX = (pad) ? 1f : 0.3f;
             ScaleY = (pad) ? 1f : 0.3f;

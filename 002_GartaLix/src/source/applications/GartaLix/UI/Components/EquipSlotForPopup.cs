@@ -191,7 +191,7 @@ namespace GartaLix.UI.Components
                 iconHover_.Opacity = (isChecked_) ? 1f : 0f;
 
             // wrong
-            float scale = 1.0f + 0.1f * Engine.Math.Functions.Sin(MathHelper.PI + e.Time * markerWrong_.OpacityPulsingFrequency * MathHelper.TWO_PI);
+            float scale = 1.0f + 0.1f * Engine.Math.Functions.Sin(Functions.Pi + e.Time * markerWrong_.OpacityPulsingFrequency * Functions.TWO_PI);
             markerWrong_.ScaleX = scale;
             markerWrong_.ScaleY = scale;
         }

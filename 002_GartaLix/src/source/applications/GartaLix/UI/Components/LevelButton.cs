@@ -131,7 +131,7 @@ namespace GartaLix.UI.Components
 
             // update marker
             markerClip_.Opacity = (focus) ? 1f : 0f;
-            float scaler = 1.1f + 0.05f * Engine.Math.Functions.Sin(e.Time * markerClip_.OpacityPulsingFrequency * MathHelper.TWO_PI);
+            float scaler = 1.1f + 0.05f * Engine.Math.Functions.Sin(e.Time * markerClip_.OpacityPulsingFrequency * Functions.TWO_PI);
             markerClip_.ScaleX = scaler;
             markerClip_.ScaleY = scaler;
 

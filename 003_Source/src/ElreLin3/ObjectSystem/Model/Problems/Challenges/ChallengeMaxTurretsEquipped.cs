@@ -15,7 +15,7 @@ namespace GartaLix.ObjectSystem.Model.Challenges
 
         public override bool IsChallengeCompleted(LevelManager lvlMgr) {
             int turretsEquipped = 0;
-            foreach (var item in lvlMgr.Player2.WeaponUsageCounter) { if (item.Key != PowerDefinition.PowerType.Invalid) { turretsEquipped++; } }
+            foreach (var item in lvlMgr.Player2.WeaponUsageCounter) { if (item.Key != PowerDefinition.PowerType.None) { turretsEquipped++; } }
             if (turretsEquipped <= maxTurretsEquipped_) { return true; }
             return false;
         }

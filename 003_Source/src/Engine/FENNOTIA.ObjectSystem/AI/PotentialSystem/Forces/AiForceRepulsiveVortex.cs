@@ -37,7 +37,7 @@ namespace GartaLix.ObjectSystem.AI.PotentialSystem.Forces
             Vector3 crossProd = Vector3.Cross(dirForUser, relation.Source.SteeringVelocity);
             float sideEffectFactor = crossProd.Y > 0.0f ? -sideEffect_ : sideEffect_;
 
-            dirForUser.Rotate(Axis.Y, sideEffectFactor * Functions.PI_OVER_2);
+            dirForUser.Rotate(Axis.Y, sideEffectFactor * Functions.HalfPi);
 
             return dirForUser * totalForce;
         }

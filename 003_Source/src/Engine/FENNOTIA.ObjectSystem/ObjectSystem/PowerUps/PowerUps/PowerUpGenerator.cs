@@ -23,7 +23,7 @@ namespace GartaLix.ObjectSystem
         /// <exporttogde />
         private PowerUp internalPowerUp_ = null;
         /// <exporttogde />
-        private MoneyPackType packType_ = MoneyPackType.All;
+        private MoneyPackType packType_ = MoneyPackType.Tiny;
         /// <exporttogde />
         private float respawnTimer_ = 0.0f;
         /// <exporttogde />

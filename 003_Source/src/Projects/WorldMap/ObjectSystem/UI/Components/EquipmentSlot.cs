@@ -97,7 +97,7 @@ using GartaLix.ObjectSystem.UI.UIParams;
                 info.Text = powerDef.GetDescription();
 
                 WeaponPattern.WeaponElementType element = powerDef.GetElementType();
-                if (element != WeaponPattern.WeaponElementType.None)
+                if (element != WeaponPattern.WeaponElementType.NoElement)
                 {
                     infoGrip_.CreateChild(element.ToString() + "_icon", true);
                 }
@@ -217,7 +217,7 @@ using GartaLix.ObjectSystem.UI.UIParams;
 
             PowerDefinition powerDef = levelMgr.GetEquippedPower(dataSlot.ObjectType);
             if (powerDef != null)
-                if (powerDef.ObjectMechanics == PowerDefinition.PowerMechanics.BuildTrap || powerDef.ObjectMechanics == PowerDefinition.PowerMechanics.BuildTower)
+                if (powerDef.ObjectMechanics == PowerDefinition.PowerMechanics.BuildTrap || powerDef.ObjectMechanics == PowerDefinition.PowerMechanics.BuildTurret)
                 {
                     int numBuilt = levelMgr.ReusableMgr.CountBuiltMobileItemsByPowerType(dataSlot.ObjectType);
                     string numBuiltStr = numBuilt.ToString();

@@ -19,10 +19,10 @@ namespace GartaLix.ObjectSystem.AI.PotentialSystem.Users
 		{
 			targetSelectorForAttack_ = new TargetsSelector(Relations);
 
-			targetSelectorForAttack_.SetWeightsSetForAttack(new TargetsSelector.WeightsSetForAttack(wHp : 10, wDis : 0.42f, wFov : 0.28f, wAngle : 0.30f, wAvoidCrowd : 0.1f));
+			targetSelectorForAttack_.SetWeightsSetForAttack(new TargetsSelector.WeightsSetForAttack(maxValuableDistance : 10, weightDistance : 0.42f, weightAngle : 0.28f, weightHealth : 0.30f, weightPromotion : 0.1f));
 
-			targetSelectorForAttack_.SetWeightsSetByType(new TargetsSelector.WeightsSetByType(wPlayerEnemy: 1, wPlayerBoss: 1.0f,
-				wZombies: 0, wTurrets: 1.0f, 0.0f, 0.0f));
+			targetSelectorForAttack_.SetWeightsSetByType(new TargetsSelector.WeightsSetByType(weightPlayer1: 1, weightPlayer2: 1.0f,
+				weightNpc: 0, weightTower: 1.0f, 0.0f, 0.0f));
 		}
 
 		public override WeaponSlot GetWeaponSlotPrimaryForAi()

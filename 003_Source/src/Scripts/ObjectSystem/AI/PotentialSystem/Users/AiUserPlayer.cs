@@ -26,10 +26,10 @@ namespace GartaLix.ObjectSystem.AI.PotentialSystem.Users
 
             targetSelectorForAttack_ = new TargetsSelector(Relations);
 
-            targetSelectorForAttack_.SetWeightsSetByType(new TargetsSelector.WeightsSetByType(wPlayerEnemy: 0.0f, wPlayerBoss: 0.0f,
-                wZombies: 1.0f, wTurrets: 1.0f / 1.0f, 0.0f, 0, 1.0f));
+            targetSelectorForAttack_.SetWeightsSetByType(new TargetsSelector.WeightsSetByType(weightPlayer1: 0.0f, weightPlayer2: 0.0f,
+                weightNpc: 1.0f, weightTower: 1.0f / 1.0f, 0.0f, 0, 1.0f));
 
-            targetSelectorForAttack_.SetWeightsSetForAttack(new TargetsSelector.WeightsSetForAttack(wHp: 10.0f, wDis: 0.42f, wFov: 0.28f, wAngle: 0.30f, wAvoidCrowd: 0.1f));
+            targetSelectorForAttack_.SetWeightsSetForAttack(new TargetsSelector.WeightsSetForAttack(maxValuableDistance: 10.0f, weightDistance: 0.42f, weightAngle: 0.28f, weightHealth: 0.30f, weightPromotion: 0.1f));
         }
 
         #region debug

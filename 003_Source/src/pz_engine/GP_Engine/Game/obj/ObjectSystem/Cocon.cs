@@ -360,12 +360,12 @@ namespace GartaLix.ObjectSystem
 						this.respawnInterspace_,
 						0.0f,
 						new IntervalActionEventHandler(OnIntervalRessurectEnemies),
-						param0: null);
+						args: null);
 				}
 			}
 
-			InitMarker(MarkersOwner.MarkerType.PlayerRespawn, showAlways: true);
-			SetMarkerSize(MarkersOwner.MarkerType.PlayerRespawn, GameModel.ConfigRaw.GetVariousSettings().PlayerRespawnDistanceOuter, override3d: false);
+			InitMarker(MarkersOwner.MarkerType.PlayerRespawn, advancedDisplayMode: true);
+			SetMarkerSize(MarkersOwner.MarkerType.PlayerRespawn, GameModel.ConfigRaw.GetVariousSettings().PlayerRespawnDistanceOuter, immediately: false);
 			SetMarkerVisible(MarkersOwner.MarkerType.PlayerRespawn, visible: true);
 
 			this.markerDissolve_.SetValue(1.0f);
@@ -441,7 +441,7 @@ namespace GartaLix.ObjectSystem
 				// Initialize material controller with new material
 				
 				this.glassMaterialCtrl_ = new MaterialController();
-				this.glassMaterialCtrl_.Initialize( matGlass, timeStep: 0.3f );
+				this.glassMaterialCtrl_.Initialize( matGlass, velocity: 0.3f );
 
 				this.glassMaterialCtrl_.EnabledDiffuse = true;
 				this.glassMaterialCtrl_.CtrlDiffuse.Oscilator.Enabled = true;
@@ -624,7 +624,7 @@ namespace GartaLix.ObjectSystem
 
 					float targetYawRel = targetYPR.Yaw - selfGoYPR.Yaw;
 
-					panelRotCtrl_.SetSpringyRotation(TransformFlags.RotY, targetYawRel, timeOffset: 0.0f);
+					panelRotCtrl_.SetSpringyRotation(TransformFlags.RotY, targetYawRel, delay: 0.0f);
 				}
 			}
 			else
@@ -691,12 +691,12 @@ namespace GartaLix.ObjectSystem
 				if(shieldEnabled == true)
 				{
 					if (this.hideCtrl_ != null)
-						this.hideCtrl_.SetSpringyPosition(-4.0f*Vector3.UnitY, timeOffset: 0.0f);
+						this.hideCtrl_.SetSpringyPosition(-4.0f*Vector3.UnitY, delay: 0.0f);
 				}
 				else
 				{
 					if (this.hideCtrl_ != null)
-						this.hideCtrl_.SetSpringyPosition(Vector3.Zero, timeOffset: 0.0f);
+						this.hideCtrl_.SetSpringyPosition(Vector3.Zero, delay: 0.0f);
 				}
 			}
 		}
@@ -808,8 +808,8 @@ namespace GartaLix.ObjectSystem
 															 	respawnStateTimer_,
 															 	0.0f,
 																reset: true,
-																param0: null,
-																param1: null);
+																handler: null,
+																args: null);
 				}
 			}
 		}
@@ -937,7 +937,7 @@ namespace GartaLix.ObjectSystem
 			if (string.IsNullOrEmpty(respawnOneKindPatternName_) == false)
 			{
 				// Create all characters
-				PCharacter pattern = GameModel.GetCharacterPattern(this.respawnOneKindPatternName_, monitor: false) as PCharacter;
+				PCharacter pattern = GameModel.GetCharacterPattern(this.respawnOneKindPatternName_, emptyOnError: false) as PCharacter;
 				if (pattern != null)
 				{
 					for (int i = 0; i < this.numOfGuardians_; i++)
@@ -1160,7 +1160,7 @@ namespace GartaLix.ObjectSystem
 			{
 				hackerCandidate_.AddScore(
 					GameModel.ConfigRaw.GetScoreSystemSettings().BaseHackReward,
-					receiver: this);
+					positionComponent: this);
 			}
 
 			//------------------------------------------------------------
@@ -1255,7 +1255,7 @@ namespace GartaLix.ObjectSystem
 			{
 				if (vfx == null)
 				{
-					vfx = this.LevelMgr.VfxMgr.PlayOnPosition(effectName, this.GameObject.Position, lifetimeInfinite: true);
+					vfx = this.LevelMgr.VfxMgr.PlayOnPosition(effectName, this.GameObject.Position, looped: true);
 				}
 			}
 			else

@@ -64,7 +64,7 @@ namespace GartaLix.ObjectSystem.UI.Components
 
             float offsetLength2d = 0.03f;
 
-            float offsetLength3d = 0.001f - offsetLength2d * Functions.Abs(Functions.Sin(MathConstants.TWO_PI * PULSING_FREQUENCY * e.Time));
+            float offsetLength3d = 0.001f - offsetLength2d * Functions.Abs(Functions.Sin(Functions.TWO_PI * PULSING_FREQUENCY * e.Time));
 
             UpdateBorderMarkerLayer(playerPos, targetPos, 1.3f, offsetLength3d);
 
@@ -101,7 +101,7 @@ namespace GartaLix.ObjectSystem.UI.Components
             dir.Normalize();
             loc2 += dir * offsetLength2d;
 
-            float angle = -MathConstants.HALF_PI + Functions.Atan2(-dir.Y, dir.X);
+            float angle = -Functions.HalfPi + Functions.Atan2(-dir.Y, dir.X);
 
             float locx = GlobalConfig.REFERENCE_SCREEN_SIZE_X * (0.5f + 0.5f * loc2.X);
             float locy = GlobalConfig.REFERENCE_SCREEN_SIZE_Y * (0.5f - 0.5f * loc2.Y);

@@ -145,7 +145,7 @@ namespace GartaLix.ObjectSystem.UI.Components
             sumUpTimer_ = GlobalConfig.OSD_INFO_NUMBER_SUMUP_TIME;
             textClip_.Text = text;
 
-            scatteringAngle_ = behaviorType_ == Behavior.Scatter ? Functions.Random(0f, MathConstants.TWO_PI) : 0f;
+            scatteringAngle_ = behaviorType_ == Behavior.Scatter ? Functions.Random(0f, Functions.TWO_PI) : 0f;
 
             if(!float.TryParse(text, out displayedValue_))
                 displayedValue_ = 0f;
@@ -302,7 +302,7 @@ namespace GartaLix.ObjectSystem.UI.Components
             objectPos_ = boundComponent_.GameObject.Position;
             behaviorType_ = behaviorType;
 
-            scatteringAngle_ = behaviorType_ == Behavior.Scatter ? Functions.Random(0f, MathConstants.TWO_PI) : 0f;
+            scatteringAngle_ = behaviorType_ == Behavior.Scatter ? Functions.Random(0f, Functions.TWO_PI) : 0f;
 
             textClip_.Font = fontSet_[keySize];
 

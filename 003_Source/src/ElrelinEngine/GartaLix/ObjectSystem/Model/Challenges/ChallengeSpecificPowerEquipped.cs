@@ -1,0 +1,39 @@
+using System.ComponentModel;
+using GartaLix.ObjectSystem.Utils;
+
+namespace GartaLix.ObjectSystem.Model.Challenges
+{
+public class ChallengeSpecificPowerEquipped : ChallengePatternCommon
+{	
+    //**************************************************************************
+    [DisplayName("Specific Power Equipped")]
+    [Category("(2) Challenge Parameters")]
+    public PowerDefinition.PowerType DemandedPowerType
+    {
+    	get { return demandedType_; }
+    	set { demandedType_ = value; }
+    }
+    
+    private PowerDefinition.PowerType demandedType_;
+	
+	//**************************************************************************	
+	public override bool IsChallengeCompleted(LevelManager lvlMgr)
+	{
+		foreach (var usageItem in lvlMgr.Player1.WeaponUsageCounter) 
+		{
+			if(usageItem.Key == demandedType_)
+			{
+				return true;
+			}
+		}
+		return false;
+	}	
+	
+	//**************************************************************************	
+	public override string[] AuxilliaryDescription()
+	{
+		string[] result = { Helpers.GetStringtableText("power_name_"+demandedType_) };
+		return result;
+	}	
+}
+}

@@ -1,0 +1,123 @@
+// Stand-in for the absent engine: the OpenAL sound system and the world's audio environment, which play nothing.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using Engine.Math;
+
+namespace Engine.Audio
+{
+    public class ALSoundSystem : IDisposable
+    {
+        private static string libraryPath_;
+        private readonly Dictionary<int, float> gains_ = new Dictionary<int, float>();
+
+        public static void LoadLibrary(string path)
+        {
+            libraryPath_ = path;
+        }
+
+        public void SetGain(int category, float gain)
+        {
+            gains_[category] = gain;
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    public class Environment
+    {
+        private readonly Collection<Voice> voices_ = new Collection<Voice>();
+
+        public ALSoundSystem SoundSystem { get; set; }
+
+        public LowPassFilter Filter { get; set; }
+
+        public Collection<Voice> Voices
+        {
+            get { return voices_; }
+        }
+    }
+
+    public class LowPassFilter : IDisposable
+    {
+        public LowPassFilter()
+        {
+            GainHF = 1.0f;
+        }
+
+        public float GainHF { get; set; }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    /// <summary>
+    /// A sound that can be played; nothing is heard and it never stays playing.
+    /// </summary>
+    public class Voice
+    {
+        private readonly string path_;
+        private readonly bool streamed_;
+
+        public Voice(string path)
+            : this(path, false)
+        {
+        }
+
+        public Voice(string path, bool streamed)
+        {
+            path_ = path;
+            streamed_ = streamed;
+            Gain = 1.0f;
+            Pitch = 1.0f;
+            ConeInnerAngle = 360.0f;
+            ConeOuterAngle = 360.0f;
+            Transformation = AffineTransform.Identity;
+        }
+
+        public int Category { get; set; }
+
+        public float Priority { get; set; }
+
+        public float Gain { get; set; }
+
+        public float Pitch { get; set; }
+
+        public bool Looping { get; set; }
+
+        public bool Positional { get; set; }
+
+        public float AttenuationDistance { get; set; }
+
+        public float CutoffDistance { get; set; }
+
+        public float ConeInnerAngle { get; set; }
+
+        public float ConeOuterAngle { get; set; }
+
+        public float ConeOuterGain { get; set; }
+
+        public AffineTransform Transformation { get; set; }
+
+        public bool Playing
+        {
+            get { return false; }
+        }
+
+        public float TimePosition
+        {
+            get { return 0.0f; }
+        }
+
+        public void Play()
+        {
+        }
+
+        public void Stop()
+        {
+        }
+    }
+}

@@ -1,0 +1,80 @@
+// Stand-in for the absent engine: skeletal animations and their mixers, which play nothing.
+using Engine.Imaging;
+
+namespace Engine.Graphics
+{
+    public enum AnimationPlayMode
+    {
+        Random
+    }
+
+    public class Animation
+    {
+        public Animation()
+        {
+            Weight = 1.0f;
+        }
+
+        public string Name { get; set; }
+
+        public AnimationPlayMode PlayMode { get; set; }
+
+        public float TimeLength { get; set; }
+
+        public float TimeOffset { get; set; }
+
+        public float Weight { get; set; }
+    }
+
+    public class MotionMixer
+    {
+        private readonly NamedCollection<Animation> animations_ = new NamedCollection<Animation>(animation => animation.Name);
+
+        public NamedCollection<Animation> Animations
+        {
+            get { return animations_; }
+        }
+    }
+
+    public class AnimationBlender
+    {
+        private string current_;
+
+        public void SwitchTo(string name)
+        {
+            current_ = name;
+        }
+
+        public void CrossfadeTo(string name, float duration, bool restart = false)
+        {
+            current_ = name;
+        }
+
+        public void PlayOnce(string name)
+        {
+            current_ = name;
+        }
+    }
+
+    public class MaterialMixer
+    {
+        private Color3? ambientColor_;
+        private Color3? diffuseColor_;
+        private string shaderTechniqueName_;
+
+        public void SetAmbientColor(Color3 color)
+        {
+            ambientColor_ = color;
+        }
+
+        public void SetDiffuseColor(Color3 color)
+        {
+            diffuseColor_ = color;
+        }
+
+        public void SetShaderTechniqueName(string techniqueName)
+        {
+            shaderTechniqueName_ = techniqueName;
+        }
+    }
+}

@@ -1,0 +1,51 @@
+// Stand-in for the absent engine: collision categories and filters of the physics world.
+using System;
+
+namespace Engine.Physics
+{
+    [Flags]
+    public enum CollisionCategories
+    {
+        Category0 = 1 << 0,
+        Category1 = 1 << 1,
+        Category2 = 1 << 2,
+        Category3 = 1 << 3,
+        Category4 = 1 << 4,
+        Category5 = 1 << 5,
+        Category6 = 1 << 6,
+        Category7 = 1 << 7,
+        Category8 = 1 << 8,
+        Category9 = 1 << 9,
+        Category10 = 1 << 10,
+        Category11 = 1 << 11,
+        Category12 = 1 << 12,
+        Category13 = 1 << 13,
+        Category14 = 1 << 14,
+        Category15 = 1 << 15,
+
+        // Other spellings the game uses for the same categories.
+        Category09 = Category9,
+        CategoriesFlag2 = Category2,
+        CategoriesFlag3 = Category3,
+        CategoriesFlag9 = Category9,
+        CategoriesFlag11 = Category11,
+        CategoriesFlag12 = Category12,
+        CategoriesFlag15 = Category15,
+        A10 = Category10,
+        A11 = Category11,
+        A12 = Category12,
+        A13 = Category13,
+        C = Category11,
+        AiRayCast = Category5,
+        StaticGeometry = Category1,
+        DynamicGeometry = Category8,
+        Printer = Category10,
+        Spawner = Category14
+    }
+
+    [Flags]
+    public enum CollisionFilters
+    {
+        Zombie = CollisionCategories.Category11
+    }
+}
