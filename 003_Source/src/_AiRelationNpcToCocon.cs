@@ -2,6 +2,7 @@ using Engine.ObjectSystem;
 
 using GartaLix.ObjectSystem.AI.PotentialSystem;
 using GartaLix.ObjectSystem.AI.PotentialSystem.Forces;
+using Engine.Framework;
 
 namespace GartaLix.ObjectSystem.AI.PotentialSystem.Relations
 {

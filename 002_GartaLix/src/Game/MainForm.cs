@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using Engine.Audio;
-using Engine.Content;
 using Engine.FileSystem;
 using Engine.Framework;
 using Engine.Graphics;

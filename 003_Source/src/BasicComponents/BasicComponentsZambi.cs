@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 
 using Engine;
-using Engine.Common;
 using Engine.Audio;
 using Engine.Framework;
 using Engine.ObjectSystem;

@@ -1,11 +1,9 @@
 using System;
 using System.ComponentModel;
 using Engine;
-using Engine.Content;
 using Engine.Framework;
 using Engine.Math;
 using Engine.ObjectSystem;
-using Engine.Renderer;
 using GartaLix.ObjectSystem.Utils;
 
 namespace GartaLix.ObjectSystem.BasicComponents

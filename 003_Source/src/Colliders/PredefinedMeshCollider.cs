@@ -10,17 +10,8 @@ using Engine.ObjectSystem;
 
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Weapons;
-using GartaLix.ObjectSystem.Gui;
-using GartaLix.ObjectSystem.Projectiles;
-using GartaLix.ObjectSystem.Projectiles.Player;
 using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.GameData;
-using GartaLix.ObjectSystem.Extensions;
-using GartaLix.ObjectSystem.Characters;
-using GartaLix.ObjectSystem.Characters.Players;
-using GartaLix.ObjectSystem.Characters.Cye;
-using GartaLix.ObjectSystem.Characters.Chrome;
-using GartaLix.ObjectSystem.Characters.Enemies;
 
 
 namespace GartaLix.ObjectSystem.Colliders

@@ -1,17 +1,14 @@
 using System;
 
-using Engine.Animators;
+using Engine.Physics;
 using Engine.ObjectSystem;
 using Engine.Math;
 using Engine.Framework;
 using Engine.Graphics;
-using Engine.Handlers;
 using System.ComponentModel;
 using GartaLix.ObjectSystem.Model;
-using GartaLix.ObjectSystem.Vfx;
 using GartaLix.ObjectSystem.Interfaces;
 using GartaLix.ObjectSystem.Utils;
-using GartaLix.ObjectSystem.Model.UserDatabase;
 
 namespace GartaLix.ObjectSystem.PowerUps
 {

@@ -3,8 +3,6 @@ using Engine.Physics;
 
 using GartaLix.ObjectSystem.Weapons;
 using GartaLix.ObjectSystem.BasicComponents;
-using GartaLix.ObjectSystem.VFX_System;
-using GartaLix.ObjectSystem.SFX_System;
 
 namespace GartaLix.ObjectSystem.Model.Weapons
 {

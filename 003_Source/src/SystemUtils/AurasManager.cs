@@ -5,10 +5,8 @@ using Engine.Graphics;
 using Engine.Framework;
 
 using GartaLix.ObjectSystem.Model;
-using GartaLix.ObjectSystem.Vfx;
 using GartaLix.ObjectSystem.Weapons;
 using GartaLix.ObjectSystem.AnimationUtils;
-using Engine.Handlers;
 
 namespace GartaLix.ObjectSystem.Utils
 {

@@ -1,4 +1,3 @@
-using Engine.Handlers;
 using Engine.Framework;
 using Engine.Math;
 using Engine.ObjectSystem;

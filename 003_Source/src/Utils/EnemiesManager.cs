@@ -10,7 +10,6 @@ using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Model.Patterns;
 using System.ComponentModel;
 using GartaLix.ObjectSystem.BasicComponents;
-using ZombiePlanetGame;
 
 namespace GartaLix.ObjectSystem.Utils
 {

@@ -9,7 +9,6 @@ using Engine.ObjectSystem;
 using GartaLix.ObjectSystem.Fx;
 using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.Colliders;
-using GartaLix.ObjectSystem.Enemies;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Model.Patterns;
 using GartaLix.ObjectSystem.Model.Weapons;

@@ -7,7 +7,6 @@ using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Weapons;
 using GartaLix.ObjectSystem.Model.Weapons;
 using GartaLix.ObjectSystem.BasicComponents;
-using ZombiePlanetGame;
 
 namespace GartaLix.ObjectSystem.WeaponSlots
 {

@@ -5,14 +5,12 @@ using GartaLix.ObjectSystem.Model.Weapons;
 using Engine.Physics;
 using System.Xml.Serialization;
 using System.Drawing.Design;
-using Engine.Renderer;
 using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.WeaponControllers;
 using GartaLix.ObjectSystem.WeaponSlots;
 using Engine.ObjectSystem;
 using Engine.Framework;
 using GartaLix.ObjectSystem.AnimationUtils;
-using ZombiePlanetGame;
 
 namespace GartaLix.ObjectSystem.Weapons
 {

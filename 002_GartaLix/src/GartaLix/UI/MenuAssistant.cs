@@ -7,7 +7,6 @@ using Engine.Input;
 using GartaLix.ObjectSystem.GameData;
 using GartaLix.ObjectSystem.UI.Generic;
 using GartaLix.ObjectSystem.UI.Generic.Components;
-using GartaLix.ObjectSystem.UI.Events;
 using Color = Engine.Imaging.Color3;
 
 namespace GartaLix.UI

@@ -5,7 +5,6 @@ using GartaLix.ObjectSystem.WeaponSlots;
 using GartaLix.ObjectSystem.Model.Weapons;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.Model.Patterns;
-using GartaLix.ObjectSystem.Triggers;
 
 namespace GartaLix.ObjectSystem.Bosses
 {

@@ -8,15 +8,9 @@ namespace GartaLix.ObjectSystem.Model
 	using Engine.Framework;
 	using Engine.ObjectSystem;
 	using Engine.Physics;
-	using Engine.Model;
 	using Engine.Math;
 	using Engine.Graphics;
-	using Engine.Resources;
-	using Engine.Content;
-	using Gde.DataModel;
-	using Gde.ObjectSystem;
 	using GartaLix.ObjectSystem;
-	using GartaLix.ObjectSystem.Model.Weapons.WeaponPattern;
 	using GartaLix.ObjectSystem.Utils;
    
 	/// <summary>

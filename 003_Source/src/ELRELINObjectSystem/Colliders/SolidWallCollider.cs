@@ -1,8 +1,5 @@
 using Engine.ObjectSystem;
 using Engine.Math;
-using Engine.MathEx;
-using Engine.Renderer;
-using Engine.Renderer.RayTracing;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Utils;
 

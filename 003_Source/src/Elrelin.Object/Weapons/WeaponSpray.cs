@@ -6,15 +6,10 @@ using Engine.Framework;
 using Engine.ObjectSystem;
 using Engine.Generics;
 using Engine.Math;
-using Engine.Network;
-using Engine.Network.Client;
-using Engine.Network.Host;
 
 using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.GameData;
 using GartaLix.ObjectSystem.Fx;
-using GartaLix.ObjectSystem.HelperComponents;
-using GartaLix.ObjectSystem.InfoParams;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.UI;
 using GartaLix.ObjectSystem.Utils;

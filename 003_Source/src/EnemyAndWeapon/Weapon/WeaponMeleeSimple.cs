@@ -1,8 +1,6 @@
 using GartaLix.ObjectSystem.AnimationUtils;
-using GartaLix.ObjectSystem.AudioUtils;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Model.Weapons;
-using GartaLix.ObjectSystem.SpecialObjects;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.WeaponControllers;
 using GartaLix.ObjectSystem.WeaponSlots;

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using Engine.Math;
 using Engine.ObjectSystem;
-using Engine.Content;
 using Engine.Physics;
 using Engine.Framework;
 using GartaLix.ObjectSystem.Utils;

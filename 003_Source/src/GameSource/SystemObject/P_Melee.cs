@@ -3,9 +3,7 @@ using Engine.Physics;
 using GartaLix.ObjectSystem.Weapons;
 using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.WeaponControllers;
-using GartaLix.ObjectSystem.VFX_System;
 using GartaLix.ObjectSystem.WeaponSlots;
-using GartaLix.ObjectSystem.SFX_System;
 
 namespace GartaLix.ObjectSystem.Model.Weapons
 {

@@ -10,7 +10,6 @@ namespace GartaLix.ObjectSystem.BasicComponents
 	using Engine.Imaging;
 	using Engine.Graphics;
 	using Engine.ObjectSystem;
-	using Engine.ObjectSystem.GameObject;
 
 	using GartaLix.ObjectSystem.Model;
 	using GartaLix.ObjectSystem.Fx;

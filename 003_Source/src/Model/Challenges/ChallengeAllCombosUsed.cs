@@ -4,8 +4,6 @@ using GartaLix.ObjectSystem.Utils;
 using Engine.Math;
 using Engine;
 using GartaLix.ObjectSystem.BasicComponents;
-using Engine.Scene;
-using GartaLix.ObjectSystem.Script;
 using GartaLix.ObjectSystem.Model.Weapons;
 using GartaLix.ObjectSystem.Model.Patterns;
 

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using Engine.Framework;
 using GartaLix.ObjectSystem.Utils;
 
-using GartaLix.ObjectSystem.Script;
 using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.Model.Weapons;
 using Engine;

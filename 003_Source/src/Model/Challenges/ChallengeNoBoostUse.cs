@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using GartaLix.ObjectSystem.Characters.Players;
 
 
 namespace GartaLix.ObjectSystem.Model.Challenges

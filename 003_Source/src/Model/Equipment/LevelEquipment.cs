@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Engine.ObjectSystem;
-using GartaLix.ObjectSystem.Characters.Players;
 using GartaLix.ObjectSystem.Utils;
 using Engine.Framework;
 using System.ComponentModel;

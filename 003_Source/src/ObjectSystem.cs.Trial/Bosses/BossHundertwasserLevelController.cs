@@ -9,13 +9,10 @@ using Engine.Graphics;
 using Engine.Math;
 using Engine.ObjectSystem;
 using Engine.Framework;
-using Engine.PersistenceSystem;
 
-using Engine.Physics.ShapeTriggers;
 
 using GartaLix.ObjectSystem.StateMachines;
 using GartaLix.ObjectSystem.Utils;
-using GartaLix.ObjectSystem.Enemies;
 using GartaLix.ObjectSystem.Model;
 
 namespace GartaLix.ObjectSystem.Bosses

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Engine.Math;
 using Engine.Graphics;
-using GartaLix.ObjectSystem.Components;
-using GartaLix.ObjectSystem.Enemies;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.StateMachines;
-using GameplayStatesUser;
 using GartaLix.ObjectSystem.Weapons;
 
 namespace GartaLix.ObjectSystem.Fx

@@ -1,28 +1,17 @@
 using System;
 using Engine;
-using Engine.Animations;
 using Engine.Audio;
-using Engine.Common;
 using Engine.Framework;
 using Engine.Input;
 using Engine.Math;
 using Engine.ObjectSystem;
-using Engine.Particles.Emitters;
 using Engine.Physics;
-using Engine.Renderer;
-using GartaLix.ObjectSystem.Actions;
-using GartaLix.ObjectSystem.AI.CombatSystem;
-using GartaLix.ObjectSystem.AI.DecisionSystem;
-using GartaLix.ObjectSystem.AI.MovementSystem;
 using GartaLix.ObjectSystem.BasicComponents;
-using GartaLix.ObjectSystem.SoltaNia.UI;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Model.Patterns;
 using GartaLix.ObjectSystem.Model.Weapons;
 using GartaLix.ObjectSystem.StateMachines;
 using GartaLix.ObjectSystem.Utils;
-using GartaLix.ObjectSystem.Widgets;
-using GartaLix.ObjectSystem.Widgets.Texts;
 
 namespace GartaLix.ObjectSystem.Bosses
 {

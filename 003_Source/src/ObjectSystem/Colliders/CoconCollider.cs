@@ -1,7 +1,5 @@
 using System;
 using Engine.ObjectSystem;
-using Engine.Physics.Dynamics;
-using Engine.Physics.Collisions;
 using GartaLix.ObjectSystem.Utils;
 
 namespace GartaLix.ObjectSystem.Colliders

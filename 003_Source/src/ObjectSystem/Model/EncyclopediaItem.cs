@@ -1,9 +1,6 @@
 using System;
 
-using Engine.Serialization;
-using Engine.Attributes;
 
-using Engine.Formats;
 
 using Engine.Framework;
 using ComponentStringId = Engine.Framework.StringTable.ComponentStringId;
@@ -12,16 +9,12 @@ using MathHelper = Engine.Math.Functions;
 using GartaLix.ObjectSystem.Model.Weapons;
 using GartaLix.ObjectSystem.Utils;
 
-using Lib.Utils;
 
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Globalization;
 using System.Drawing.Design;
 
-using Engine.Framework.Utils;
-using Engine.ToolsFramework;
-using Engine.GuiElements;
 
 namespace GartaLix.ObjectSystem.Model
 {

@@ -2,10 +2,7 @@ using System.ComponentModel;
 
 using GartaLix.ObjectSystem.Utils;
 
-using Engine.Serialization;
-using Engine.Attributes;
 using Engine.Framework;
-using Engine.Collections;
 
 namespace GartaLix.ObjectSystem.Model.Patterns
 {

@@ -2,7 +2,7 @@ using Engine.Framework;
 using System.ComponentModel;
 using Engine.ObjectSystem;
 using Engine;
-using GartaLix.ObjectSystem.Model.Weapons.WeaponPattern;
+using GartaLix.ObjectSystem.Model.Weapons;
 using GartaLix.ObjectSystem.Utils;
 
 namespace GartaLix.ObjectSystem.Model

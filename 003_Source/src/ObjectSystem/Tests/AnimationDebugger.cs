@@ -1,7 +1,6 @@
 using System;
 using Engine.ObjectSystem;
 using Engine.Framework;
-using Microsoft.Xna.Framework;
 using Engine.Graphics;
 using Engine.Input;
 using GartaLix.ObjectSystem.Utils;

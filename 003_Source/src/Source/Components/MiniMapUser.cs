@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using Engine.Framework;
-using Engine.Visualization;
 using GartaLix.ObjectSystem.Utils;
 
 namespace GartaLix.ObjectSystem.BasicComponents

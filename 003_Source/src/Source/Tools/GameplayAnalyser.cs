@@ -15,8 +15,6 @@ using Engine.Math;
 using Engine.Generics;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.Colliders;
-using GartaLix.ObjectSystem.Gameplay;
-using GartaLix.ObjectSystem.Cameras;
 using ColorScheme = GartaLix.ObjectSystem.Tools.GameplayStatsMap.ColorScheme;
 
 namespace GartaLix.ObjectSystem.Tools

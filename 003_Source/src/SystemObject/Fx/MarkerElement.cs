@@ -2,7 +2,6 @@ using Engine;
 using Engine.FileSystem;
 using Engine.Framework;
 using Engine.Imaging;
-using Engine.Manager;
 using Engine.Math;
 using Engine.ObjectSystem;
 

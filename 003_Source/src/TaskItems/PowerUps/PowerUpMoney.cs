@@ -5,7 +5,6 @@ using Engine.ObjectSystem;
 using GartaLix.ObjectSystem.AI.PotentialSystem.Users;
 using GartaLix.ObjectSystem.AnimationUtils;
 using GartaLix.ObjectSystem.BasicComponents;
-using GartaLix.ObjectSystem.Managers;
 using GartaLix.ObjectSystem.UI.Components;
 using GartaLix.ObjectSystem.Utils;
 

@@ -2,7 +2,6 @@ using Engine.Framework;
 using Engine.Graphics;
 using Engine.Math;
 using GartaLix.ObjectSystem.BasicComponents;
-using GartaLix.ObjectSystem.Managers;
 using GartaLix.ObjectSystem.UI.Generic.Components;
 using GartaLix.ObjectSystem.UI.Generic.Stages;
 using GartaLix.ObjectSystem.Utils;

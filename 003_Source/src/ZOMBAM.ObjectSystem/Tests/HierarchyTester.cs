@@ -1,6 +1,5 @@
 using Engine.ObjectSystem;
 
-using GartaLix.ObjectSystem.BindableComponents;
 
 
 

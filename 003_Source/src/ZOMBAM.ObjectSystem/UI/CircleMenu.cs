@@ -3,7 +3,6 @@ using Engine.Math;
 using Engine.Graphics;
 using Engine.Framework;
 using Engine.ObjectSystem;
-using Engine.Content;
 
 using GartaLix.ObjectSystem.UI.Generic.Components;
 using GartaLix.ObjectSystem.UI.Stages;

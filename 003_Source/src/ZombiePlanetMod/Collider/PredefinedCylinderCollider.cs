@@ -5,6 +5,7 @@ using System.ComponentModel;
 using Engine.Physics;
 using GartaLix.ObjectSystem.Model;
 using Engine.ObjectSystem;
+using Engine.Framework;
 
 namespace GartaLix.ObjectSystem.Colliders
 {

@@ -4,7 +4,6 @@ using Engine.Framework;
 using Engine.Imaging;
 using Engine.Input;
 using Engine.Math;
-using Engine.Media;
 using Engine.Graphics;
 using GartaLix.ObjectSystem.UI.Generic.Events;
 using GartaLix.ObjectSystem.UI.Generic.Components;

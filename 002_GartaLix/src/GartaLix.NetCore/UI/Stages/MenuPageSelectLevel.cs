@@ -7,9 +7,6 @@ using Engine.Audio;
 using Engine.Graphics;
 using Engine.Framework;
 
-using Engine.Graphics.Settings;
-using Engine.Implementation.RenderDevice.DirectX9;
-using Engine.Implementation.Platform.Desktop.GLFW3;
 using Engine.Math;
 
 using GartaLix.ObjectSystem.UI.Generic;

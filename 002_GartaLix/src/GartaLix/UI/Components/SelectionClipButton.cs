@@ -10,7 +10,6 @@ using GartaLix.ObjectSystem.UI.Generic.Stages;
 using GartaLix.ObjectSystem.UI.Generic.Components;
 using Engine.Framework;
 using GartaLix.ObjectSystem.UI.Generic.Events;
-using GartaLix.ObjectSystem.UI.Generic.InputHandlerUi;
 using Engine.Input;
 
 namespace GartaLix.UI.Components

@@ -5,14 +5,12 @@ using Engine.Framework;
 using Engine.Graphics;
 using Engine.Input;
 using Engine.ObjectSystem;
-using Engine.Sound;
 using GartaLix.UI;
 using GartaLix.ObjectSystem.GameData;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.UI;
 using GartaLix.ObjectSystem.UI.Generic;
 using GartaLix.ObjectSystem.UI.Generic.Components;
-using GartaLix.ObjectSystem.UI.Events;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.UI.Generic.Stages;
 

@@ -8,7 +8,6 @@ using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.UI;
 using GartaLix.ObjectSystem.UI.Generic;
 using GartaLix.ObjectSystem.UI.Generic.Components;
-using GartaLix.ObjectSystem.UI.Events;
 using GartaLix.ObjectSystem.UI.Components;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.UI.Generic.Events;

@@ -11,7 +11,6 @@ using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.SoltaNia.Sound;
 using GartaLix.ObjectSystem.UI.Generic.Components;
 using GartaLix.ObjectSystem.UI.Generic.Events;
-using GartaLix.ObjectSystem.UI.Generic.InputHandlerUi;
 using GartaLix.ObjectSystem.UI.Generic.Stages;
 using GartaLix.ObjectSystem.GameData;
 

@@ -9,10 +9,6 @@ using GartaLix.ObjectSystem.Utils;
 using Engine.Framework;
 using GartaLix.ObjectSystem.GameData;
 using GartaLix.UI.Components;
-using GartaLix.ObjectSystem.Managers;
-using GartaLix.ObjectSystem.Graphics.Generic;
-using GartaLix.ObjectSystem.Graphics.MapEntity;
-using GartaLix.ObjectSystem.Graphics;
 using Engine.Graphics;
 namespace GartaLix.UI.Stages
 {

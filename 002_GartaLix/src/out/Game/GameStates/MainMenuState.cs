@@ -1,25 +1,17 @@
 using System;
 using Engine.Audio;
-using Engine.Content;
-using Engine.Content.Resources;
 using Engine.Framework;
 using Engine.Graphics;
 using Engine.Input;
 using Engine.Math;
 using Engine.Physics;
-using Engine.SceneGraph;
 using Engine.Imaging;
 using GartaLix.ObjectSystem;
-using GartaLix.ObjectSystem.Actions;
-using GartaLix.ObjectSystem.Control;
-using GartaLix.ObjectSystem.EntityComponents;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Tools;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.UI;
-using GartaLix.ObjectSystem.Progression.Statistics;
 using GartaLix.ObjectSystem.GameData;
-using GartaLix.ObjectSystem.Rewards;
 
 namespace GartaLix.GameStates
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Engine.Animation;
-using Engine.Core;
 using Engine.Graphics;
 using Engine.Math;
 using Engine.ObjectSystem;

@@ -6,7 +6,6 @@ using GartaLix.ObjectSystem.Model.Weapons;
 using GartaLix.ObjectSystem.Weapons;
 using Engine.Graphics;
 using GartaLix.ObjectSystem.Utils;
-using GartaLix.ObjectSystem.Model.Triggers;
 using GartaLix.ObjectSystem.PowerUps;
 
 namespace GartaLix.ObjectSystem

@@ -1,11 +1,8 @@
 using Engine.ObjectSystem;
-using Engine.ObjectSystem.AttributeData;
 using System;
 using GartaLix.ObjectSystem.BasicComponents;
-using GartaLix.ObjectSystem.GamePlaySpecial;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Model.Patterns;
-using GartaLix.ObjectSystem.SerializationStuff;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.Weapons;
 using Engine.Physics;

@@ -4,7 +4,6 @@ using Engine.ObjectSystem;
 using Engine.Physics;
 using Engine.Framework;
 using Engine.Math;
-using Engine.Scripting;
 using Engine.Imaging;
 
 namespace GartaLix.ObjectSystem.Tests

@@ -4,7 +4,6 @@ using Engine;
 using Engine.ObjectSystem;
 using Engine.Math;
 using Engine.Graphics;
-using Engine.Renderer;
 using Engine.Framework;
 
 using GartaLix.ObjectSystem.SoltaNia.Utils;

@@ -2,7 +2,6 @@ using Engine;
 using Engine.ObjectSystem;
 using Engine.Math;
 using Engine.Graphics;
-using Engine.Renderer;
 using Engine.Framework;
 using System.ComponentModel;
 

@@ -5,10 +5,8 @@ using System;
 using EngineMath = Engine.Math;
 using Engine.ObjectSystem;
 using Engine.Framework;
-using Engine.ObjectSystem.Attributes;
 using Engine.Imaging;
 using Engine.Graphics;
-using Engine.Graphics.Shapes;
 using GartaLix.ObjectSystem.Utils;
 
 #endregion

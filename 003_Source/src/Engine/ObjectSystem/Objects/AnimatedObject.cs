@@ -5,18 +5,11 @@ using Engine.Framework;
 using Engine.ObjectSystem;
 using Engine.Math;
 using Engine.Imaging;
-using Engine.Networking;
-using Engine.MathEx;
-using Engine.EntitySystem;
 using System.ComponentModel;
-using Engine.UISystem;
 using GartaLix.ObjectSystem.Weapons;
 using System.Collections.Generic;
 using Engine.Physics;
-using GartaLix.ObjectSystem.Constants;
 using GartaLix.ObjectSystem.SoltaNia.Utils;
-using GartaLix.ObjectSystem.PathEngine;
-using GartaLix.ObjectSystem.SoltaNia.Editor.LayerSystem;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.AnimationUtils;
 

@@ -5,17 +5,11 @@ using Engine.Framework;
 using Engine.ObjectSystem;
 using Engine.Math;
 using Engine.Imaging;
-using Engine.Networking;
-using Engine.MathEx;
-using Engine.EntitySystem;
 using System.ComponentModel;
-using Engine.UISystem;
 using GartaLix.ObjectSystem.Weapons;
 using Engine.Physics;
-using GartaLix.ObjectSystem.Constants;
 using GartaLix.ObjectSystem.SoltaNia.Utils;
 using GartaLix.ObjectSystem.BasicComponents;
-using GartaLix.ObjectSystem.SoltaNia.Editor.LayerSystem;
 using GartaLix.ObjectSystem.Utils;
 
 namespace GartaLix.ObjectSystem

@@ -1,18 +1,12 @@
 namespace GartaLix.ObjectSystem.StateMachines 
 {
-	using Engine.Model;
-	using Engine.Content;
 	using Engine.Framework;
 	using Engine.ObjectSystem;
-	using Engine.Animations;
 	using Engine.Physics;
 	using Engine.Graphics;
-	using Engine.PackageSystem;
 	using Engine.Math;
 	using Gfx = Engine.Graphics.Gfx;
 	using PackageSystem = Engine.PackageSystem.PackageSystem;
-	using Gde.ObjectSystem;
-	using Gde.DataModel;
 
 	/// <summary>
 	/// Defines a transition from one state to another within a finite state machine. 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Engine.Audio;
 using Engine.Graphics;
 using Engine.Imaging;
-using Engine.InputHandling;
 using Engine.Math;
 
 using GartaLix.ObjectSystem.Model;
@@ -12,7 +11,6 @@ using GartaLix.ObjectSystem.UI.Components;
 using GartaLix.ObjectSystem.UI.Generic;
 using GartaLix.ObjectSystem.UI.Generic.Events;
 using GartaLix.ObjectSystem.UI.Generic.Stages;
-using GartaLix.ObjectSystem.UI.Generic.Scripting;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.UI.Generic.Components;
 

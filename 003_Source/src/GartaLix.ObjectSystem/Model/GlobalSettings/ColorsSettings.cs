@@ -1,15 +1,11 @@
 using System.ComponentModel;
 
 using Engine;
-using Engine.Dependency;
-using Engine.Files;
+using Engine.Framework;
+using Engine.Imaging;
 using Engine.Graphics;
 using Engine.Math;
 using Engine.ObjectSystem;
-using Engine.UI;
-using Engine.UI.Controls;
-using Engine.Graphics.GeometricObject;
-using Engine.SoundSystem;
 
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.BasicComponents;

@@ -3,38 +3,21 @@ using System;
 
 using Engine;
 using Engine.Math;
-using Engine.Platform;
 using Engine.Framework;
 using Engine.Graphics;
-using Engine.Availability;
 using Engine.ObjectSystem;
 
-using Engine.ObjectSystem.MapFormat;
-using Engine.ObjectSystem.MapFormat.Internal;
 using Engine.Physics;
 
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.SoltaNia.Utils;
-using GartaLix.ObjectSystem.SoltaNia.ObjectSystem;
 using GartaLix.ObjectSystem.BasicComponents;
-using Engine.Platform.DirectInput;
 using GartaLix.ObjectSystem.Weapons;
 using Engine.Input;
 using GartaLix.ObjectSystem.WeaponSlots;
-using GartaLix.ObjectSystem.BasicComponents.Views;
-using Engine.Visuals;
-using GartaLix.ObjectSystem.MissionSystem;
-using GartaLix.ObjectSystem.HUD;
 using Engine.Imaging;
-using Engine.Sound;
-using Engine.Sound.Loaders.Ogg;
 
-using GartaLix.ObjectSystem.BasicComponents.UI;
-using GartaLix.ObjectSystem.BasicComponents.UI.Questionnaire;
-using Engine.Networking;
-using GartaLix.ObjectSystem.Model.Multiplayer;
 using GartaLix.ObjectSystem.Utils;
-using Engine.Network.NetObjects;
 
 namespace GartaLix.ObjectSystem.Utils
 {

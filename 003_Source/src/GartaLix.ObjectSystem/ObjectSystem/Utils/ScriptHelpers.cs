@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using Engine.ObjectSystem;
 using Engine.Framework;
-using Engine.Availability;
+using GartaLix.ObjectSystem.Model;
 
 using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.Weapons;

@@ -4,7 +4,6 @@ using Engine.Framework;
 using Engine.Physics;
 using Engine.ObjectSystem;
 using Engine.Math;
-using Engine.Availability;
 using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.Model;
 

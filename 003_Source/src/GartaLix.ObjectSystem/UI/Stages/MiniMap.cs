@@ -18,7 +18,6 @@ using MiscUtils = Engine.Misc.Utils;
 using Engine.ObjectSystem;
 using Engine.Framework;
 using Engine.Graphics;
-using Engine.FormsHost;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.SoltaNia.Utils;
 using GartaLix.ObjectSystem.UI.Generic.Components;
@@ -31,7 +30,6 @@ using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.Colliders;
 
 
-using Engine.ObjectSystem.Scene;
 
 namespace GartaLix.ObjectSystem.UI.Stages
 {

@@ -6,7 +6,6 @@ using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.Model.Weapons;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.Weapons;
-using GartaLix.ObjectSystem.SoltaNia.Effects;
 using Engine;
 using GartaLix.ObjectSystem.GameData;
 using SteamApiNet;

@@ -4,17 +4,12 @@ using Engine.FileSystem;
 using Engine.ObjectSystem;
 using Engine.Math;
 using Engine.Framework;
-using Engine.Graphics.Devices;
 using Engine.Input;
 using Engine.Graphics;
-using Engine.Physics.Actions;
-using Engine.Physics.Forces;
 using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Model.Weapons;
-using Engine.SoundSystem;
-using GartaLix.ObjectSystem.Interactives;
 using System.ComponentModel;
 
 

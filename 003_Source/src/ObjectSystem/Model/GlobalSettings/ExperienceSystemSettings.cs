@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using Engine.Framework;
 using Engine.ObjectSystem;
-using Engine.Editors;
 using Engine;
 
 namespace GartaLix.ObjectSystem.Model.GlobalSettings

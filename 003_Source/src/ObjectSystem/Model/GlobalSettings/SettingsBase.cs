@@ -1,8 +1,6 @@
 using System.ComponentModel;
 
 using Engine.Framework;
-using Engine.Collections;
-using Engine.Serialization;
 
 using GartaLix.ObjectSystem.Utils;
 

@@ -6,19 +6,12 @@ using GartaLix.ObjectSystem.Weapons;
 using GartaLix.ObjectSystem.Utils;
 
 using Engine.ObjectSystem;
-using Engine.Formats;
 
 using ComponentFactory = Engine.ComponentFactory;
 
 using ModelAttributes = Engine.Attributes;
-using Engine.Attributes;
 using Engine.Framework;
-using Engine.ToolsFramework;
-using Lib.Utils;
-using Engine.Framework.Utils;
-using Engine.Serialization;
 
-using Engine.Collections;
 using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.WeaponSlots;
 

@@ -3,8 +3,6 @@ using Engine.Framework;
 
 using Engine.Input;
 using GartaLix.ObjectSystem.UI;
-using GartaLix.ObjectSystem.UI.Generic.InputHandlerUi;
-using GartaLix.ObjectSystem.Core;
 using GartaLix.ObjectSystem.UI.Generic.Events;
 
 namespace GartaLix.ObjectSystem.UI.Generic

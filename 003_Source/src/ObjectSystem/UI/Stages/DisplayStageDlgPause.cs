@@ -1,16 +1,12 @@
 using System;
 using System.Collections.Concurrent;
-using Engine.Common;
 using Engine.Framework;
 using Engine.Graphics;
 using Engine.Physics;
-using GartaLix.ObjectSystem.Core;
 using GartaLix.ObjectSystem.UI.Components;
-using GartaLix.ObjectSystem.UI.Events;
 using GartaLix.ObjectSystem.UI.Generic;
 using GartaLix.ObjectSystem.UI.Generic.Components;
 using GartaLix.ObjectSystem.UI.Generic.Events;
-using GartaLix.ObjectSystem.UI.Generic.InputHandlerUi;
 using GartaLix.ObjectSystem.Utils;
 
 namespace GartaLix.ObjectSystem.UI.Stages

@@ -6,8 +6,6 @@ using Engine.Framework;
 using Engine.Graphics;
 using Engine.Physics;
 using Engine.ObjectSystem;
-using Engine.Renderer;
-using Engine.Editing;
 using Engine.Imaging;
 using Engine.Math;
 

@@ -9,12 +9,7 @@ using System.ComponentModel;
 
 using Engine;
 using Engine.ObjectSystem;
-using Engine.Helpers;
 using Engine.Framework;
-using Engine.Serialization;
-using Engine.Scripting;
-using Engine.Resources;
-using GartaLix.ObjectSystem.Model.Inventory;
 using GartaLix.ObjectSystem.Model.Weapons;
 
 

@@ -5,10 +5,9 @@ using System.ComponentModel;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem;
 using Gde.Editors;
-using Microsoft.Xna.Framework;
+using Engine.Framework;
 using Engine.Audio;
 using Engine.Math;
-using GartaLix.ObjectSystem.ObjectPredecessors.Effects;
 
 namespace GartaLix.ObjectSystem.Model
 {

@@ -1,6 +1,7 @@
 using System.Drawing.Design;
 using System.Windows.Forms.Design;
 using System.ComponentModel;
+using Engine.Framework;
 
 namespace GartaLix.ObjectSystem.Model
 {

@@ -5,10 +5,7 @@ using System.ComponentModel;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem;
 using Gde.Editors;
-using Microsoft.Xna.Framework;
 using Engine.Audio;
-using GartaLix.ObjectSystem.ObjectPredecessors;
-using GartaLix.ObjectSystem.ObjectPredecessors.Effects;
 
 namespace GartaLix.ObjectSystem.Model
 {

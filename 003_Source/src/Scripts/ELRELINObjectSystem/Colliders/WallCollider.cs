@@ -1,8 +1,6 @@
 using Engine.ObjectSystem;
 using Engine.Math;
-using Engine.MathEx;
 using GartaLix.ObjectSystem.Model;
-using Engine.Serialization;
 using GartaLix.ObjectSystem.Utils;
 
 namespace GartaLix.ObjectSystem.Colliders

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Engine.Graphics.GeometricObject;
 using Engine.Graphics;
 using Engine.Framework;
 using Engine.Imaging;

@@ -1,22 +1,11 @@
 using System;
 using Engine;
 using Engine.Math;
-using Engine.MathEx;
-using Engine.Editors;
-using Engine.Editors.Controllers;
 using System.ComponentModel;
-using Engine.Common;
-using Engine.Models;
-using Engine.Serialization;
 using Engine.ObjectSystem;
-using Engine.PathEditing;
-using Engine.ResourceManager;
 using Engine.Framework;
 using Engine.Graphics;
-using Engine.Editors.Serialization;
-using Engine.Editors.Collections;
 using GartaLix.ObjectSystem.Weapons;
-using GartaLix.ObjectSystem.Agents;
 using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.WeaponSlots;
 

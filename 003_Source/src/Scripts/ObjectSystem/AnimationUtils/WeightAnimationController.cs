@@ -3,8 +3,6 @@ using Engine.Framework;
 using Engine.ObjectSystem;
 using Engine.Math;
 using Engine.Graphics;
-using GartaLix.ObjectSystem.Weapons.Turrets;
-using Engine.Raytracing;
 using Engine.Physics;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.Model;

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using GartaLix.ObjectSystem.AnimationUtils;
 using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.SoltaNia.Utils;
-using GartaLix.ObjectSystem.Graphics;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Model.Patterns;
 using GartaLix.ObjectSystem.Pathfinder;

@@ -2,11 +2,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Engine.ObjectSystem;
 using Engine.Framework;
-using Microsoft.Xna.Framework;
 using Engine.Graphics;
 using System.Windows.Forms;
 using Engine.Math;
-using Engine.Resources;
 
 namespace GartaLix.ObjectSystem
 {

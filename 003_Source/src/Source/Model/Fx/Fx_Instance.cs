@@ -3,7 +3,6 @@ using Engine.Graphics;
 using Engine.Framework;
 using Engine.ObjectSystem;
 using Engine.Math;
-using Engine.Resources;
 using ComponentModelExt = System.ComponentModel;
 
 namespace GartaLix.ObjectSystem.Fx

@@ -4,7 +4,6 @@ using Engine.Graphics;
 using Engine.Framework;
 using Engine.ObjectSystem;
 using Engine.Math;
-using Engine.Resources;
 using ComponentModelExt = System.ComponentModel;
 
 namespace GartaLix.ObjectSystem.Fx

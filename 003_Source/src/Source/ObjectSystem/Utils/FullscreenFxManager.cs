@@ -4,7 +4,6 @@ using System.ComponentModel;
 using Engine;
 using Engine.ObjectSystem;
 using Engine.Graphics;
-using Engine.Renderer;
 using Engine.Math;
 using Engine.Imaging;
 using Engine.Framework;

@@ -6,14 +6,10 @@ using System.Linq;
 using Engine.Math;
 using Engine.Graphics;
 using Engine.Physics;
-using GartaLix.ObjectSystem.View;
 using GartaLix.ObjectSystem.Utils;
 using System.ComponentModel;
-using GartaLix.ObjectSystem.Manager;
 using System.Diagnostics.Contracts;
 using GartaLix.ObjectSystem.Pathfinder;
-using Engine.Editor;
-using Engine.Editing;
 
 namespace GartaLix.ObjectSystem.Pathfinder
 {

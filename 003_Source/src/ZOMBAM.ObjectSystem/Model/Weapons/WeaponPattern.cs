@@ -6,15 +6,12 @@ using Engine;
 using Engine.Math;
 using Engine.Graphics;
 using Engine.Framework;
-using Engine.Content;
 using Engine.ObjectSystem;
-using Engine.Sound; 
 
 using GartaLix.ObjectSystem.Utils; 
 using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.WeaponSlots;
 using GartaLix.ObjectSystem.Weapons;
-using GartaLix.ObjectSystem.ReticleControllers; 
 using GartaLix.ObjectSystem.WeaponControllers;
 
 

@@ -1,20 +1,15 @@
 using System;
 
 using Engine;
-using Engine.Dependency;
-using Engine.Files;
+using Engine.Framework;
 using Engine.Graphics;
 using Engine.Math;
 using Engine.ObjectSystem;
-using Engine.UI;
-using Engine.UI.Controls;
-using Engine.Graphics.GeometricObject;
 
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.Colliders;
 using Engine.Input;
-using Engine.SoundSystem;
 using GartaLix.ObjectSystem.SoltaNia.Utils;
 
 namespace GartaLix.ObjectSystem

@@ -1,14 +1,8 @@
 using Engine;
-using Engine.Dependency;
-using Engine.Files;
 using Engine.Graphics;
 using Engine.Math;
 using Engine.ObjectSystem;
-using Engine.UI;
-using Engine.UI.Controls;
-using Engine.Graphics.GeometricObject;
 using Engine.Input;
-using Engine.SoundSystem;
 
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.BasicComponents;

@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 
 using Engine.Graphics;
-using Engine.UI;
-using Engine.SoundSystem;
 using Engine.Framework;
 using Engine;
-using Engine.Dependency;
 
 using GartaLix.ObjectSystem.Model;
 

@@ -1,14 +1,8 @@
 using Engine;
-using Engine.Dependency;
-using Engine.Files;
 using Engine.Graphics;
 using Engine.Math;
 using Engine.ObjectSystem;
-using Engine.UI;
-using Engine.UI.Controls;
-using Engine.Graphics.GeometricObject;
 using Engine.Input;
-using Engine.SoundSystem;
 using Engine.Framework;
 using Engine.Imaging;
 
@@ -17,7 +11,6 @@ using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.Colliders;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.AnimationUtils;
-using Engine.Graphics.Shaders;
 
 namespace GartaLix.ObjectSystem.Tests
 {

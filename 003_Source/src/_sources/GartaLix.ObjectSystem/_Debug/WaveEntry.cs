@@ -3,16 +3,10 @@ using System.Collections.Generic;
 using System.ComponentModel;
 
 using Engine;
-using Engine.Dependency;
-using Engine.Files;
 using Engine.Graphics;
 using Engine.Math;
 using Engine.ObjectSystem;
-using Engine.UI;
-using Engine.UI.Controls;
-using Engine.Graphics.GeometricObject;
 using Engine.Input;
-using Engine.SoundSystem;
 using Engine.Framework;
 
 using GartaLix.ObjectSystem.Utils;
@@ -20,7 +14,6 @@ using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.Colliders;
 using GartaLix.ObjectSystem.Model.Patterns;
 using GartaLix.ObjectSystem.Model.Weapons;
-using GartaLix.ObjectSystem.Model.GameplayStatesUser;
 
 namespace GartaLix.ObjectSystem.Model
 {

@@ -1,12 +1,9 @@
 using System;
 using System.ComponentModel;
-using Engine.UI;
 using Engine;
-using Engine.Files;
 using System.Globalization;
 using GartaLix.ObjectSystem.BasicComponents;
 using System.ComponentModel.Design;
-using Engine.UI.Controls;
 
 namespace GartaLix.ObjectSystem.Model
 {

@@ -2,16 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Engine.Graphics;
-using Engine.Sound;
 using Engine.Framework;
 using Engine;
 using Engine.ObjectSystem;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.BasicComponents;
-using GartaLix.ObjectSystem.Exploder;
 using Engine.Math;
 using GartaLix.ObjectSystem.Utils;
-using Engine.Utils;
 using SteamApiNet;
 
 namespace GartaLix.ObjectSystem.Model

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Engine.Framework;
 using Engine.Graphics;
 using GartaLix.ObjectSystem.GameData;
-using GartaLix.ObjectSystem.Model.LevelEquipment;
 using GartaLix.ObjectSystem.UI.Generic.Components;
 using GartaLix.ObjectSystem.UI.Generic.Events;
 using GartaLix.ObjectSystem.UI.Generic.Stages;

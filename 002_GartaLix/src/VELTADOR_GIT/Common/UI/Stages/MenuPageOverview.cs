@@ -3,25 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using Engine.Framework;
 using GartaLix.ObjectSystem.GameData;
-using GartaLix.ObjectSystem.GameLogic;
-using GartaLix.ObjectSystem.GameLogic.Units.Components;
-using GartaLix.ObjectSystem.GameLogic.Utils;
-using GartaLix.ObjectSystem.GameLogic.Weapons;
-using GartaLix.ObjectSystem.GameLogic.Weapons.Components;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Model.Challenges;
 using GartaLix.ObjectSystem.Model.Patterns;
 using GartaLix.ObjectSystem.UI;
 using GartaLix.ObjectSystem.UI.Components;
-using GartaLix.ObjectSystem.UI.Generic.Controls;
 using GartaLix.ObjectSystem.UI.Generic.Components;
-using GartaLix.ObjectSystem.UI.Generic.Config;
 using GartaLix.ObjectSystem.UI.Generic.Events;
 using GartaLix.ObjectSystem.UI.Generic.Stages;
 using GartaLix.ObjectSystem.Utils;
-using ZombiePlanet.AMBase.Utils;
 using GartaLix.UI.Components;
-using GartaLix.UI.Generic.Stages;
 
 namespace GartaLix.UI.Stages
 {

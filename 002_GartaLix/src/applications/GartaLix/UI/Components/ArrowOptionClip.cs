@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Engine.Graphics;
 using Engine.Math;
-using Engine.ResourceManagement;
 
 using GartaLix.ObjectSystem.UI.Generic;
 using GartaLix.ObjectSystem.UI.Generic.Components;

@@ -1,33 +1,21 @@
 using System.Web;
-using OpenTK;
-using OpenTK.Input;
 using Engine;
 using Engine.ObjectSystem;
 using Engine.Graphics;
 using Engine.Framework;
-using Engine.Scene3D;
-using Engine.Components;
 using Engine.Imaging;
-using Engine.Rendering;
-using Engine.VisualEffects;
 using Engine.Input;
 using GartaLix.ObjectSystem;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Utils;
-using GartaLix.ObjectSystem.SpecialEffects;
 using GartaLix.ObjectSystem.GameData;
 using GartaLix.ObjectSystem.UI;
 using GartaLix.ObjectSystem.UI.Components;
 using GartaLix.ObjectSystem.UI.Generic;
 using GartaLix.ObjectSystem.UI.Generic.Stages;
 using GartaLix.ObjectSystem.UI.Generic.Events;
-using GartaLix.ObjectSystem.UI.Generic.InputHandlerUi;
 using GartaLix.ObjectSystem.UI.Generic.Components;
-using GartaLix.ObjectSystem.UI.Generic.Timeline;
-using GartaLix.ObjectSystem.Utils.Renderable3D;
 using GartaLix.GameStates;
-using GartaLix.ObjectSystem.Pathfinding;
-using GartaLix.ObjectSystem.Pathfinding.Algorithm;
 
 namespace GartaLix.UI.Stages
 {

@@ -4,7 +4,6 @@ using Engine.ObjectSystem;
 using Engine.Math;
 using Engine.Physics;
 using System;
-using GartaLix.ObjectSystem.AI;
 using GartaLix.ObjectSystem.AI.PotentialSystem;
 using GartaLix.ObjectSystem.AI.PotentialSystem.Forces;
 using GartaLix.ObjectSystem.BasicComponents;

@@ -9,7 +9,6 @@ using Engine.Graphics;
 using Engine.Math;
 using Engine.ObjectSystem;
 using Engine.Physics;
-using Engine.Utils;
 using Component = Engine.ObjectSystem.Component;
 
 namespace GartaLix.ObjectSystem.Fx

@@ -13,7 +13,6 @@ using GartaLix.ObjectSystem.Weapons;
 using GartaLix.ObjectSystem.Model.Weapons;
 using System.ComponentModel;
 using WeaponElementType = GartaLix.ObjectSystem.Model.Weapons.WeaponPattern.WeaponElementType;
-using Engine.Scripting;
 namespace GartaLix.ObjectSystem.BasicComponents {
 
     [GameObjectComponent]

@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using Engine.ObjectSystem;
 using GartaLix.ObjectSystem.Pathfinder;
+using Engine.Framework;
 
 namespace GartaLix.ObjectSystem.BasicComponents
 {

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using Engine.Framework;
 using Engine.Math;
 using Engine.ObjectSystem;
-using Engine.Renderer;
 using System;
 
 

@@ -1,8 +1,6 @@
 using System;
 
-using GartaLix.ObjectSystem.Business.Logic.Effects;
 
-using Engine.Content;
 using Engine.Math;
 using Engine.Imaging;
 using Engine.Graphics;

@@ -1,16 +1,11 @@
 using Engine.Physics;
 using System;
 using System.Linq;
-using GartaLix.ObjectSystem.AI.PTS;
 using GartaLix.ObjectSystem.BasicComponents;
-using GartaLix.ObjectSystem.Bulletts.Ammos;
-using GartaLix.ObjectSystem.UI.LabelsSystem;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.AI.PotentialSystem.Users;
 using Engine.Math;
 using GartaLix.ObjectSystem.Weapons;
-using GartaLix.ObjectSystem.AI.Squad;
-using GartaLix.ObjectSystem.Characters.Npcs;
 using GartaLix.ObjectSystem.AnimationUtils;
 using GartaLix.ObjectSystem.Model;
 

@@ -3,15 +3,9 @@ using Engine.Math;
 using Engine.ObjectSystem;
 using GartaLix.ObjectSystem.WeaponSlots;
 using GartaLix.ObjectSystem.Model.Weapons;
-using GartaLix.ObjectSystem.Model.Pickups;
 using GartaLix.ObjectSystem.BasicComponents;
-using GartaLix.ObjectSystem.VolumeMeshes;
-using GartaLix.ObjectSystem.Pickups;
 using GartaLix.ObjectSystem.Utils;
-using GartaLix.ObjectSystem.CollisionUtils;
 using GartaLix.ObjectSystem.AnimationUtils;
-using GartaLix.ObjectSystem.VFX.Components;
-using GartaLix.ObjectSystem.DamageSystem;
 using GartaLix.ObjectSystem.WeaponControllers;
 using Engine.Framework;
 

@@ -1,7 +1,6 @@
 #region Using Statements
 using Engine.Graphics;
 using GartaLix.ObjectSystem.Model;
-using GartaLix.ObjectSystem.Model.Weapons.WeaponPattern;
 using GartaLix.ObjectSystem.UI.Generic.Components;
 using GartaLix.ObjectSystem.UI.Generic.Stages;
 using GartaLix.ObjectSystem.Utils;

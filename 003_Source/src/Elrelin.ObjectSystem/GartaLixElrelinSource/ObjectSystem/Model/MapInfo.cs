@@ -1,6 +1,5 @@
 using Engine.Framework;
 using Engine.ObjectSystem;
-using GartaLix.XmlData.Data;
 
 namespace GartaLix.ObjectSystem.Model
 {

@@ -8,18 +8,13 @@ using Engine.Physics;
 
 using System.Collections.Generic;
 
-using GartaLix.ObjectSystem.Constants;
 using GartaLix.ObjectSystem.Weapons;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.SoltaNia.Utils;
 using GartaLix.ObjectSystem.AnimationUtils;
-using GartaLix.ObjectSystem.PathEngine;
-using GartaLix.ObjectSystem.Recipes;
 using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.Utils;
-using GartaLix.ObjectSystem.SoltaNia.Editor.LayerSystem;
 using GartaLix.ObjectSystem.Fx;
-using GartaLix.ObjectSystem.Fx.Raylines;
 
 namespace GartaLix.ObjectSystem
 {

@@ -6,18 +6,11 @@ using Engine.Math;
 using Engine.Physics;
 using Engine.Framework;
 using Engine.ObjectSystem;
-using Engine.Manipulator;
 using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.SoltaNia.Utils;
 using GartaLix.ObjectSystem.AI.PotentialSystem;
 using GartaLix.ObjectSystem.Utils;
-using GartaLix.ObjectSystem.Interface;
 using GartaLix.ObjectSystem.Weapons;
-using GartaLix.ObjectSystem.Weapons.WeaponEffects;
-using GartaLix.ObjectSystem.Weapons.WeaponElements;
-using GartaLix.ObjectSystem.Weapons.WeaponLogic;
-using GartaLix.ObjectSystem.Weapons.WeaponPowerSources;
-using GartaLix.ObjectSystem.Utils.SavedGame;
 using GartaLix.ObjectSystem.AI.PotentialSystem.Relations;
 
 

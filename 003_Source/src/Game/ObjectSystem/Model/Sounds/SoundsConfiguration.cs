@@ -5,8 +5,6 @@ using System.ComponentModel;
 using Engine;
 using Engine.Audio;
 using Engine.ObjectSystem;
-using Engine.Resources;
-using Engine.Serialization;
 
 namespace GartaLix.ObjectSystem.Model.Sounds
 {

@@ -2,7 +2,6 @@ using Engine.ObjectSystem;
 using Engine.Graphics;
 using Engine.Input;
 using Engine.Imaging;
-using Engine.InputHandling;
 using Engine.Math;
 using Engine.Framework;
 

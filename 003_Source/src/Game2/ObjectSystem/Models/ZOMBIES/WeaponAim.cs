@@ -4,8 +4,6 @@ using Engine.Framework;
 using Engine.Math;
 using Engine.Graphics;
 using Engine.Physics;
-using Engine.Animation;
-using Engine.Media;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem;
 using GartaLix.ObjectSystem.Utils;

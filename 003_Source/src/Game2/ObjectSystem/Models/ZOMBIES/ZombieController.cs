@@ -8,20 +8,14 @@ using Engine.Physics;
 using Engine.Math;
 using Engine.Imaging;
 using Engine.Framework;
-using Engine.Utils;
-using Engine.Animation;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Model.Patterns;
 using GartaLix.ObjectSystem.Weapons;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.VanishSystem;
 using GartaLix.ObjectSystem.Interfaces;
-using GartaLix.ObjectSystem.SoltaNia.Effects;
 using GartaLix.ObjectSystem.BasicComponents;
-using GartaLix.ObjectSystem.Effects;
-using GartaLix.ObjectSystem.Model.EquipmentSetup;
 using GartaLix.ObjectSystem.SoltaNia.Utils;
-using GartaLix.ObjectSystem.FullscreenFx;
 
 namespace GartaLix.ObjectSystem
 {

@@ -4,10 +4,7 @@ using Engine.Framework;
 using Engine.Math;
 using Engine.Graphics;
 using Engine.Imaging;
-using Engine.Utils;
 using GartaLix.ObjectSystem.SoltaNia.Utils;
-using Engine.Media;
-using GartaLix.ObjectSystem.SoltaNia.Effects;
 
 namespace GartaLix.ObjectSystem.UI
 {

@@ -4,7 +4,6 @@ using Engine.Math;
 using Engine.Imaging;
 using Engine.Framework;
 using Engine.ObjectSystem;
-using Engine.Physics.Actions;
 using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.Bosses;
 using GartaLix.ObjectSystem.Tools;

@@ -10,7 +10,6 @@ using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.Model;
 using Engine;
 using Engine.Framework;
-using GartaLix.ObjectSystem.Audio;
 
 namespace GartaLix.ObjectSystem.UI.Stages
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Engine.Math;
 using Engine.ObjectSystem;
 using Engine.Framework;
-using Engine.Utils;
 
 using GartaLix.ObjectSystem.AI.PotentialSystem.Users;
 using GartaLix.ObjectSystem.AI.PotentialSystem.Relations;

@@ -5,12 +5,8 @@ namespace GartaLix.ObjectSystem.BasicComponents
 using System.ComponentModel;
 
 using Engine;
-using Engine.Resources;
 using Engine.Framework;
 using Engine.ObjectSystem;
-using Engine.Helpers;
-using Engine.GfxSystem;
-using Engine.Animation;
 
 using GartaLix.ObjectSystem.Utils;
 

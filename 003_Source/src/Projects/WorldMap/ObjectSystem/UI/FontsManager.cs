@@ -7,9 +7,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 
 
-using Engine.Cameras;
 using Engine.Graphics;
-using Engine.GfxSystem;
 using Engine.Imaging;
 
 using GartaLix.ObjectSystem.Utils;

@@ -1,7 +1,5 @@
 using System.ComponentModel;
 using Engine;
-using Engine.Attributes;
-using Engine.Content;
 using Engine.Graphics;
 using Engine.ObjectSystem;
 using Engine.Math;

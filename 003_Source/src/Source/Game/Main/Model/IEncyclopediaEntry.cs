@@ -1,4 +1,3 @@
-using GartaLix.ObjectSystem.Model.Weapons.WeaponPattern;
 
 namespace GartaLix.ObjectSystem.Model
 {

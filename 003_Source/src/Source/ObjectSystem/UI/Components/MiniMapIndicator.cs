@@ -7,7 +7,6 @@ using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.SoltaNia.Utils;
 
 using GartaLix.ObjectSystem.Utils;
-using GartaLix.ObjectSystem.OblitObjects;
 
 using Engine.Imaging;
 using Engine.Math;

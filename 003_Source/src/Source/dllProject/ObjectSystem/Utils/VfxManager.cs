@@ -10,10 +10,8 @@ using Engine;
 using Engine.Math;
 using Engine.Physics;
 using Engine.Graphics;
-using Engine.Utils;
 using Engine.FileSystem;
 using Engine.ObjectSystem;
-using Engine.Materials;
 using Engine.Framework;
 
 using GartaLix.ObjectSystem.Model.Vfx;

@@ -243,7 +243,7 @@ namespace GartaLix.ObjectSystem.UI.Generic
 				stage_ = stage;
 			}
 
-			public DisplayClip CreateChild(string geometryLayerName, bool createCopy)
+			public DisplayClip CreateChild(string geometryLayerName = null, bool createCopy = false)
 			{
 				DisplayClip clip = new DisplayClip(stage_);
 				AddChild(clip);
@@ -254,7 +254,7 @@ namespace GartaLix.ObjectSystem.UI.Generic
 
 				return clip;
 			}
-			public TextClip CreateTextChild(string geometryLayerName, RenderableFont font, bool createCopy)
+			public TextClip CreateTextChild(string geometryLayerName, RenderableFont font, bool createCopy = false)
 			{
 				TextClip textClip = new TextClip(stage_, font);
 				AddTextClip(geometryLayerName, createCopy, textClip);
@@ -303,7 +303,7 @@ namespace GartaLix.ObjectSystem.UI.Generic
 				return children_.Contains(child);
 			}
 
-			public void BindGeometryLayer(string name, bool createCopy)
+			public void BindGeometryLayer(string name, bool createCopy = false)
 			{
 				geometryLayerName_ = name;
 				createLayerCopy_ = createCopy;

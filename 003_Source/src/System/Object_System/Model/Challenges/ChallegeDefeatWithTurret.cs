@@ -1,7 +1,4 @@
 using System.ComponentModel;
-using Engine.Serialization;
-using GartaLix.ObjectSystem.Manager;
-using GartaLix.ObjectSystem.Model.Level;
 using GartaLix.ObjectSystem.Utils;
 
 namespace GartaLix.ObjectSystem.Model.Challenges

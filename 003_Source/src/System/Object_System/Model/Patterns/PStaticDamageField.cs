@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using Engine.ObjectSystem;
-using Engine.Serialization;
 
 using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.Utils;

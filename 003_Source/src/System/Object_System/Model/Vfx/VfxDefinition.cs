@@ -6,19 +6,11 @@ using System.Drawing.Design;
 
 using Engine;
 using Engine.ObjectSystem;
-using Engine.Editor;
 using Engine.Physics;
 using Engine.Framework;
 using Engine.Math;
-using Engine.Renderer;
-using Engine.Serialization;
 
-using GartaLix.ObjectSystem.Core;
-using GartaLix.ObjectSystem.Core.Fx;
-using GartaLix.ObjectSystem.Model.Class;
-using GartaLix.ObjectSystem.Model.Level;
 using GartaLix.ObjectSystem.Templates;
-using Engine.Editing;
 
 namespace GartaLix.ObjectSystem.Model.Vfx
 {

@@ -9,10 +9,8 @@ using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Model.Patterns;
 using GartaLix.ObjectSystem.Model.Weapons;
 using GartaLix.ObjectSystem.Weapons;
-using GartaLix.ObjectSystem.Utils.VfxSystem;
 using GartaLix.ObjectSystem.AI.PotentialSystem.Users;
 using GartaLix.ObjectSystem.AnimationUtils;
-using Engine.Renderer;
 
 namespace GartaLix.ObjectSystem.Bosses
 {

@@ -1,9 +1,6 @@
 using Engine.Framework;
-using Engine.ObjectSystem.BasicComponents;
 using Engine.ObjectSystem;
-using Engine.ObjectSystem.UserComponents;
 using Engine.Physics;
-using Engine.Utility;
 using Engine;
 using GartaLix.ObjectSystem.Model.Weapons;
 

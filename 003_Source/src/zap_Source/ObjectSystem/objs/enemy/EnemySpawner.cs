@@ -5,19 +5,15 @@ using System.ComponentModel;
 using Engine;
 using Engine.Framework;
 using Engine.Imaging;
-using Engine.Menu;
 using Engine.Math;
 using Engine.ObjectSystem;
 using Engine.Graphics;
 using GartaLix.ObjectSystem;
 using GartaLix.ObjectSystem.Pathfinder;
-using GartaLix.ObjectSystem.Weapon;
 using GartaLix.ObjectSystem.SoltaNia.Utils;
-using GartaLix.ObjectSystem.Items;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.Fx;
 using GartaLix.ObjectSystem.Model;
-using GartaLix.ObjectSystem.Pathfinder.Comparer;
 
 namespace GartaLix.ObjectSystem
 {

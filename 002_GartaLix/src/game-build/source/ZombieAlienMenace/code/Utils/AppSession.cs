@@ -5,25 +5,12 @@ using System.Linq;
 
 using Engine;
 using Engine.Framework;
-using Engine.ReferenceContent;
-using Engine.UserInterface;
 using Engine.ObjectSystem;
-using Engine.Invocation;
-using Engine.Renderer;
-using Engine.Utilities;
-using Engine.Mathematics;
-using Engine.Tools;
-using Engine.Setup;
 using Engine.Input;
 using Engine.Audio;
-using Engine.Debug;
 using Engine.Physics;
 
 using GartaLix;
-using ZombiePlanet.Debug;
-using ZombiePlanet.Content;
-using ZombiePlanet.Tools;
-using ZombiePlanet.Utils;
 using GartaLix.UI.Stages;
 using GartaLix.ObjectSystem;
 using GartaLix.ObjectSystem.Model;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Engine.Audio;
 using Engine.Graphics;
 using Engine.Math;
-using Engine.ResourceManagement;
 
 using GartaLix.ObjectSystem.GameData;
 using GartaLix.ObjectSystem.Model;

@@ -2,7 +2,6 @@ using System;
 
 using Engine.Graphics;
 using Engine.Math;
-using Engine.ResourceManagement;
 
 using GartaLix.ObjectSystem.GameData;
 using GartaLix.ObjectSystem.Model;

@@ -1,12 +1,9 @@
 using Engine.Audio;
-using Engine.Common;
 using Engine.Framework;
 using Engine.Graphics;
 using Engine.Input;
 using Engine.Math;
 using Engine.Physics;
-using Engine.Renderer;
-using Engine.ResourceManagement;
 
 using GartaLix.ObjectSystem.GameData;
 using GartaLix.ObjectSystem.Model;

@@ -1,29 +1,15 @@
 using System.Collections.Generic;
 using Engine.Framework;
 using Engine.Input;
-using Engine.System.IO;
-using Engine.Core;
 using Engine.Graphics;
 using Engine.ObjectSystem;
 using Engine.Physics;
-using Engine.Physics.Raytracing;
-using Engine.UI;
 using Engine.Math;
 using GartaLix.ObjectSystem.Utils;
-using GartaLix.ObjectSystem.Ai;
-using GartaLix.ObjectSystem.Physics;
-using GartaLix.ObjectSystem.Physics.Colliders;
 using GartaLix.ObjectSystem.BasicComponents;
-using GartaLix.ObjectSystem.Items;
 using GartaLix.ObjectSystem.Weapons;
-using GartaLix.ObjectSystem.Attachments;
-using GartaLix.ObjectSystem.Characters;
-using GartaLix.ObjectSystem.Inventories;
-using GartaLix.ObjectSystem.GameplayCharacters;
-using GartaLix.ObjectSystem.GameplayCharacters.Controllers;
 using GartaLix.ObjectSystem.UI.Generic.Components;
 using GartaLix.ObjectSystem.UI.Generic.Stages;
-using GartaLix.ObjectSystem.UI.Generic.Widgets;
 
 namespace GartaLix.ObjectSystem.UI.Components
 {

@@ -24,7 +24,6 @@ using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.SoltaNia.Utils;
 using GartaLix.ObjectSystem.UI.Generic.Components;
 using GartaLix.ObjectSystem.GameData;
-using Engine.ObjectSystem.Scene;
 using GartaLix.ObjectSystem.SoltaNia.Sound;
 
 namespace GartaLix.ObjectSystem.UI.Generic.Stages

@@ -3,12 +3,9 @@ using System;
 using GartaLix.ObjectSystem.UI.Generic.Stages;
 using GartaLix.ObjectSystem.UI.Generic.Components;
 using GartaLix.ObjectSystem.UI.Components;
-using GartaLix.ObjectSystem.UI.Dialogues;
 
 using GartaLix.ObjectSystem.Utils;
-using GartaLix.ObjectSystem.Business.Player;
 
-using Engine.Content;
 using Engine.Framework;
 using Engine.Math;
 using Engine.Graphics;

@@ -3,7 +3,6 @@ using System;
 using GartaLix.ObjectSystem.UI.Generic.Stages;
 using GartaLix.ObjectSystem.UI.Generic.Components;
 
-using Engine.Content;
 using Engine.Framework;
 using Engine.Math;
 

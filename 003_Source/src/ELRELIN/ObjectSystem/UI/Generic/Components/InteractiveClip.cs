@@ -3,7 +3,6 @@ using Engine.Framework;
 using Engine.Graphics;
 using Engine.Imaging;
 using Engine.Input;
-using Engine.Utils;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.UI.Generic.Events;
 using GartaLix.ObjectSystem.UI.Generic.Stages;

@@ -4,7 +4,6 @@ using Engine.Framework;
 using Engine.Graphics;
 using Engine.Imaging;
 using Engine.Input;
-using Engine.Utils;
 using GartaLix.ObjectSystem.UI.Generic.Events;
 using GartaLix.ObjectSystem.UI.Generic.Stages;
 #endregion

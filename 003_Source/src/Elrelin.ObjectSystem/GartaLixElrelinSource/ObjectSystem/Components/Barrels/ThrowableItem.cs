@@ -8,12 +8,7 @@ using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Model.Patterns;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.BasicComponents;
-using GartaLix.ObjectSystem.MessageSystem;
 using GartaLix.ObjectSystem.Colliders;
-using GartaLix.ObjectSystem.Enemies;
-using GartaLix.ObjectSystem.Enemies.States;
-using GartaLix.ObjectSystem.MapItems;
-using GartaLix.ObjectSystem.Players;
 using GartaLix.ObjectSystem.Weapons;
 using Engine.Graphics;
 

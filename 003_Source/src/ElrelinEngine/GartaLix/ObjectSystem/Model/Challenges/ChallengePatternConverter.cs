@@ -4,7 +4,6 @@ using Engine.Framework;
 using Engine.ObjectSystem;
 using Engine.Math;
 using Engine.Graphics;
-using GartaLix.ObjectSystem.Model.Triggers;
 using GartaLix.ObjectSystem.Utils;
 
 namespace GartaLix.ObjectSystem.Model.Challenges

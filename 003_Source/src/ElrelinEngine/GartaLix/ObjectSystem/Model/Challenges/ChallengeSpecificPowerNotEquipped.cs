@@ -2,7 +2,6 @@ using System.ComponentModel;
 using Engine.Framework;
 using Engine.ObjectSystem;
 using Engine.Math;
-using GartaLix.ObjectSystem.Model.Triggers;
 using GartaLix.ObjectSystem.Utils;
 
 namespace GartaLix.ObjectSystem.Model.Challenges

@@ -4,7 +4,6 @@ using GartaLix.ObjectSystem.Weapons;
 using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.WeaponSlots;
 using GartaLix.ObjectSystem.WeaponControllers;
-using GartaLix.ObjectSystem.BasicComponents.Projectiles;
 using Engine;
 using Engine.Framework;
 using Engine.ObjectSystem;

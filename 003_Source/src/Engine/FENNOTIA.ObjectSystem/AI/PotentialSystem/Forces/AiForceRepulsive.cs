@@ -2,8 +2,6 @@ using Engine.Math;
 using GartaLix.ObjectSystem.AI.PotentialSystem.Relations;
 using Engine.Imaging;
 using Engine.ObjectSystem;
-using Engine.Graphics.Shapes;
-using Engine.Graphics.Geometry;
 using Engine.Graphics;
 using GartaLix.ObjectSystem.BasicComponents;
 using Engine.Framework;

@@ -2,16 +2,11 @@ using System;
 using System.ComponentModel;
 using System.Drawing.Design;
 using Engine.Graphics;
-using Engine.Sound;
 using Engine.Framework;
 using Engine;
 using Engine.ObjectSystem;
-using Engine.ObjectSystem.EditorInterop;
-using Engine.Utils;
 using GartaLix.ObjectSystem.Weapons;
 using GartaLix.ObjectSystem.PowerUps;
-using GartaLix.ObjectSystem.PowerUps.PowerUpMoney;
-using GartaLix.ObjectSystem.PowerUps.PowerUpWeapons;
 using GartaLix.ObjectSystem.Utils;
 
 namespace GartaLix.ObjectSystem

@@ -1,21 +1,13 @@
 using Engine;
-using Engine.Animation;
 using Engine.Framework;
-using Engine.Manipulator;
 using Engine.Math;
 using Engine.ObjectSystem;
 using System.ComponentModel;
 using GartaLix.ObjectSystem.Utils;
-using GartaLix.ObjectSystem.AI.PotentialSystem.Nodes;
 using GartaLix.ObjectSystem.AI.PotentialSystem.Relations;
-using GartaLix.ObjectSystem.AI.PotentialSystem.Targets;
 using GartaLix.ObjectSystem.AI.PotentialSystem.Users;
 using GartaLix.ObjectSystem.Pathfinder;
 using GartaLix.ObjectSystem.Weapons;
-using GartaLix.ObjectSystem.Weapons.WeaponEffects;
-using GartaLix.ObjectSystem.Weapons.WeaponElements;
-using GartaLix.ObjectSystem.Weapons.WeaponLogic;
-using GartaLix.ObjectSystem.Weapons.WeaponPowerSources;
 
 namespace GartaLix.ObjectSystem.AI.PotentialSystem
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using GartaLix.ObjectSystem.Core;
 using Engine.Framework;
 using GartaLix.ObjectSystem.AI.PotentialSystem.Forces;
 

@@ -7,23 +7,14 @@ using System.Collections.Generic;
 using Engine;
 using Engine.Graphics;
 using Engine.ObjectSystem;
-using Engine.GfxSystem;
-using Engine.Cameras;
-using Engine.Resources;
-using Engine.Serialization;
-using Engine.Utils;
 using Engine.Framework;
-using Engine.Framework.InputSystem;
 
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.UI;
-using GartaLix.ObjectSystem.SoltaNia.UI.Generic.Components;
-using GartaLix.ObjectSystem.SoltaNia.UI.HTML.ObjectModel;
 using GartaLix.ObjectSystem.UI.Generic.Components;
 using GartaLix.ObjectSystem.UI.Generic.Stages;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Model.Weapons;
-using GartaLix.ObjectSystem.UI.UIParams;
 
  #endregion
 

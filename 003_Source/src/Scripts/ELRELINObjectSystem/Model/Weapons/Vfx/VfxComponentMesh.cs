@@ -1,5 +1,4 @@
 using System;
-using Engine.Editors.Serialization;
 using System.ComponentModel;
 using Engine.Graphics;
 

@@ -1,7 +1,6 @@
 using Engine.Math;
 using Engine.ObjectSystem;
 using GartaLix.ObjectSystem.Bosses;
-using GartaLix.ObjectSystem.UnitRuntimeStructures.BestTargetSearching;
 using GartaLix.ObjectSystem.Weapons;
 using GartaLix.ObjectSystem.WeaponSlots;
 

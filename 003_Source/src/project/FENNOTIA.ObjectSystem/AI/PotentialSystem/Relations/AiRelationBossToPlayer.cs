@@ -3,12 +3,8 @@ using Engine.Framework;
 using Engine.Math;
 using Engine.Imaging;
 using Engine.ObjectSystem;
-using GartaLix.ObjectSystem.Shields;
 using GartaLix.ObjectSystem.AI.PotentialSystem.Users;
-using GartaLix.ObjectSystem.PlayerControlled.Chrome;
 using GartaLix.ObjectSystem.AI.PotentialSystem.Forces;
-using Engine.Sound;
-using GartaLix.ObjectSystem.VisualCrosshair;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.Bosses;
 

@@ -1,7 +1,6 @@
 using Engine.Framework;
 using Engine.ObjectSystem;
 using Engine.Math;
-using Engine.Renderer;
 using System;
 using GartaLix.ObjectSystem.AI.PotentialSystem.Users;
 using GartaLix.ObjectSystem.Utils;

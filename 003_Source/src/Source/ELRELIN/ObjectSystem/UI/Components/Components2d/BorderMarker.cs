@@ -4,7 +4,6 @@ using Engine.Graphics;
 using Engine.Math;
 using Engine.Framework;
 using GartaLix.ObjectSystem.BasicComponents;
-using GartaLix.ObjectSystem.BasicComponents.Players;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.UI.Generic;
 using GartaLix.ObjectSystem.UI.Generic.Stages;

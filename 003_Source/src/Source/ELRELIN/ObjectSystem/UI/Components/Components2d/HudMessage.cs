@@ -7,12 +7,9 @@ using Engine.Framework;
 using Engine.Imaging;
 using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.Utils;
-using GartaLix.ObjectSystem.BasicComponents.Persons;
-using GartaLix.ObjectSystem.BasicComponents.Items;
 using GartaLix.ObjectSystem.UI.Generic;
 using GartaLix.ObjectSystem.UI.Generic.Stages;
 using GartaLix.ObjectSystem.UI.Generic.Components;
-using GartaLix.ObjectSystem.BasicComponents.PathFindingAI;
 
 namespace GartaLix.ObjectSystem.UI.Components
 {

@@ -7,7 +7,6 @@ using Engine.Math;
 using Engine.Imaging;
 using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.Utils;
-using GartaLix.ObjectSystem.BasicComponents.Persons;
 using GartaLix.ObjectSystem.UI.Generic.Stages;
 using GartaLix.ObjectSystem.UI.Generic.Components;
 

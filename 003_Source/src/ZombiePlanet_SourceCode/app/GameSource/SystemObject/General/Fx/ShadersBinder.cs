@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Engine.Manager;
 using Engine;
 using Engine.Math;
 using Engine.Graphics;

@@ -1,11 +1,8 @@
 using Engine.Framework;
-using Engine.Utils;
 using System;
 using System.ComponentModel;
 using GartaLix.ObjectSystem;
 using Engine.ObjectSystem;
-using Engine.Serialization;
-using Engine.ObjectSystem.EditorInterop;
 
 namespace GartaLix.ObjectSystem.Model
 {

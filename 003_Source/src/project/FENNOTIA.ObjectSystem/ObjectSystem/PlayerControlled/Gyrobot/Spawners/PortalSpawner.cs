@@ -6,10 +6,8 @@ using GartaLix.ObjectSystem.AI.PotentialSystem.Users;
 using Engine.Graphics;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.AnimationUtils;
-using ZombiePlanet.Settings;
 using Material = Engine.Graphics.Material;
 using Config = GartaLix.ObjectSystem.Model.GameModel;
-using Engine.ObjectSystem.EditorInterop;
 
 namespace GartaLix.ObjectSystem
 {

@@ -1,9 +1,6 @@
 using Engine.Framework;
 using Engine.ObjectSystem;
-using Engine.ObjectSystem.UserComponents;
 using Engine.Physics;
-using Engine.VisualEffects.Lights;
-using GartaLix.ObjectSystem.User;
 using GartaLix.ObjectSystem.BasicComponents;
 using GartaLix.ObjectSystem.AI.PotentialSystem.Users;
 using GartaLix.ObjectSystem.AI.PotentialSystem;
