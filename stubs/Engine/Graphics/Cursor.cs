@@ -1,7 +1,7 @@
 // Stand-in for the absent engine: the mouse cursor image, which paints nothing.
 namespace Engine.Graphics
 {
-    public class Cursor
+    public class Cursor : System.IDisposable
     {
         public Cursor()
         {
@@ -19,6 +19,10 @@ namespace Engine.Graphics
         public bool Visible { get; set; }
 
         public void Paint(Renderer renderer)
+        {
+        }
+
+        public void Dispose()
         {
         }
     }
