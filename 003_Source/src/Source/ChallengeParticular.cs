@@ -61,7 +61,7 @@ namespace GartaLix.ObjectSystem.Model.Challenges
             List<Cocon> cocoons = lvlMgr.GetAllCocons();
             foreach (Cocon cocon in cocoons)
             {
-                if (!cocon.IsPassive && cocon.ObjType == GartaLix.ObjectSystem.Model.Cocon.ObjectType.Base)
+                if (!cocon.IsPassive && cocon.ObjType == GartaLix.ObjectSystem.Cocon.ObjectType.Base)
                 {
                     baseSaveCnt++;
                 }

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Globalization;
 using Engine;
 using Engine.ObjectSystem;
+using Component = Engine.ObjectSystem.Component;
 
 namespace GartaLix.ObjectSystem.Tests
 {

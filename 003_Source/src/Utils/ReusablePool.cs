@@ -5,6 +5,7 @@ using System.Linq;
 
 using Engine.Math;
 using Engine.ObjectSystem;
+using Component = Engine.ObjectSystem.Component;
 
 using GartaLix.ObjectSystem.Fx;
 using GartaLix.ObjectSystem.BasicComponents;

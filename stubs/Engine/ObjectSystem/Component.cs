@@ -51,6 +51,14 @@ namespace Engine.ObjectSystem
             get { return (this.owner_ != null) ? this.owner_.Components : null; }
         }
 
+        /// <summary>
+        /// Gets whether the component runs in an editor; the stand-in runs only the game.
+        /// </summary>
+        protected bool DesignMode
+        {
+            get { return false; }
+        }
+
         internal ComponentObject Owner
         {
             get { return this.owner_; }
@@ -66,7 +74,7 @@ namespace Engine.ObjectSystem
             get { return this.started_; }
         }
 
-        internal bool IsDisposed
+        protected internal bool IsDisposed
         {
             get { return this.disposed_; }
         }

@@ -53,7 +53,7 @@ namespace GartaLix.ObjectSystem.SoltaNia.Utils
             startPos += 3 * dir;
 
             GameObject go = world.PhysicsRayCaster.Cast(startPos, 
-                screenSegment.End, collisionCategory, collisionMask, out contact);
+                screenSegment.End, (CollisionCategories)collisionCategory, (CollisionCategories)collisionMask, out contact);
 
             return go;
         }

@@ -12,6 +12,7 @@ namespace GartaLix.ObjectSystem.Model
 	using Engine.Graphics;
 	using GartaLix.ObjectSystem;
 	using GartaLix.ObjectSystem.Utils;
+	using WeaponElementType = GartaLix.ObjectSystem.Model.Weapons.WeaponPattern.WeaponElementType;
    
 	/// <summary>
 	/// all the information that defines a power

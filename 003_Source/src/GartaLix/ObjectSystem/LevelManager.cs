@@ -6,6 +6,7 @@ using System.ComponentModel;
 
 using Engine;
 using Engine.ObjectSystem;
+using Component = Engine.ObjectSystem.Component;
 using Engine.Framework;
 using Engine.Input;
 using Engine.Physics;
@@ -2865,7 +2866,7 @@ namespace GartaLix.ObjectSystem
             }
          }
 
-         Engine.Generics.HashSet<string> setUnique = new Engine.Generics.HashSet<string>(setFound);
+         System.Collections.Generic.HashSet<string> setUnique = new System.Collections.Generic.HashSet<string>(setFound);
          foreach (string pattern in setUnique)
          {
             if (!setDefined.Contains(pattern))

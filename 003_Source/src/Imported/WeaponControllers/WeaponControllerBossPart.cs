@@ -92,7 +92,7 @@ namespace GartaLix.ObjectSystem.WeaponControllers
             float coneAngleStopShooting = Weapon.SpreadAngle * 2.0f + Functions.Radians(10.0f);
             if (target_ == null)
             {
-                target_ = Weapon.Owner.FindDestroyableInRange(Weapon.DamageRangeMin, Weapon.DamageRangeMax, GlobalConfig.NPC_ZOMBIE_SPOT_TARGET_RANGE_Y, false, true, true);
+                target_ = Weapon.Owner.FindDestroyableInRange(Weapon.DamageRangeMin, Weapon.DamageRangeMax, GlobalConfig.NPC_ZOMBIE_SPOT_TARGET_RANGE_Y, false, true, true, false);
             }
             else
             {

@@ -6,6 +6,7 @@ using Engine;
 using Engine.Framework;
 using Engine.Generics;
 using Engine.ObjectSystem;
+using Component = Engine.ObjectSystem.Component;
 using Engine.Math;
 using Engine.Physics;
 using Engine.Imaging;
@@ -405,7 +406,7 @@ public class PathfinderSystem : Component
 					ContactPoint contact;
 					GameObject foundObject = null;
 					foundObject = GameWorld.PhysicsRayCaster.Cast(nodeAPos, nodeBPos,
-						(CollisionCategories)( ElrelinCollisionCategories.Building | ElrelinCollisionCategories.Pickable ), raycastsCollisionMask_, out contact);
+						(CollisionCategories)( ElrelinCollisionCategories.Wall | ElrelinCollisionCategories.Powerup ), (CollisionCategories)raycastsCollisionMask_, out contact);
 					if ( foundObject != null ) { continue; }
 				}
 
@@ -452,7 +453,7 @@ public class PathfinderSystem : Component
 			p1.X = Functions.Lerp( sideEndR.X, sideEndL.X, s ); p1.Y = Functions.Lerp( sideEndR.Y, sideEndL.Y, s ); p1.Z = Functions.Lerp( sideEndR.Z, sideEndL.Z, s );
 
 			foundObject = GameWorld.PhysicsRayCaster.Cast(p0, p1,
-				(CollisionCategories)( ElrelinCollisionCategories.Building | ElrelinCollisionCategories.Pickable ), raycastsCollisionMask_, out contact);
+				(CollisionCategories)( ElrelinCollisionCategories.Wall | ElrelinCollisionCategories.Powerup ), (CollisionCategories)raycastsCollisionMask_, out contact);
 
 			if ( foundObject != null ) { return true; }
 		}

@@ -431,7 +431,7 @@ namespace GartaLix.ObjectSystem.BasicComponents
 
 			//raycastovani
 			GameObject collGw = GameWorld.PhysicsRayCaster.Cast(posFrom, posTo,
-				(CollisionCategories)ElrelinCollisionCategories.Wall, xzCategory, out cpointWorld);
+				(CollisionCategories)ElrelinCollisionCategories.Wall, (CollisionCategories)xzCategory, out cpointWorld);
 
 			if (collGw == null)
 			{

@@ -11,6 +11,7 @@ using Engine.Imaging;
 using Engine.FileSystem;
 using Engine.Input;
 using Engine.ObjectSystem;
+using Component = Engine.ObjectSystem.Component;
 using Engine.Math;
 using Engine.Generics;
 using GartaLix.ObjectSystem.Utils;

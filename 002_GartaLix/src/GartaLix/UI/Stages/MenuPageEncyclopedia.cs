@@ -28,12 +28,12 @@ namespace GartaLix.UI.Stages
             
             itemType_ = itemType;
             
-            if (itemType_ == EncyclopediaItem.ItemType.TURRETS || itemType_ == EncyclopediaItem.ItemType.POWERS)
+            if (itemType_ == EncyclopediaItem.ItemType.Turret || itemType_ == EncyclopediaItem.ItemType.Power)
             {
-                PowerDefinition.PowerClass powerClass = PowerDefinition.PowerClass.TURRET;
-                if (itemType_ == EncyclopediaItem.ItemType.POWERS)
+                PowerDefinition.PowerClass powerClass = PowerDefinition.PowerClass.EquipmentPlayerChrome;
+                if (itemType_ == EncyclopediaItem.ItemType.Power)
                 {
-                    powerClass = PowerDefinition.PowerClass.POWER;
+                    powerClass = PowerDefinition.PowerClass.EquipmentPlayerCye;
                 }
                 
                 foreach (PowerDefinition def in GameModel.ConfigRaw.PowerDefinitions)
@@ -45,7 +45,7 @@ namespace GartaLix.UI.Stages
                     }                    
                 }
             }
-            else if ( itemType_ == EncyclopediaItem.ItemType.COMBOS )
+            else if ( itemType_ == EncyclopediaItem.ItemType.Combo )
             {
                 foreach (ComboElementsDefinition def in GameModel.ConfigRaw.ComboElementsDefinitions)
                 {
@@ -65,7 +65,7 @@ namespace GartaLix.UI.Stages
                 {
                     if (def.Type == itemType_)
                     {
-                        if (def.Type == EncyclopediaItem.ItemType.ENEMIES)
+                        if (def.Type == EncyclopediaItem.ItemType.Enemy)
                         {
                             // Check if this enemy is available in this profile
                             bool avail = IsEnemyAvailableForEncyclopedia(def.InternalName);
@@ -170,7 +170,7 @@ namespace GartaLix.UI.Stages
     
     public class CharactersMultiPanel : MultiPanel
     {
-        public CharactersMultiPanel(MenuPageEncyclopedia stage) : base (stage, EncyclopediaItem.ItemType.CHARACTERS)
+        public CharactersMultiPanel(MenuPageEncyclopedia stage) : base (stage, EncyclopediaItem.ItemType.Character)
         {
             
         }
@@ -178,7 +178,7 @@ namespace GartaLix.UI.Stages
     
     public class EnemiesMultiPanel : MultiPanel
     {
-        public EnemiesMultiPanel(MenuPageEncyclopedia stage) : base (stage, EncyclopediaItem.ItemType.ENEMIES)
+        public EnemiesMultiPanel(MenuPageEncyclopedia stage) : base (stage, EncyclopediaItem.ItemType.Enemy)
         {
             
         }
@@ -186,7 +186,7 @@ namespace GartaLix.UI.Stages
     
     public class TurretsMultiPanel : MultiPanel
     {
-        public TurretsMultiPanel(MenuPageEncyclopedia stage) : base (stage, EncyclopediaItem.ItemType.TURRETS)
+        public TurretsMultiPanel(MenuPageEncyclopedia stage) : base (stage, EncyclopediaItem.ItemType.Turret)
         {
             
         }
@@ -194,7 +194,7 @@ namespace GartaLix.UI.Stages
     
     public class PowersMultiPanel : MultiPanel
     {
-        public PowersMultiPanel(MenuPageEncyclopedia stage) : base (stage, EncyclopediaItem.ItemType.POWERS)
+        public PowersMultiPanel(MenuPageEncyclopedia stage) : base (stage, EncyclopediaItem.ItemType.Power)
         {
             
         }
@@ -202,7 +202,7 @@ namespace GartaLix.UI.Stages
     
     public class CombosMultiPanel : MultiPanel
     {
-        public CombosMultiPanel(MenuPageEncyclopedia stage) : base (stage, EncyclopediaItem.ItemType.COMBOS)
+        public CombosMultiPanel(MenuPageEncyclopedia stage) : base (stage, EncyclopediaItem.ItemType.Combo)
         {
             
         }

@@ -198,8 +198,8 @@ namespace GartaLix.UI.Stages
 				while (enumerator.MoveNext())
 				{
 					KeyValuePair<PowerDefinition.PowerType, DisplayClip> keyValuePair = enumerator.Current;
-					keyValuePair.Value.SetHorizontalAlign(DisplayClip.HorizontalAlign.LEFT);
-					keyValuePair.Value.SetVerticalAlign(DisplayClip.VerticalAlign.BOTTOM);
+					keyValuePair.Value.SetHorizontalAlign(DisplayClip.HorizontalAlign.Left);
+					keyValuePair.Value.SetVerticalAlign(DisplayClip.VerticalAlign.Bottom);
 					this.iconList_[keyValuePair.Key].PosX = 0f;
 					this.iconList_[keyValuePair.Key].PosY = 0f;
 					this.lockList_[keyValuePair.Key].PosX = 0f;

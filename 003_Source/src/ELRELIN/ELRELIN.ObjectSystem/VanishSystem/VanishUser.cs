@@ -1,5 +1,6 @@
 using Engine;
 using Engine.ObjectSystem;
+using Component = Engine.ObjectSystem.Component;
 using Engine.Math;
 using Engine.Graphics;
 using Engine.Framework;

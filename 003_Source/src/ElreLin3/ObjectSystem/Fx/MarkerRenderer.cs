@@ -5,6 +5,7 @@ using Engine.Framework;
 using Engine.Graphics;
 using Engine.Math;
 using Engine.ObjectSystem;
+using Component = Engine.ObjectSystem.Component;
 using Engine.Generics;
 using System.ComponentModel;
 using System.Drawing.Design;

@@ -96,7 +96,7 @@ namespace GartaLix.ObjectSystem.Pathfinder
             {
                 Color4 linesColor = pathfinderSystem.IsLocked ? PathfinderSystem.HelpersLinksLinesColorLocked : PathfinderSystem.HelpersLinksLinesColorEditable;
                 Color4 fillColor = pathfinderSystem.IsLocked ? PathfinderSystem.HelpersLinksColorLocked : PathfinderSystem.HelpersLinksColorEditable;
-                if ((start_.DebugPathInfo != DebugPathMode.None) && (end_.DebugPathInfo != DebugPathMode.None))
+                if ((start_.DebugPathInfo != PathfinderNodeRaw.DebugNodeType.Default) && (end_.DebugPathInfo != PathfinderNodeRaw.DebugNodeType.Default))
                 {
                     linesColor = PathfinderSystem.HelpersLinksLinesPathColor;
                     fillColor = PathfinderSystem.HelpersPathColorPath;

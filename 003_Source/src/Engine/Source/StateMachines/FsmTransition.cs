@@ -5,8 +5,6 @@ namespace GartaLix.ObjectSystem.StateMachines
 	using Engine.Physics;
 	using Engine.Graphics;
 	using Engine.Math;
-	using Gfx = Engine.Graphics.Gfx;
-	using PackageSystem = Engine.PackageSystem.PackageSystem;
 
 	/// <summary>
 	/// Defines a transition from one state to another within a finite state machine. 

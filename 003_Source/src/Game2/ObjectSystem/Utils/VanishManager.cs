@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Engine.ObjectSystem;
+using Component = Engine.ObjectSystem.Component;
 using Engine.Math;
 using GartaLix.ObjectSystem.SoltaNia.Utils;
 using Engine.Framework;

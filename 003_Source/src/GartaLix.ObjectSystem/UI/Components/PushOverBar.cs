@@ -12,7 +12,6 @@ using Color3 = Engine.Imaging.Color3;
 using Color4 = Engine.Imaging.Color4;
 
 using Model = GartaLix.ObjectSystem.Model.GameModel;
-using MiscUtils = Engine.Misc.Utils;
 
 using Engine.ObjectSystem;
 using Engine.Framework;

@@ -7,9 +7,7 @@ using GartaLix.ObjectSystem.Utils;
 
 using Engine.ObjectSystem;
 
-using ComponentFactory = Engine.ComponentFactory;
 
-using ModelAttributes = Engine.Attributes;
 using Engine.Framework;
 
 using GartaLix.ObjectSystem.BasicComponents;

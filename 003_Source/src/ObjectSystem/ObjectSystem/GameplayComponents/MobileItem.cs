@@ -167,7 +167,7 @@ namespace GartaLix.ObjectSystem
             //-----------
             InitWeapons();
 
-            SetSpringyParams(SpringyFlags.Rotation, 40, 5, 0.2f);
+            SetSpringyParams(SpringyFlags.Rotation, 40, 5, 0.2f, true);
 
             focusDissolve_.InitializeLinear(4.0f);
             focusDissolve_.SetValue(0);

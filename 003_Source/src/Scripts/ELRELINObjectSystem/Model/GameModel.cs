@@ -127,7 +127,7 @@ namespace GartaLix.ObjectSystem.Model
             return ret;
         }
 
-        public static CharacterPattern GetCharacterPattern(string key, bool emptyOnError)
+        public static CharacterPattern GetCharacterPattern(string key, bool emptyOnError = false)
         {
             if (ConfigRaw == null)
             {

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using Engine;
 using Engine.Math;
 using Engine.ObjectSystem;
+using Component = Engine.ObjectSystem.Component;
 using Engine.Physics;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.Weapons;

@@ -124,7 +124,7 @@ namespace GartaLix.ObjectSystem
             interpZoomFactor_.Initialize(startZoomFactor_, endZoomFactor_, this.actionDuration_, interpolType);
         }
         //--------------------------------------------------------------------------------
-        public void BlendToState(PerspectiveCamera state, float duration)
+        public void BlendToState(PerspectiveCamera state, float duration = 1.0f)
         {
             if (state == null)
                 return;

@@ -368,6 +368,13 @@ namespace GartaLix.ObjectSystem.Utils
             return text;
         }
 
+        public static string GetStringtableText(string textKey, string[] data)
+        {
+            string text = GetStringtableText(textKey);
+            text = String.Format(text, data);
+            return text;
+        }
+
         public static void SafeTrimText(ref string text)
         {
             if (text == null)

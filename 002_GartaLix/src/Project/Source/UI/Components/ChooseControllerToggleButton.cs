@@ -7,6 +7,7 @@ using GartaLix.ObjectSystem.UI.Generic.Events;
 using GartaLix.ObjectSystem.UI.Generic.Stages;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.UI.Stages;
+using static GartaLix.ObjectSystem.Model.LevelEquipment;
 
 
 namespace GartaLix.UI.Components

@@ -4,6 +4,7 @@ using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.UI.Generic.Components;
 using GartaLix.ObjectSystem.UI.Generic.Stages;
 using GartaLix.ObjectSystem.Utils;
+using static GartaLix.ObjectSystem.Model.Weapons.WeaponPattern;
 #endregion
 
 namespace GartaLix.ObjectSystem.UI.Components
@@ -19,7 +20,7 @@ namespace GartaLix.ObjectSystem.UI.Components
 		private bool repositionLabelInfo_, repositionIcons_;
 
 		public RewardInfoPanel(DisplayStage stage, FontsManager fontsManager, IEncyclopediaEntry data, bool useIconLarge, bool showPrice, bool useSmallFonts,
-			string largeIconSuffix, bool useRichText, bool repositionLabelInfo, bool repositionIcons)
+			string largeIconSuffix, bool useRichText, bool repositionLabelInfo = true, bool repositionIcons = true)
 			:base(stage)
 		{
 			if (data == null)

@@ -64,7 +64,7 @@ namespace GartaLix.ObjectSystem
 
 		internal override ElrelinCollisionCategories GhostCollisionMask
 		{
-			get { return ElrelinCollisionCategories.Vehicle | ElrelinCollisionCategories.Trap | ElrelinCollisionCategories.TowerPlace | ElrelinCollisionCategories.PhysicalWeapon; }
+			get { return ElrelinCollisionCategories.Npc | ElrelinCollisionCategories.Trap | ElrelinCollisionCategories.Tower | ElrelinCollisionCategories.PhysicalWeapon; }
 		}
 
 		internal override bool IsUsingUpgradeSlots()
@@ -83,7 +83,7 @@ namespace GartaLix.ObjectSystem
 		{
 			base.RigidBodySetup(body);
 
-			body.CollisionMask &= ~(CollisionCategories)ElrelinCollisionCategories.PhysicalWeapon;
+			body.CollisionMask &= ~(int)ElrelinCollisionCategories.PhysicalWeapon;
 		}
 
 		internal override void InitAdditionalComponents(List<Component> componentsList)
@@ -94,7 +94,7 @@ namespace GartaLix.ObjectSystem
 			collider.CollisionDetection = true;
 			collider.CollisionResponse = false;
 			collider.CollisionCategory = (CollisionCategories)ElrelinCollisionCategories.Trap;
-			collider.CollisionMask = (CollisionCategories)ElrelinCollisionCategories.MobileItem;
+			collider.CollisionMask = (CollisionCategories)ElrelinCollisionCategories.Tower;
 			collider.Radius = 0;
 			collider.Center = Engine.Math.Vector3.Zero;
 

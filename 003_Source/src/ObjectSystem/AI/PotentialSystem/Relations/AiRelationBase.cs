@@ -194,7 +194,7 @@ namespace GartaLix.ObjectSystem.AI.PotentialSystem.Relations
             Vector3 sourcePosition = Source.GetPosition() + offsetY;
             Vector3 targetPosition = Target.GetPosition() + offsetY;
 
-            GameObject obj = Source.GameWorld.PhysicsRayCaster.Cast( sourcePosition, targetPosition, rayColMask, colMask, out contact );
+            GameObject obj = Source.GameWorld.PhysicsRayCaster.Cast( sourcePosition, targetPosition, rayColMask, (CollisionCategories)colMask, out contact );
 
 
             if ( obj == null ) { return false; }

@@ -1,4 +1,5 @@
 using Engine.ObjectSystem;
+using Component = Engine.ObjectSystem.Component;
 using System.ComponentModel;
 
 namespace GartaLix.ObjectSystem.Templates

@@ -108,7 +108,7 @@ namespace GartaLix.ObjectSystem.UI.Stages
 
         protected SlideButton InitSlideButton(DisplayClip parent, string labelLayerName, string textId, bool vertical, UiActionEventHandler clickHandler)
         {
-            var btn = new SlideButton(this, labelLayerName, FontButtons, FontButtonsFocus);
+            var btn = new SlideButton(this, labelLayerName, FontButtons, FontButtonsFocus, 0f, 0f);
             parent.AddChild(btn);
 
             if (textId != null)

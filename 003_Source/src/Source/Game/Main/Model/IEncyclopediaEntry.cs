@@ -1,3 +1,4 @@
+using WeaponElementType = GartaLix.ObjectSystem.Model.Weapons.WeaponPattern.WeaponElementType;
 
 namespace GartaLix.ObjectSystem.Model
 {

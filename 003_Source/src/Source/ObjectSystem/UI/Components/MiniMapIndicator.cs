@@ -203,7 +203,7 @@ namespace GartaLix.ObjectSystem.UI.Components
             // get yaw, pitch, roll
             if (object_ != null)
             {
-                Matrix m = object_.GameObject.Transformation;
+                AffineTransform m = object_.GameObject.Transformation;
                 YawPitchRoll ypr = YawPitchRoll.FromMatrix(object_.GameObject.Orientation);
 
                 ScaleX = Functions.Sign(ypr.Yaw) >= 0.0f ? 1 : -1;

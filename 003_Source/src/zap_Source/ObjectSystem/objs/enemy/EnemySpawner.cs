@@ -306,7 +306,7 @@ namespace GartaLix.ObjectSystem
             string label = "";
             label += base.GetDebugLabel();
 
-            if (Framework.Debug.Category == GlobalConfig.DEBUG_CATEGORY_BASIC)
+            if (Engine.Framework.Debug.Category == GlobalConfig.DEBUG_CATEGORY_BASIC)
             {
                 label += "\nObjects to spawn: " + (objectsToSpawn_.Count);
             }

@@ -15,7 +15,6 @@ using Color4 = Engine.Imaging.Color4;
 using BlendMode = Engine.Imaging.BlendMode;
 
 using Model = GartaLix.ObjectSystem.Model.GameModel;
-using MiscUtils = Engine.Misc.Utils;
 
 using Engine.ObjectSystem;
 using Engine.Framework;

@@ -24,7 +24,7 @@ namespace GartaLix.ObjectSystem.UI.Components
         #region ##### PUBLIC #####
 
         public PulsingIndicator(DisplayStage stage, String layerName, Single phaseOffset, 
-                                Boolean copyIcon)
+                                Boolean copyIcon = false)
             : base(stage)
         {
             icon_ = CreateChild(layerName, copyIcon);

@@ -456,20 +456,20 @@ namespace GartaLix.ObjectSystem
                 collider.CollisionMask = (CollisionCategories)ElrelinCollisionCategories.All;
 
                 //remove bullet sensing
-                collider.CollisionMask &= ~(CollisionCategories)ElrelinCollisionCategories.BulletSense;
+                collider.CollisionMask &= ~(CollisionCategories)ElrelinCollisionCategories.PhysicalWeapon;
                 //and ray possibility to interact
                 collider.CollisionMask &= ~(CollisionCategories)ElrelinCollisionCategories.RaycastAi;
                 //weapon can reach straightly
-                collider.CollisionMask &= ~(CollisionCategories)ElrelinCollisionCategories.BulletScript;
+                collider.CollisionMask &= ~(CollisionCategories)ElrelinCollisionCategories.PlayersWeapon;
                 //remove weapon bearer collision
-                collider.CollisionMask &= ~(CollisionCategories)ElrelinCollisionCategories.BarrelThrownSpear;
+                collider.CollisionMask &= ~(CollisionCategories)ElrelinCollisionCategories.Player;
 
                 collider.CollisionResponse = true;
             }
             else
             {
-                collider.CollisionCategory = (CollisionCategories)ElrelinCollisionCategories.BarrelStanding;
-                collider.CollisionMask = (CollisionCategories)ElrelinCollisionCategories.PhysBroadIMask;
+                collider.CollisionCategory = (CollisionCategories)ElrelinCollisionCategories.Destroyable;
+                collider.CollisionMask = (CollisionCategories)ElrelinCollisionCategories.All;
 
                 collider.CollisionResponse = false;
             }

@@ -6,7 +6,6 @@ using Engine.Graphics;
 using GartaLix.ObjectSystem.BasicComponents;
 using Engine.Framework;
 using Graph = Engine.Graphics;
-using EngineSettings = Engine.Properties.Settings;
 
 namespace GartaLix.ObjectSystem.AI.PotentialSystem.Forces
 {

@@ -7,6 +7,7 @@ using Engine;
 using Engine.ObjectSystem;
 using GartaLix.ObjectSystem.Weapons;
 using GartaLix.ObjectSystem.PowerUps;
+using MoneyPackType = GartaLix.ObjectSystem.PowerUps.PowerUpMoney.MoneyPackType;
 using GartaLix.ObjectSystem.Utils;
 
 namespace GartaLix.ObjectSystem

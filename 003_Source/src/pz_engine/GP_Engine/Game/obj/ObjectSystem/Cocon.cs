@@ -766,7 +766,7 @@ namespace GartaLix.ObjectSystem
 						// Initialize material controller with new material
 						this.glassMaterialCtrl_.SetMaterial(matGlass, false);
 
-						this.glassMaterialCtrl_.SetDiffuse(GameModel.ConfigRaw.GetColorsSettings().ReactorOwnedByPlayer, enable: true);
+						this.glassMaterialCtrl_.SetDiffuse(GameModel.ConfigRaw.GetColorsSettings().ReactorOwnedByPlayer, immediately: true);
 					}
 				}
 
@@ -860,7 +860,7 @@ namespace GartaLix.ObjectSystem
 			if (IsHackingInProgress())
 				return;
 
-			if (LevelMgr.EnemiesMgr.GetCurrentState() != EnemiesMgr.State.CurrentWaveAlive)
+			if (LevelMgr.EnemiesMgr.GetCurrentState() != EnemiesManager.ManagerState.WaitForDie)
 				return;
 
 			shieldTimer_ -= e.TimeStep;
@@ -889,7 +889,7 @@ namespace GartaLix.ObjectSystem
 			if(IsShieldEnabledForTutorial == true)
 				return true;
 
-			if(LevelMgr.EnemiesMgr.GetCurrentState() == EnemiesMgr.State.CurrentWaveAlive &&
+			if(LevelMgr.EnemiesMgr.GetCurrentState() == EnemiesManager.ManagerState.WaitForDie &&
 				LevelMgr.EnemiesMgr.CheckCurrentGroupAllEnemiesAreDead())
 			{
 				// Make base hackable right away

@@ -173,7 +173,7 @@ namespace GartaLix.ObjectSystem.UI.Components
             }
         }
 
-        internal void ShowMessage(String msg, float time, HudMsgEffect effect, bool reset)
+        internal void ShowMessage(String msg, float time, HudMsgEffect effect, bool reset = false)
         {
             if (background2_ != null)
             {

@@ -86,7 +86,7 @@ namespace GartaLix.ObjectSystem.Fx
             {
                 return "";
             }
-            GeometricObject.MaterialCollection gos = GameObject.GeometricObject.Materials;
+            MaterialCollection gos = GameObject.GeometricObject.Materials;
             if (gos == null)
             {
                 return "";
