@@ -121,31 +121,31 @@ namespace GartaLix.UI.Stages
         {
             iconCye_.Opacity = 0.0f; iconChrome_.Opacity = 0.0f; iconCyeChrome_.Opacity = 0.0f;
 
-            if (powerDef.ObjectClass == PowerDefinition.PowerClass.ChromeElephant)
+            if (powerDef.ObjectClass == PowerDefinition.PowerClass.GameFeature)
             {
-                if (powerDef.ObjectType == PowerDefinition.PowerType.Cye)
+                if (powerDef.ObjectType == PowerDefinition.PowerType.PowerShootCye)
                 {
                     iconCye_.Opacity = 1.0f; return;
                 }
 
-                if (powerDef.ObjectType == PowerDefinition.PowerType.Chrome)
+                if (powerDef.ObjectType == PowerDefinition.PowerType.PowerShootChrome)
                 {
                     iconChrome_.Opacity = 1.0f; return;
                 }
 
-                if (powerDef.ObjectType == PowerDefinition.PowerType.CyeChrome)
+                if (powerDef.ObjectType == PowerDefinition.PowerType.Boost)
                 {
                     iconCyeChrome_.Opacity = 1.0f; return;
                 }
             }
             else // Cye shotgunTurret, chrome chromegun turret
             {
-                if (powerDef.ObjectClass == PowerDefinition.PowerClass.Cye)
+                if (powerDef.ObjectClass == PowerDefinition.PowerClass.EquipmentPlayerCye)
                 {
                     iconCye_.Opacity = 1.0f; return;
                 }
 
-                if (powerDef.ObjectClass == PowerDefinition.PowerClass.Chrome)
+                if (powerDef.ObjectClass == PowerDefinition.PowerClass.EquipmentPlayerChrome)
                 {
                     iconChrome_.Opacity = 1.0f; return;
                 }

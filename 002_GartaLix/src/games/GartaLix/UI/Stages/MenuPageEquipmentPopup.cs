@@ -201,7 +201,7 @@ namespace GartaLix.UI.Stages
 
     public static PowerDefinition GetPowerDefBySlotIndex(bool cyesSlot, int index)
     {
-      var targetClass = cyesSlot ? PowerDefinition.PowerClass.Cyesium : PowerDefinition.PowerClass.Chromium;
+      var targetClass = cyesSlot ? PowerDefinition.PowerClass.EquipmentPlayerCye : PowerDefinition.PowerClass.EquipmentPlayerChrome;
       var tmpIndex = index;
       foreach (var item in GameModel.ConfigRaw.PowerDefinitions)
       {
