@@ -9,11 +9,15 @@ namespace Engine.Graphics
     {
         private readonly NamedCollection<GeometryLayer> layers_;
 
+        /// <summary>
+        /// The art is not shipped: every layer the UI asks for is a blank placeholder of no size.
+        /// </summary>
         public LayeredGeometry()
         {
             layers_ = new NamedCollection<GeometryLayer>(
                 layer => layer.Name,
-                (layer, added) => layer.Owner = added ? this : null);
+                (layer, added) => layer.Owner = added ? this : null,
+                name => new GeometryLayer { Name = name });
         }
 
         public NamedCollection<GeometryLayer> Layers

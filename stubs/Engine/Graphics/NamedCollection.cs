@@ -11,11 +11,13 @@ namespace Engine.Graphics
     {
         private readonly Func<T, string> nameOf_;
         private readonly Action<T, bool> ownerChanged_;
+        private readonly Func<string, T> createMissing_;
 
-        public NamedCollection(Func<T, string> nameOf, Action<T, bool> ownerChanged = null)
+        public NamedCollection(Func<T, string> nameOf, Action<T, bool> ownerChanged = null, Func<string, T> createMissing = null)
         {
             nameOf_ = nameOf;
             ownerChanged_ = ownerChanged;
+            createMissing_ = createMissing;
         }
 
         public T FindByName(string name)
@@ -31,9 +33,19 @@ namespace Engine.Graphics
             return null;
         }
 
+        /// <summary>
+        /// Finds the named item; a collection made with a factory for missing items adds a blank one first.
+        /// </summary>
         public T TryGetNamedItem(string name)
         {
-            return FindByName(name);
+            T item = FindByName(name);
+            if (item == null && createMissing_ != null)
+            {
+                item = createMissing_(name);
+                Add(item);
+            }
+
+            return item;
         }
 
         protected override void InsertItem(int index, T item)

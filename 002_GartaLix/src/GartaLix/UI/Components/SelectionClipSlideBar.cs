@@ -92,9 +92,9 @@ namespace GartaLix.UI.Components
 
         public void SetIndicatorAtValue( float value)
         {            
-            float width = (progressBarBG_.GeomLayer != null) ? progressBarBG_.GeomLayer.Width : 0.0f; float startX = progressBarBG_.PosX - width * 0.5f;
+            float startX = progressBarBG_.PosX - progressBarBG_.GeomLayer.Width * 0.5f;
             float t = (value - minValue_) / (maxValue_ - minValue_);
-            progressBarIndicator_.PosX = startX + width * t;
+            progressBarIndicator_.PosX = startX + progressBarBG_.GeomLayer.Width * t;
             slidebarValue_ = value;
             
             if (HandlerValueChanged != null)

@@ -127,8 +127,8 @@ namespace GartaLix.UI.Components
 
             ResetPositions(); // force parent clip to update its model osition, if any
 
-            float upBgLeft = this.BGClip.PosX - (this.BGClip.GeomLayer != null ? this.BGClip.GeomLayer.Width : 0.0f) * 0.5f;
-            float upBgBottom = this.BGClip.PosY + (this.BGClip.GeomLayer != null ? this.BGClip.GeomLayer.Height : 0.0f) * 0.5f;
+            float upBgLeft = this.BGClip.PosX - this.BGClip.GeomLayer.Width * 0.5f;
+            float upBgBottom = this.BGClip.PosY + this.BGClip.GeomLayer.Height * 0.5f;
 
             for (int i = 0; i < GlobalConfig.POWER_UPGRADE_LIMIT; ++i)
             {
