@@ -187,7 +187,7 @@ namespace Engine.Framework
             if (this.gameState_ != null)
             {
                 this.stateTime_ += timeStep;
-                this.gameState_.OnUpdate(new UpdateEventArgs(this.stateTime_, timeStep));
+                this.gameState_.RaiseUpdate(new UpdateEventArgs(this.stateTime_, timeStep));
             }
 
             this.ApplyGameStateChange();
@@ -200,7 +200,7 @@ namespace Engine.Framework
         {
             if (this.gameState_ != null)
             {
-                this.gameState_.OnPaint(new PaintEventArgs(this.Renderer));
+                this.gameState_.RaisePaint(new PaintEventArgs(this.Renderer));
             }
         }
 
@@ -211,7 +211,7 @@ namespace Engine.Framework
         {
             if (this.gameState_ != null)
             {
-                this.gameState_.OnReshape(EventArgs.Empty);
+                this.gameState_.RaiseReshape(EventArgs.Empty);
             }
         }
 
@@ -222,7 +222,7 @@ namespace Engine.Framework
         {
             if (this.gameState_ != null)
             {
-                this.gameState_.OnSuspended(EventArgs.Empty);
+                this.gameState_.RaiseSuspended(EventArgs.Empty);
             }
         }
 
@@ -233,7 +233,7 @@ namespace Engine.Framework
         {
             if (this.gameState_ != null)
             {
-                this.gameState_.OnResume(EventArgs.Empty);
+                this.gameState_.RaiseResume(EventArgs.Empty);
             }
         }
 

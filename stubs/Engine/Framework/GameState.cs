@@ -26,56 +26,101 @@ namespace Engine.Framework
         {
         }
 
-        protected internal virtual void OnUpdate(UpdateEventArgs e)
+        protected virtual void OnUpdate(UpdateEventArgs e)
         {
         }
 
-        protected internal virtual void OnPaint(PaintEventArgs e)
+        protected virtual void OnPaint(PaintEventArgs e)
         {
         }
 
-        protected internal virtual void OnReshape(EventArgs e)
+        protected virtual void OnReshape(EventArgs e)
         {
         }
 
-        protected internal virtual void OnSuspended(EventArgs e)
+        protected virtual void OnSuspended(EventArgs e)
         {
         }
 
-        protected internal virtual void OnResume(EventArgs e)
+        protected virtual void OnResume(EventArgs e)
         {
         }
 
-        protected internal virtual void OnKeyReleased(KeyEventArgs e)
+        protected virtual void OnKeyReleased(KeyEventArgs e)
         {
         }
 
-        protected internal virtual void OnMouseButtonPressed(MouseButtonEventArgs e)
+        protected virtual void OnMouseButtonPressed(MouseButtonEventArgs e)
         {
         }
 
-        protected internal virtual void OnMouseButtonReleased(MouseButtonEventArgs e)
+        protected virtual void OnMouseButtonReleased(MouseButtonEventArgs e)
         {
         }
 
-        protected internal virtual void OnMouseAxisChanged(MouseAxisEventArgs e)
+        protected virtual void OnMouseAxisChanged(MouseAxisEventArgs e)
         {
         }
 
-        protected internal virtual void OnButtonPressed(ButtonEventArgs e)
+        protected virtual void OnButtonPressed(ButtonEventArgs e)
         {
         }
 
-        protected internal virtual void OnButtonReleased(ButtonEventArgs e)
+        protected virtual void OnButtonReleased(ButtonEventArgs e)
         {
         }
 
-        protected internal virtual void OnAxisChanged(AxisEventArgs e)
+        protected virtual void OnAxisChanged(AxisEventArgs e)
         {
         }
 
-        protected internal virtual void OnControllerButtonReleased(ControllerButtonEventArgs e)
+        protected virtual void OnControllerButtonReleased(ControllerButtonEventArgs e)
         {
+        }
+
+        internal void RaiseUpdate(UpdateEventArgs e)
+        {
+            this.OnUpdate(e);
+        }
+
+        internal void RaisePaint(PaintEventArgs e)
+        {
+            this.OnPaint(e);
+        }
+
+        internal void RaiseReshape(EventArgs e)
+        {
+            this.OnReshape(e);
+        }
+
+        internal void RaiseSuspended(EventArgs e)
+        {
+            this.OnSuspended(e);
+        }
+
+        internal void RaiseResume(EventArgs e)
+        {
+            this.OnResume(e);
+        }
+
+        internal void RaiseKeyReleased(KeyEventArgs e)
+        {
+            this.OnKeyReleased(e);
+        }
+
+        internal void RaiseMouseButtonPressed(MouseButtonEventArgs e)
+        {
+            this.OnMouseButtonPressed(e);
+        }
+
+        internal void RaiseMouseButtonReleased(MouseButtonEventArgs e)
+        {
+            this.OnMouseButtonReleased(e);
+        }
+
+        internal void RaiseMouseAxisChanged(MouseAxisEventArgs e)
+        {
+            this.OnMouseAxisChanged(e);
         }
     }
 }

@@ -96,7 +96,7 @@ namespace Engine.Framework
             base.Dispose(disposing);
         }
 
-        protected internal override void OnUpdate(UpdateEventArgs e)
+        protected override void OnUpdate(UpdateEventArgs e)
         {
             base.OnUpdate(e);
 

@@ -289,7 +289,7 @@ namespace Engine.Input
             GameState state = CurrentState;
             if (state != null)
             {
-                state.OnKeyReleased(new KeyEventArgs((KeyCode)e.KeyCode));
+                state.RaiseKeyReleased(new KeyEventArgs((KeyCode)e.KeyCode));
             }
         }
 
@@ -308,7 +308,7 @@ namespace Engine.Input
             GameState state = CurrentState;
             if ((state != null) && button.HasValue)
             {
-                state.OnMouseButtonPressed(new MouseButtonEventArgs(button.Value));
+                state.RaiseMouseButtonPressed(new MouseButtonEventArgs(button.Value));
             }
         }
 
@@ -320,7 +320,7 @@ namespace Engine.Input
             GameState state = CurrentState;
             if ((state != null) && button.HasValue)
             {
-                state.OnMouseButtonReleased(new MouseButtonEventArgs(button.Value));
+                state.RaiseMouseButtonReleased(new MouseButtonEventArgs(button.Value));
             }
         }
 
@@ -339,12 +339,12 @@ namespace Engine.Input
             {
                 if (xChanged)
                 {
-                    state.OnMouseAxisChanged(new MouseAxisEventArgs(Axis.X, x));
+                    state.RaiseMouseAxisChanged(new MouseAxisEventArgs(Axis.X, x));
                 }
 
                 if (yChanged)
                 {
-                    state.OnMouseAxisChanged(new MouseAxisEventArgs(Axis.Y, y));
+                    state.RaiseMouseAxisChanged(new MouseAxisEventArgs(Axis.Y, y));
                 }
             }
         }
@@ -357,7 +357,7 @@ namespace Engine.Input
             GameState state = CurrentState;
             if (state != null)
             {
-                state.OnMouseAxisChanged(new MouseAxisEventArgs(Axis.Z, notches));
+                state.RaiseMouseAxisChanged(new MouseAxisEventArgs(Axis.Z, notches));
             }
         }
     }
