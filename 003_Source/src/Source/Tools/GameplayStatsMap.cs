@@ -61,6 +61,7 @@ namespace GartaLix.ObjectSystem.Tools
             material_.Opacity = 0.0F;
 
             geometricObject_ = new GeometricObject();
+            geometricObject_.Name = name;
             geometricObject_.Materials.Add(material_);
             geometricObject_.Lighting = false;
             geometricObject_.AffectedByFog = false;

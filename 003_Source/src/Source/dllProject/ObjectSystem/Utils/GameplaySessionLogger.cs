@@ -88,7 +88,7 @@ namespace GartaLix.ObjectSystem.Utils
         /// <returns>full path</returns>
         public static string DataStoragePath( string fname, bool createDir )
         {
-            string fpath = Path.Combine( Path.Combine( System.Environment.GetFolderPath( System.Environment.SpecialFolder.ApplicationData ), "Sample Studio" ), "ELRELIN" );
+            string fpath = Path.Combine( Path.Combine( System.Environment.GetFolderPath( System.Environment.SpecialFolder.ApplicationData ), "Example Studio" ), "ELRELIN" );
             fpath = Path.Combine( fpath, "GameplaySessions" );
             if ( createDir ) { Directory.CreateDirectory( fpath ); }
             string res = ( !String.IsNullOrEmpty( fname ) ) ? Path.Combine( fpath, fname ) : fpath;
