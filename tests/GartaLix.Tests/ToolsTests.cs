@@ -46,44 +46,28 @@ namespace GartaLix.Tests
         [Fact]
         public void SessionLoggerWritesALevelRunThatTheAnalyserReadsBack()
         {
-            string configHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-            string tempHome = Path.Combine(Path.GetTempPath(), "gartalix-tools-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", tempHome);
-            try
+            using (new TempConfigHome())
             {
                 string worldName;
-                Dictionary<int, NPCController> players = new Dictionary<int, NPCController>();
                 Dictionary<int, Vector3> playerPositions = new Dictionary<int, Vector3>();
                 Dictionary<int, bool> playerAi = new Dictionary<int, bool>();
-                using (LevelWorld level = LevelWorld.Create("level_01", world =>
-                {
-                    LevelManager manager = world.Components.TryGetItemOfType<LevelManager>();
-                    manager.GsLogger = new Session(manager);
-                }))
+                using (LevelWorld level = CreateLoggedLevel("level_01"))
                 {
                     worldName = level.GameWorld.Name;
-                    players[1] = level.LevelManager.Player1;
-                    players[2] = level.LevelManager.Player2;
                     level.Update(1.5f);
-                    foreach (int id in players.Keys)
+                    NPCController[] players = { level.LevelManager.Player1, level.LevelManager.Player2 };
+                    for (int id = 1; id <= 2; id++)
                     {
-                        playerPositions[id] = players[id].GameObject.Position;
-                        playerAi[id] = players[id].IsControlledByAi();
+                        playerPositions[id] = players[id - 1].GameObject.Position;
+                        playerAi[id] = players[id - 1].IsControlledByAi();
                     }
 
                     // the level holds no enemies: checking its end wins it
                     level.LevelManager.OnCheckEndLevel(null);
                 }
 
-                // the analyser looks for the play-test folders in a folder, here the game's own storage folder
-                GameplayAnalyser analyser = new GameplayAnalyser();
-                analyser.DataDirectory = ZombiePlanetGame.DataStoragePath(null, false);
-                GameWorld analysed = GameWorld.Load(worldName);
-                analysed.Components.Add(analyser);
-                analysed.RaiseLoadEvent(new LoadEventArgs(false, false, null));
-                analysed.RaiseStartEvent(new StartEventArgs(null));
-
-                Session data = (Session)typeof(GameplayAnalyser).GetField("loggerData_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(analyser);
+                GameWorld analysed;
+                Session data = Analyse(worldName, out analysed);
                 Assert.NotNull(data);
                 Assert.IsType<Session.GSActionLevelSessionStart>(data.LoggedActions.First());
                 Session.GSActionLevelSessionEnd end = Assert.IsType<Session.GSActionLevelSessionEnd>(data.LoggedActions.Last());
@@ -97,17 +81,53 @@ namespace GartaLix.Tests
                     Assert.Equal(playerAi[position.PlayerId], position.IsControlledByAi);
                 }
 
-                Assert.True(((GeometricObject)analysed.Scene.Objects.FindByName("GameplayAnalyser_GridRenderer_PlayersMovement")).Visible);
+                Assert.True(((GeometricObject)analysed.Scene.Objects.FindByName(MovementLayerName)).Visible);
                 analysed.Dispose();
             }
-            finally
+        }
+
+        [Fact]
+        public void AnalyserLeavesSessionsOfOtherLevelsOut()
+        {
+            using (new TempConfigHome())
             {
-                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
-                if (Directory.Exists(tempHome))
-                {
-                    Directory.Delete(tempHome, true);
-                }
+                CreateLoggedLevel("level_01").Dispose();
+
+                GameWorld analysed;
+                Assert.Null(Analyse("level_02", out analysed));
+                Assert.False(((GeometricObject)analysed.Scene.Objects.FindByName(MovementLayerName)).Visible);
+                analysed.Dispose();
             }
+        }
+
+        private const string MovementLayerName = "GameplayAnalyser_GridRenderer_PlayersMovement";
+
+        /// <summary>
+        /// A level built in code with a session logger, set before the level loads so its start is logged.
+        /// </summary>
+        private static LevelWorld CreateLoggedLevel(string mapName)
+        {
+            return LevelWorld.Create(mapName, world =>
+            {
+                LevelManager manager = world.Components.TryGetItemOfType<LevelManager>();
+                manager.GsLogger = new Session(manager);
+            });
+        }
+
+        /// <summary>
+        /// Starts a GameplayAnalyser in a world of the given name, looking for play-test folders in the game's own
+        /// storage folder; gives the session data it loaded.
+        /// </summary>
+        private static Session Analyse(string worldName, out GameWorld analysed)
+        {
+            GameplayAnalyser analyser = new GameplayAnalyser();
+            analyser.DataDirectory = ZombiePlanetGame.DataStoragePath(null, false);
+            analysed = GameWorld.Load(worldName);
+            analysed.Components.Add(analyser);
+            analysed.RaiseLoadEvent(new LoadEventArgs(false, false, null));
+            analysed.RaiseStartEvent(new StartEventArgs(null));
+
+            return (Session)typeof(GameplayAnalyser).GetField("loggerData_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(analyser);
         }
 
         /// <summary>
@@ -152,6 +172,29 @@ namespace GartaLix.Tests
 
             object raw = typeof(FxBinder).GetField("fxBinderRaw_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(binder);
             return (List<FxInstance>)typeof(FxBinderRaw).GetField("fxInstances_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(raw);
+        }
+
+        /// <summary>
+        /// Points the application data folder (XDG_CONFIG_HOME under Mono) at a temp folder while it lives.
+        /// </summary>
+        private sealed class TempConfigHome : IDisposable
+        {
+            private readonly string previous_ = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            private readonly string path_ = Path.Combine(Path.GetTempPath(), "gartalix-tools-" + Guid.NewGuid().ToString("N"));
+
+            public TempConfigHome()
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", path_);
+            }
+
+            public void Dispose()
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", previous_);
+                if (Directory.Exists(path_))
+                {
+                    Directory.Delete(path_, true);
+                }
+            }
         }
     }
 }
