@@ -1,27 +1,154 @@
 using System;
+using System.Collections.Generic;
 
+using Engine.Graphics;
 using Engine.Math;
 using Engine.ObjectSystem;
 
 using GartaLix.ObjectSystem;
+using GartaLix.ObjectSystem.Model;
+using GartaLix.ObjectSystem.Utils;
+using GartaLix.ObjectSystem.Weapons;
+using GartaLix.ObjectSystem.PowerUps;
 using Xunit;
 
 namespace GartaLix.Tests
 {
     public class GameplayTests
     {
+        private static readonly Vector3 PortalPosition = new Vector3(40.0f, 0.0f, 20.0f);
+
         [Fact]
         public void LoadAndStartCreateBothHeroesAtTheSpawnPoint()
         {
             using (LevelWorld level = LevelWorld.Create("level_01"))
             {
-                LevelManager manager = level.LevelManager;
-                Assert.NotNull(manager.Player1);
-                Assert.NotNull(manager.Player2);
-                Assert.Equal(3.0f, (manager.Player1.GameObject.Position - manager.Player2.GameObject.Position).Length, 3);
-                Assert.Equal(LevelWorld.SpawnPosition, (manager.Player1.GameObject.Position + manager.Player2.GameObject.Position) * 0.5f);
-                level.Update(1.0f);
+                NPCController cye = level.LevelManager.Player1;
+                NPCController chrome = level.LevelManager.Player2;
+
+                Assert.Equal(GlobalConfig.PATTERN_NAME_PLAYER_1, cye.PatternName);
+                Assert.Equal(GlobalConfig.PATTERN_NAME_PLAYER_2, chrome.PatternName);
+                Assert.Equal(3.0f, (cye.GameObject.Position - chrome.GameObject.Position).Length, 3);
+                Assert.Equal(LevelWorld.SpawnPosition, (cye.GameObject.Position + chrome.GameObject.Position) * 0.5f);
+                Assert.NotNull(cye.WeaponSlotPrimary.GetActiveWeapon());
+                Assert.NotNull(chrome.WeaponSlotPrimary.GetActiveWeapon());
             }
+        }
+
+        [Fact]
+        public void TriggeredWaveSpawnsFromItsSpawnerAndWalksTowardsTheHeroes()
+        {
+            using (LevelWorld level = LevelWorld.Create("level_01", WithWave))
+            {
+                List<NPCController> enemies = SpawnWave(level);
+
+                Assert.Equal(2, enemies.Count);
+                foreach (NPCController enemy in enemies)
+                {
+                    Assert.Equal(GameplayStatesUser.GameplayStates.Default, enemy.GetGameplayState());
+                    Assert.True((enemy.GameObject.Position - PortalPosition).Length < 5.0f);
+                    Assert.True(enemy.GetPhysicsVelocity().X < -1.0f, "walks towards the heroes: " + enemy.GetPhysicsVelocity());
+                }
+            }
+        }
+
+        [Fact]
+        public void DamageKillsAnEnemyThatDropsMoneyTheHeroesCollect()
+        {
+            using (LevelWorld level = LevelWorld.Create("level_01", WithWave))
+            {
+                NPCController enemy = SpawnWave(level)[0];
+                NPCController chrome = level.LevelManager.Player2;
+
+                enemy.OnDamageByWeapon(chrome.WeaponSlotPrimary.GetActiveWeapon(), 1000.0f, false, false);
+                level.Update(0.5f);
+
+                Assert.True(enemy.IsDyingOrDead);
+                PowerUpMoney drop = null;
+                foreach (PowerUpMoney money in level.LevelManager.GetAllMoneyPowerUps())
+                {
+                    Console.WriteLine("money " + money.GameObject.Name + " " + money.GameObject.Position + " " + money.GetGameplayState());
+                }
+                Assert.NotNull(drop);
+            }
+        }
+
+        [Fact]
+        public void BuyingAPowerTakesItsCostAndStartsTheCooldown()
+        {
+            using (LevelWorld level = LevelWorld.Create("level_01"))
+            {
+                LevelManager manager = level.LevelManager;
+                NPCController cye = manager.Player1;
+                PowerEquipmentSlot slot = cye.GetEquipmentGroup().GetEquipmentSlot(0);
+                manager.IncreaseMoney(250);
+
+                Assert.True(cye.HandleMenuAction(0));
+
+                Assert.Equal(250 - slot.GetCostInLevel(), manager.GetMoney());
+                Assert.True(slot.IsCoolingDown());
+                Assert.False(cye.HandleMenuAction(0));
+                level.Update(5.0f);
+                Assert.InRange(slot.GetCooldownLevel(), 0.4f, 0.6f);
+                level.Update(5.5f);
+                Assert.False(slot.IsCoolingDown());
+            }
+        }
+
+        [Fact]
+        public void WinningTheLevelRecordsItsResultsInTheProfile()
+        {
+            using (LevelWorld level = LevelWorld.Create("level_01", WithWave))
+            {
+                NPCController chrome = level.LevelManager.Player2;
+                foreach (NPCController enemy in SpawnWave(level))
+                {
+                    enemy.OnDamageByWeapon(chrome.WeaponSlotPrimary.GetActiveWeapon(), 1000.0f, false, false);
+                }
+                level.Update(1.0f);
+
+                Assert.Equal(LevelManager.LevelStatus.Victory, level.LevelManager.GetLevelStatus());
+                MapInfo info = level.Profile.ActiveMapInfo;
+                Assert.Equal(1, info.CompleteCounter);
+                Assert.True(info.PlayTime > 0.0f);
+                Assert.Equal(level.LevelManager.PlayResults.Player2Score, info.Player2Score);
+                Assert.True(info.Player2Score > 0);
+            }
+        }
+
+        private static List<NPCController> SpawnWave(LevelWorld level)
+        {
+            ScriptHelpers.TriggerSpawning(level.LevelManager);
+            level.Update(6.0f);
+
+            List<NPCController> enemies = new List<NPCController>();
+            foreach (NPCController npc in level.LevelManager.GetAllNpcs())
+            {
+                if (npc.IsZombie)
+                {
+                    enemies.Add(npc);
+                }
+            }
+
+            return enemies;
+        }
+
+        private static void WithWave(GameWorld world)
+        {
+            GameObject portal = new GameObject("portal", new RiggedMeshRenderer(), new PortalSpawner());
+            portal.Position = PortalPosition;
+            world.GameObjects.Add(portal);
+
+            WaveEntry entry = new WaveEntry();
+            entry.PatternName = "ZombieBasic";
+            entry.Count = 2;
+            SingleWave wave = new SingleWave();
+            wave.WaveEntries = new WaveEntry[] { entry };
+            wave.Delay = 0.5f;
+            wave.SpawnerName = "portal";
+            WavesGroup group = new WavesGroup();
+            group.Waves = new SingleWave[] { wave };
+            world.Components.TryGetItemOfType<LevelManager>().EnemiesMgr.Groups = new WavesGroup[] { group };
         }
     }
 }

@@ -48,6 +48,9 @@ namespace GartaLix.Tests
             MapDefinition map = FindMap(mapName);
             AppSession.Instance.ActiveProfile.SelectedMapIndex = map.Index;
 
+            // The player has seen the controls card, so the level does not open paused on it.
+            AppSession.Instance.ActiveProfile.ShownFeatureInfos.Add(GameFeatureInfo.Controls);
+
             // The world file is absent, so the world loads empty; the progress report after loading is where its
             // content is laid, before the state looks for the level manager.
             this.state_ = new ZombiePlanetWorldState(map.WorldFilePath, false, false, progress =>

@@ -28,7 +28,10 @@ namespace Engine.Graphics
 
     public class MotionMixer
     {
-        private readonly NamedCollection<Animation> animations_ = new NamedCollection<Animation>(animation => animation.Name);
+        /// <summary>
+        /// The models are not shipped: every animation the game asks for by name is a blank placeholder.
+        /// </summary>
+        private readonly NamedCollection<Animation> animations_ = new NamedCollection<Animation>(animation => animation.Name, null, name => new Animation { Name = name });
 
         public NamedCollection<Animation> Animations
         {

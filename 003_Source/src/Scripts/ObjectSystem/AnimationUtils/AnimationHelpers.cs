@@ -33,12 +33,7 @@ namespace GartaLix.ObjectSystem.AnimationUtils
 			if (riggedObject == null || string.IsNullOrEmpty(name))
 				return null;
 
-			foreach (Animation anim in riggedObject.MotionMixer.Animations)
-			{
-				if (anim.Name == name)
-					return anim;
-			}
-			return null;
+			return riggedObject.MotionMixer.Animations.TryGetNamedItem(name);
 		}
 
 		/// <summary>
