@@ -60,16 +60,18 @@ namespace GartaLix.Tests
                 NPCController enemy = SpawnWave(level)[0];
                 NPCController chrome = level.LevelManager.Player2;
 
-                enemy.OnDamageByWeapon(chrome.WeaponSlotPrimary.GetActiveWeapon(), 1000.0f, false, false);
+                Assert.True(enemy.OnDamageByWeapon(chrome.WeaponSlotPrimary.GetActiveWeapon(), 1000.0f, false, false));
                 level.Update(0.5f);
 
                 Assert.True(enemy.IsDyingOrDead);
-                PowerUpMoney drop = null;
-                foreach (PowerUpMoney money in level.LevelManager.GetAllMoneyPowerUps())
-                {
-                    Console.WriteLine("money " + money.GameObject.Name + " " + money.GameObject.Position + " " + money.GetGameplayState());
-                }
-                Assert.NotNull(drop);
+                PowerUpMoney drop = level.LevelManager.GetAllMoneyPowerUps().Find(
+                    money => money.GetGameplayState() == GameplayStatesUser.GameplayStates.Default);
+                Assert.Equal(PowerUpMoney.MoneyPackType.Tiny, drop.PackType);
+                Assert.True((drop.GameObject.Position - PortalPosition).Length < 7.0f, "dropped where the enemy fell: " + drop.GameObject.Position);
+
+                int money = level.LevelManager.GetMoney();
+                drop.CollisionReaction(chrome);
+                Assert.True(level.LevelManager.GetMoney() > money);
             }
         }
 
@@ -118,8 +120,9 @@ namespace GartaLix.Tests
 
         private static List<NPCController> SpawnWave(LevelWorld level)
         {
+            // the portal spawns one enemy every 2 s, then shields them in its safe area for 3 s more
             ScriptHelpers.TriggerSpawning(level.LevelManager);
-            level.Update(6.0f);
+            level.Update(12.0f);
 
             List<NPCController> enemies = new List<NPCController>();
             foreach (NPCController npc in level.LevelManager.GetAllNpcs())
