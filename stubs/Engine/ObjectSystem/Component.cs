@@ -122,19 +122,12 @@ namespace Engine.ObjectSystem
         {
             this.OnGameWorldChanged(EventArgs.Empty);
 
-            // A component that joins a world that is already loaded or started catches up on the events it missed.
+            // A component that joins a loaded world catches up on the load event at once; one that joins a started
+            // world gets its start event at the world's next update, after its creator has set it up.
             GameWorld world = this.GameWorld;
-            if (world != null)
+            if (world != null && world.IsLoadRaised)
             {
-                if (world.IsLoadRaised)
-                {
-                    this.RaiseLoad(new LoadEventArgs(false, false, null));
-                }
-
-                if (world.IsStartRaised)
-                {
-                    this.RaiseStart(new StartEventArgs(null));
-                }
+                this.RaiseLoad(new LoadEventArgs(false, false, null));
             }
         }
 

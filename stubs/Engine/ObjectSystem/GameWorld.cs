@@ -173,7 +173,8 @@ namespace Engine.ObjectSystem
         /// <summary>
         /// Advances the world's time and calls <c>OnFixedUpdate</c> (while the simulation is enabled), then
         /// <c>OnUpdate</c>, on every started component. Objects and components added
-        /// during the update are updated from the next one on.
+        /// to the started world since the last update get their start event first; those added during the
+        /// update are updated from the next one on.
         /// </summary>
         public void Update(UpdateEventArgs e)
         {
@@ -185,6 +186,14 @@ namespace Engine.ObjectSystem
             }
 
             List<Component> components = this.CollectComponents();
+            foreach (Component component in components)
+            {
+                if (component.GameWorld == this && this.startRaised_)
+                {
+                    component.RaiseStart(new StartEventArgs(null));
+                }
+            }
+
             if (this.simulationEnabled_)
             {
                 foreach (Component component in components)

@@ -1,0 +1,82 @@
+using System;
+
+using Engine.Math;
+using Engine.ObjectSystem;
+
+using GartaLix.ObjectSystem;
+using GartaLix.ObjectSystem.Utils;
+using GartaLix.ObjectSystem.Weapons;
+using Xunit;
+
+namespace GartaLix.Tests
+{
+    public class WeaponTests
+    {
+        [Fact]
+        public void HeroWeaponFromItsPatternShootsAndDamagesATargetInRange()
+        {
+            using (LevelWorld level = LevelWorld.Create("level_01"))
+            {
+                NPCController cye = level.LevelManager.Player1;
+                NPCController target = PlaceEnemy(level, cye, 5.0f);
+                Weapon weapon = cye.WeaponSlotPrimary.GetActiveWeapon();
+
+                Assert.Equal(GlobalConfig.PATTERN_NAME_PLAYER_1, weapon.Pattern.PatternName);
+                cye.StartShooting();
+                level.Update(1.0f);
+                cye.StopShooting();
+
+                // ticks of the pattern's damage, every 0.25 s
+                float damage = target.MaxLifePoints - target.LifePoints.Value;
+                Assert.InRange(damage, 3 * weapon.Pattern.DamageStrength, 4 * weapon.Pattern.DamageStrength);
+                Assert.Equal(0.0f, damage % weapon.Pattern.DamageStrength, 3);
+            }
+        }
+
+        [Fact]
+        public void ChargedWeaponLocksAfterTheAttackAndUnlocksWhenItsLockTimerRunsOut()
+        {
+            using (LevelWorld level = LevelWorld.Create("level_01"))
+            {
+                NPCController chrome = level.LevelManager.Player2;
+                NPCController target = PlaceEnemy(level, chrome, 2.0f);
+                WeaponLockable weapon = (WeaponLockable)chrome.WeaponSlotPrimary.GetActiveWeapon();
+
+                Press(chrome);
+                Assert.True(weapon.IsLocked());
+                float lockTime = weapon.LockTimer;
+                level.Update(0.2f);
+                float afterAttack = target.LifePoints.Value;
+                Assert.True(afterAttack < target.MaxLifePoints);
+
+                Press(chrome);
+                level.Update(0.2f);
+                Assert.Equal(afterAttack, target.LifePoints.Value);
+                Assert.Equal(lockTime - 0.4f, weapon.LockTimer, 3);
+
+                level.Update(weapon.LockTimer + 0.05f);
+                Assert.False(weapon.IsLocked());
+                Press(chrome);
+                Assert.True(weapon.IsLocked());
+                level.Update(0.2f);
+                Assert.True(target.LifePoints.Value < afterAttack);
+            }
+        }
+
+        private static void Press(NPCController hero)
+        {
+            hero.StartShooting();
+            hero.StopShooting();
+        }
+
+        private static NPCController PlaceEnemy(LevelWorld level, NPCController hero, float distance)
+        {
+            Vector3 position = hero.GameObject.Position + distance * hero.GameObject.Forward;
+            NPCController enemy = ScriptHelpers.InitNpc(level.GameWorld, "ZombieHeavy", "target", position);
+            level.Update(0.1f);
+            ScriptHelpers.ReviveNPCOnPosition(enemy, position);
+            hero.SetTargetPositionForWeapons(position);
+            return enemy;
+        }
+    }
+}
