@@ -1,9 +1,11 @@
 using System;
 
+using Engine.Graphics;
 using Engine.Math;
 using Engine.ObjectSystem;
 
 using GartaLix.ObjectSystem;
+using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.Weapons;
 using Xunit;
@@ -61,6 +63,41 @@ namespace GartaLix.Tests
                 level.Update(0.2f);
                 Assert.True(target.LifePoints.Value < afterAttack);
             }
+        }
+
+        [Fact]
+        public void BuilderBuildsATurretOnASlotAndChargesItsCost()
+        {
+            using (LevelWorld level = LevelWorld.Create("level_01", WithUpgradeSlot))
+            {
+                LevelManager manager = level.LevelManager;
+                NPCController chrome = manager.Player2;
+                int slotIndex = chrome.GetEquipmentGroup().Slots.FindIndex(slot => slot.ObjectType == PowerDefinition.PowerType.TurretImpulseGun);
+                PowerEquipmentSlot power = chrome.GetEquipmentGroup().GetEquipmentSlot(slotIndex);
+                WeaponBuilder builder = chrome.GetWeaponBuilder();
+                manager.IncreaseMoney(200);
+
+                Assert.True(chrome.HandleMenuAction(slotIndex));
+                Assert.True(builder.IsBuildingTurret());
+                MobileItem turret = builder.GetMobileItem();
+                Press(chrome);
+                level.Update(0.1f);
+
+                Assert.False(builder.IsCarrying());
+                Assert.Equal(UpgradeSlotPosition.X, turret.GameObject.Position.X, 3);
+                Assert.Equal(UpgradeSlotPosition.Z, turret.GameObject.Position.Z, 3);
+                Assert.True(turret.GetUpgradeSlot().IsOccupied());
+                Assert.Equal(200 - power.GetCostInLevel(), manager.GetMoney());
+            }
+        }
+
+        private static readonly Vector3 UpgradeSlotPosition = LevelWorld.SpawnPosition + new Vector3(-1.5f, 0.0f, 2.0f);
+
+        private static void WithUpgradeSlot(GameWorld world)
+        {
+            GameObject slot = new GameObject("upgrade_slot", new MeshRenderer(), new UpgradeSlot());
+            slot.Position = UpgradeSlotPosition;
+            world.GameObjects.Add(slot);
         }
 
         private static void Press(NPCController hero)
