@@ -153,12 +153,12 @@ namespace Engine.Graphics
             return clone;
         }
 
+        /// <summary>
+        /// A blank layer holds nothing to free; it stays in its geometry (the UI removes a layer itself, and disposes
+        /// each one while it walks the geometry's layers).
+        /// </summary>
         public void Dispose()
         {
-            if (Owner != null)
-            {
-                Owner.Layers.Remove(this);
-            }
         }
     }
 }
