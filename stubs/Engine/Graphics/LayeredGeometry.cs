@@ -153,12 +153,11 @@ namespace Engine.Graphics
             return clone;
         }
 
+        /// <summary>
+        /// A layer holds no device resources; it stays in its geometry, which its users dispose layer by layer.
+        /// </summary>
         public void Dispose()
         {
-            if (Owner != null)
-            {
-                Owner.Layers.Remove(this);
-            }
         }
     }
 }
