@@ -31,19 +31,12 @@ namespace GartaLix.Tests
 
         private LevelWorld(string mapName, Action<GameWorld> fill)
         {
-            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
-            if (!Project.ReferencedAssemblies.Contains(typeof(NPCController).Assembly))
-            {
-                Project.ReferencedAssemblies.Add(typeof(NPCController).Assembly);
-            }
-
             this.tempDir_ = Path.Combine(Path.GetTempPath(), "gartalix-level-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(this.tempDir_);
 
             this.game_ = new Host();
-            this.game_.Options = new ZombiePlanetOptions();
-            Project.LoadStringTable();
-            this.game_.LoadData(Path.Combine(this.tempDir_, GlobalConfig.PROFILE_FILE_NAME));
+            this.game_.UseOptions(new ZombiePlanetOptions());
+            this.game_.StartSession(Path.Combine(this.tempDir_, GlobalConfig.PROFILE_FILE_NAME));
 
             MapDefinition map = FindMap(mapName);
             AppSession.Instance.ActiveProfile.SelectedMapIndex = map.Index;
@@ -154,23 +147,6 @@ namespace GartaLix.Tests
             }
 
             throw new ArgumentException("No map named " + mapName + " in configuration.xml.", "mapName");
-        }
-
-        /// <summary>
-        /// The game, loaded as <c>ZombiePlanetGame.OnLoad</c> loads it, with the profile in a given file.
-        /// </summary>
-        private sealed class Host : ZombiePlanetGame
-        {
-            public void LoadData(string profilePath)
-            {
-                AppSession.Initialize();
-
-                this.LoadConfiguration();
-                GameModel.Initialize(true, true);
-
-                AppSession.Instance.InitPlayerProfile(profilePath);
-                AppSession.Instance.InitSteamData();
-            }
         }
     }
 }

@@ -6,9 +6,7 @@ using Engine.Framework;
 using Engine.Math;
 
 using GartaLix.GameStates;
-using GartaLix.ObjectSystem;
 using GartaLix.ObjectSystem.GameData;
-using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.UI.Components;
 using GartaLix.ObjectSystem.UI.Generic;
 using GartaLix.ObjectSystem.UI.Generic.Components;
@@ -34,21 +32,18 @@ namespace GartaLix.Tests
         private const string Accept = "OnClickedAccept";
         private const string Back = "OnClickedBack";
 
-        private readonly string configDir_ = Path.Combine(Path.GetTempPath(), "gartalix-menu-" + Guid.NewGuid().ToString("N"));
+        private readonly ConfigHome configHome_ = new ConfigHome();
         private Menu menu_;
 
         public MenuTests()
         {
-            menu_ = new Menu(configDir_);
+            menu_ = new Menu();
         }
 
         public void Dispose()
         {
             menu_.Dispose();
-            if (Directory.Exists(configDir_))
-            {
-                Directory.Delete(configDir_, true);
-            }
+            configHome_.Dispose();
         }
 
         [Fact]
@@ -94,7 +89,7 @@ namespace GartaLix.Tests
             Assert.True(File.Exists(ZombiePlanetOptions.LocalPath));
 
             menu_.Dispose();
-            menu_ = new Menu(configDir_);
+            menu_ = new Menu();
             Assert.Equal(0.9f, ZombiePlanetOptions.Instance.SoundGain, 3);
 
             // the slider starts from the value read back
@@ -161,7 +156,7 @@ namespace GartaLix.Tests
             menu_.Press(Down, Accept, Accept, Right);
             menu_.Click(MainMenuPageId.Options, "applyBtn_");
             Assert.Same(menu_.Page(MainMenuPageId.Rus), menu_.Current);
-            Assert.Equal(Menu.DisplaySize, ZombiePlanetOptions.Instance.ScreenSize);
+            Assert.Equal(Host.DisplaySize, ZombiePlanetOptions.Instance.ScreenSize);
 
             // no answer: the old resolution comes back and the question closes
             menu_.Update(11.0f);
@@ -173,49 +168,32 @@ namespace GartaLix.Tests
             menu_.Click(MainMenuPageId.Options, "applyBtn_");
             menu_.Press(Up, Accept);
             Assert.Same(menu_.Page(MainMenuPageId.Options), menu_.Current);
-            Assert.Equal(Menu.DisplaySize, ZombiePlanetOptions.LoadOrDefault().ScreenSize);
+            Assert.Equal(Host.DisplaySize, ZombiePlanetOptions.LoadOrDefault().ScreenSize);
         }
 
         /// <summary>
         /// The main menu as the program opens it with <c>menu</c> on its command line, without a window: options and
         /// string table as <c>MainForm.OnShown</c> loads them, the game's data as <c>ZombiePlanetGame.OnLoad</c> loads
-        /// it, then <c>LoadMainMenu</c>. Options and profile are kept under the given folder.
+        /// it, then <c>LoadMainMenu</c>. Options and profile are kept in the user's configuration folder.
         /// </summary>
         private sealed class Menu : IDisposable
         {
-            public static readonly Vector2 DisplaySize = new Vector2(1280.0f, 720.0f);
-
             private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
             private const float Step = 0.1f;
 
             private static readonly MethodInfo StateUpdate_ = typeof(GameState).GetMethod("OnUpdate", Private);
             private static readonly MethodInfo SetInputMode_ = typeof(InputHandlerUi).GetMethod("SetInputMode", Private);
 
-            private readonly string oldConfigHome_ = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
             private readonly Host game_;
             private readonly MainMenuState state_;
             private readonly MainMenuWrapper wrapper_;
             private float time_;
 
-            public Menu(string configDir)
+            public Menu()
             {
-                Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
-                if (!Project.ReferencedAssemblies.Contains(typeof(NPCController).Assembly))
-                {
-                    Project.ReferencedAssemblies.Add(typeof(NPCController).Assembly);
-                }
-
-                // The application data folder of Mono on Linux.
-                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configDir);
-
-                ZombiePlanetOptions.AvailableScreenSizes = new Vector2[] { DisplaySize };
-                ZombiePlanetOptions options = ZombiePlanetOptions.LoadOrDefault();
-                Project.LanguageCode = options.LanguageCode;
-                Project.LoadStringTable();
-
                 this.game_ = new Host();
-                this.game_.Options = options;
-                this.game_.LoadData();
+                this.game_.LoadOptions();
+                this.game_.StartSession();
                 this.game_.LoadMainMenu(MainMenuPageId.Main, false, false);
                 this.game_.Update();
 
@@ -302,21 +280,6 @@ namespace GartaLix.Tests
             public void Dispose()
             {
                 this.game_.Dispose();
-                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", this.oldConfigHome_);
-            }
-
-            private sealed class Host : ZombiePlanetGame
-            {
-                public void LoadData()
-                {
-                    AppSession.Initialize();
-
-                    this.LoadConfiguration();
-                    GameModel.Initialize(true, true);
-
-                    AppSession.Instance.InitPlayerProfile(DataStoragePath(false));
-                    AppSession.Instance.InitSteamData();
-                }
             }
         }
     }

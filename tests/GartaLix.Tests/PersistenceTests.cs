@@ -6,7 +6,6 @@ using Engine.Framework;
 using Engine.Graphics;
 using Engine.Math;
 
-using GartaLix.ObjectSystem;
 using GartaLix.ObjectSystem.GameData;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Model.GlobalSettings;
@@ -258,74 +257,6 @@ namespace GartaLix.Tests
         private static MapDefinition FindMap(string name)
         {
             return GameModel.MapDefinitions.Single(map => map.Name == name);
-        }
-
-        /// <summary>
-        /// The game, with the part of <c>ZombiePlanetGame.OnLoad</c> that reads the configuration and the profile.
-        /// </summary>
-        private sealed class Host : ZombiePlanetGame
-        {
-            public Host()
-            {
-                Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
-                if (!Project.ReferencedAssemblies.Contains(typeof(NPCController).Assembly))
-                {
-                    Project.ReferencedAssemblies.Add(typeof(NPCController).Assembly);
-                }
-            }
-
-            public GameConfigRaw LoadConfigurationFile()
-            {
-                this.LoadConfiguration();
-                return GameModel.ConfigRaw;
-            }
-
-            public GameConfigRaw LoadConfigurationFile(string directory)
-            {
-                Environment.CurrentDirectory = directory;
-                try
-                {
-                    return this.LoadConfigurationFile();
-                }
-                finally
-                {
-                    Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
-                }
-            }
-
-            public void StartSession()
-            {
-                AppSession.Initialize();
-
-                this.LoadConfiguration();
-                GameModel.Initialize(true, true);
-
-                AppSession.Instance.InitPlayerProfile(DataStoragePath(false));
-                AppSession.Instance.InitSteamData();
-            }
-        }
-
-        /// <summary>
-        /// Points the user's configuration folder, where options and profile live, at a temp folder.
-        /// </summary>
-        private sealed class ConfigHome : IDisposable
-        {
-            private readonly string previous_ = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-            private readonly string path_ = Path.Combine(Path.GetTempPath(), "gartalix-start-" + Guid.NewGuid().ToString("N"));
-
-            public ConfigHome()
-            {
-                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", this.path_);
-            }
-
-            public void Dispose()
-            {
-                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", this.previous_);
-                if (Directory.Exists(this.path_))
-                {
-                    Directory.Delete(this.path_, true);
-                }
-            }
         }
     }
 }

@@ -10,8 +10,6 @@ using Engine.ObjectSystem;
 
 using GartaLix.GameStates;
 using GartaLix.ObjectSystem;
-using GartaLix.ObjectSystem.GameData;
-using GartaLix.ObjectSystem.Model;
 using SteamApiNet;
 using Xunit;
 
@@ -32,6 +30,8 @@ namespace GartaLix.Tests
             using (new ConfigHome())
             using (Host game = new Host())
             {
+                game.LoadOptions();
+                game.StartSession();
                 game.ShowIntro();
                 StateUpdate_.Invoke(game.GameState, new object[] { new UpdateEventArgs(2.5f, 2.5f) });
                 game.Update();
@@ -108,60 +108,6 @@ namespace GartaLix.Tests
             Assert.Equal(data, new ArraySegment<byte>(read, 0, data.Length));
             Assert.False(stream.CanRead);
             Assert.Throws<ObjectDisposedException>(() => stream.Read(read, 0, 1));
-        }
-
-        /// <summary>
-        /// The game with its options, string table, configuration and profile, as <c>MainForm.OnShown</c> and
-        /// <c>ZombiePlanetGame.OnLoad</c> set them up, showing its first state.
-        /// </summary>
-        private sealed class Host : ZombiePlanetGame
-        {
-            public Host()
-            {
-                Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
-                if (!Project.ReferencedAssemblies.Contains(typeof(NPCController).Assembly))
-                {
-                    Project.ReferencedAssemblies.Add(typeof(NPCController).Assembly);
-                }
-
-                ZombiePlanetOptions.AvailableScreenSizes = new[] { new Vector2(1280.0f, 720.0f) };
-                this.Options = ZombiePlanetOptions.LoadOrDefault();
-                Project.LoadStringTable();
-
-                AppSession.Initialize();
-                this.LoadConfiguration();
-                GameModel.Initialize(true, true);
-                AppSession.Instance.InitPlayerProfile(DataStoragePath(false));
-            }
-
-            public void ShowIntro()
-            {
-                this.GameState = new IntroState();
-                this.Update();
-            }
-        }
-
-        /// <summary>
-        /// Points the user's configuration folder, where options and profile live, at a temp folder.
-        /// </summary>
-        private sealed class ConfigHome : IDisposable
-        {
-            private readonly string previous_ = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-            private readonly string path_ = Path.Combine(Path.GetTempPath(), "gartalix-start-" + Guid.NewGuid().ToString("N"));
-
-            public ConfigHome()
-            {
-                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", this.path_);
-            }
-
-            public void Dispose()
-            {
-                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", this.previous_);
-                if (Directory.Exists(this.path_))
-                {
-                    Directory.Delete(this.path_, true);
-                }
-            }
         }
     }
 }

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 
@@ -46,7 +44,7 @@ namespace GartaLix.Tests
         [Fact]
         public void SessionLoggerWritesALevelRunThatTheAnalyserReadsBack()
         {
-            using (new TempConfigHome())
+            using (new ConfigHome())
             {
                 string worldName;
                 Dictionary<int, Vector3> playerPositions = new Dictionary<int, Vector3>();
@@ -89,7 +87,7 @@ namespace GartaLix.Tests
         [Fact]
         public void AnalyserLeavesSessionsOfOtherLevelsOut()
         {
-            using (new TempConfigHome())
+            using (new ConfigHome())
             {
                 CreateLoggedLevel("level_01").Dispose();
 
@@ -136,11 +134,7 @@ namespace GartaLix.Tests
         /// </summary>
         private static void AddTemplate(string name, TemplateBase template)
         {
-            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
-            if (!Project.ReferencedAssemblies.Contains(typeof(NPCController).Assembly))
-            {
-                Project.ReferencedAssemblies.Add(typeof(NPCController).Assembly);
-            }
+            Host.UseOutputFolder();
 
             Assert.NotNull(Project.Configuration);
             GameModel.Initialize(true, false);
@@ -172,29 +166,6 @@ namespace GartaLix.Tests
 
             object raw = typeof(FxBinder).GetField("fxBinderRaw_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(binder);
             return (List<FxInstance>)typeof(FxBinderRaw).GetField("fxInstances_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(raw);
-        }
-
-        /// <summary>
-        /// Points the application data folder (XDG_CONFIG_HOME under Mono) at a temp folder while it lives.
-        /// </summary>
-        private sealed class TempConfigHome : IDisposable
-        {
-            private readonly string previous_ = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-            private readonly string path_ = Path.Combine(Path.GetTempPath(), "gartalix-tools-" + Guid.NewGuid().ToString("N"));
-
-            public TempConfigHome()
-            {
-                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", path_);
-            }
-
-            public void Dispose()
-            {
-                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", previous_);
-                if (Directory.Exists(path_))
-                {
-                    Directory.Delete(path_, true);
-                }
-            }
         }
     }
 }
