@@ -17,6 +17,7 @@ namespace GartaLix.Tests
     public class GameplayTests
     {
         private static readonly Vector3 PortalPosition = new Vector3(40.0f, 0.0f, 20.0f);
+        private static readonly Vector3 BasePosition = LevelWorld.SpawnPosition + new Vector3(0.0f, 0.0f, 3.0f);
 
         [Fact]
         public void LoadAndStartCreateBothHeroesAtTheSpawnPoint()
@@ -118,6 +119,31 @@ namespace GartaLix.Tests
             }
         }
 
+        [Fact]
+        public void ADeadHeroRespawnsAtTheBaseAndIsPushedOutAlongItsFacing()
+        {
+            using (LevelWorld level = LevelWorld.Create("level_01", WithBase))
+            {
+                NPCController chrome = level.LevelManager.Player2;
+                GameObject baseObject = level.GameWorld.GameObjects["base"];
+                NPCController enemy = ScriptHelpers.InitNpc(level.GameWorld, "ZombieBasic", "enemy", PortalPosition + new Vector3(30.0f, 0.0f, 0.0f));
+                level.Update(2.0f);
+
+                Assert.True(chrome.OnDamageByWeapon(enemy.WeaponSlotPrimary.GetActiveWeapon(), 1000.0f, false, false));
+                level.Update(0.1f);
+                Assert.True(chrome.IsDead);
+                // the base near his partner respawns him after the delay; his steering stays off for 0.9 s after the push
+                level.Update(GameModel.ConfigRaw.GetVariousSettings().PlayerRespawnDelay + 0.4f);
+
+                Assert.False(chrome.IsDead);
+                Assert.Equal(BasePosition.X, chrome.GameObject.Position.X, 3);
+                Assert.Equal(BasePosition.Z, chrome.GameObject.Position.Z, 3);
+                Vector3 push = chrome.GetPhysicsVelocity();
+                push.Normalize();
+                Assert.Equal(1.0f, Vector3.Dot(push, baseObject.Forward), 3);
+            }
+        }
+
         private static List<NPCController> SpawnWave(LevelWorld level)
         {
             // the portal spawns one enemy every 2 s, then shields them in its safe area for 3 s more
@@ -134,6 +160,15 @@ namespace GartaLix.Tests
             }
 
             return enemies;
+        }
+
+        private static void WithBase(GameWorld world)
+        {
+            // the wave keeps the level going; it is not triggered
+            WithWave(world);
+            GameObject baseObject = new GameObject("base", new RiggedMeshRenderer(), new Cocon());
+            baseObject.Position = BasePosition;
+            world.GameObjects.Add(baseObject);
         }
 
         private static void WithWave(GameWorld world)
