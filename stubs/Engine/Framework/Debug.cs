@@ -44,13 +44,5 @@ namespace Engine.Framework
                 Console.WriteLine(format, args);
             }
         }
-
-        /// <summary>
-        /// The debug categories.
-        /// </summary>
-        public static class Type
-        {
-            public const int Weapons = 2;
-        }
     }
 }

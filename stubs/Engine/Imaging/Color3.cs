@@ -19,21 +19,6 @@ namespace Engine.Imaging
             B = b;
         }
 
-        public static Color3 operator +(Color3 a, Color3 b)
-        {
-            return new Color3(a.R + b.R, a.G + b.G, a.B + b.B);
-        }
-
-        public static Color3 operator *(Color3 a, Color3 b)
-        {
-            return new Color3(a.R * b.R, a.G * b.G, a.B * b.B);
-        }
-
-        public static Color3 operator *(Color3 c, float s)
-        {
-            return new Color3(c.R * s, c.G * s, c.B * s);
-        }
-
         public static Color3 operator *(float s, Color3 c)
         {
             return new Color3(c.R * s, c.G * s, c.B * s);

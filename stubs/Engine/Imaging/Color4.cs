@@ -28,11 +28,6 @@ namespace Engine.Imaging
             A = a;
         }
 
-        public static Color4 operator *(Color4 c, float s)
-        {
-            return new Color4(c.R * s, c.G * s, c.B * s, c.A * s);
-        }
-
         public static bool operator ==(Color4 a, Color4 b)
         {
             return a.R == b.R && a.G == b.G && a.B == b.B && a.A == b.A;

@@ -1,6 +1,5 @@
 // Stand-in for the absent engine: the arguments of the input events.
 using System;
-using Engine.Math;
 
 namespace Engine.Input
 {
@@ -27,43 +26,13 @@ namespace Engine.Input
     /// </summary>
     public class MouseButtonEventArgs : EventArgs
     {
-        private readonly MouseButton button_;
-
-        public MouseButtonEventArgs(MouseButton button)
-        {
-            this.button_ = button;
-        }
-
-        public MouseButton Button
-        {
-            get { return this.button_; }
-        }
     }
 
     /// <summary>
-    /// Arguments of a mouse move or wheel event: the axis and its new value (normalized position for X and Y,
-    /// notches turned for Z, the wheel).
+    /// Arguments of a mouse move or wheel event.
     /// </summary>
     public class MouseAxisEventArgs : EventArgs
     {
-        private readonly Axis axis_;
-        private readonly float value_;
-
-        public MouseAxisEventArgs(Axis axis, float value)
-        {
-            this.axis_ = axis;
-            this.value_ = value;
-        }
-
-        public Axis Axis
-        {
-            get { return this.axis_; }
-        }
-
-        public float Value
-        {
-            get { return this.value_; }
-        }
     }
 
     /// <summary>

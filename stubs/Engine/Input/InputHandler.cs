@@ -308,7 +308,7 @@ namespace Engine.Input
             GameState state = CurrentState;
             if ((state != null) && button.HasValue)
             {
-                state.RaiseMouseButtonPressed(new MouseButtonEventArgs(button.Value));
+                state.RaiseMouseButtonPressed(new MouseButtonEventArgs());
             }
         }
 
@@ -320,7 +320,7 @@ namespace Engine.Input
             GameState state = CurrentState;
             if ((state != null) && button.HasValue)
             {
-                state.RaiseMouseButtonReleased(new MouseButtonEventArgs(button.Value));
+                state.RaiseMouseButtonReleased(new MouseButtonEventArgs());
             }
         }
 
@@ -335,17 +335,9 @@ namespace Engine.Input
             this.mouseY_ = y;
 
             GameState state = CurrentState;
-            if (state != null)
+            if ((state != null) && (xChanged || yChanged))
             {
-                if (xChanged)
-                {
-                    state.RaiseMouseAxisChanged(new MouseAxisEventArgs(Axis.X, x));
-                }
-
-                if (yChanged)
-                {
-                    state.RaiseMouseAxisChanged(new MouseAxisEventArgs(Axis.Y, y));
-                }
+                state.RaiseMouseAxisChanged(new MouseAxisEventArgs());
             }
         }
 
@@ -357,7 +349,7 @@ namespace Engine.Input
             GameState state = CurrentState;
             if (state != null)
             {
-                state.RaiseMouseAxisChanged(new MouseAxisEventArgs(Axis.Z, notches));
+                state.RaiseMouseAxisChanged(new MouseAxisEventArgs());
             }
         }
     }

@@ -67,11 +67,6 @@ namespace Engine.Math
             return new Vector2(v.X * s, v.Y * s);
         }
 
-        public static Vector2 operator /(Vector2 v, float s)
-        {
-            return new Vector2(v.X / s, v.Y / s);
-        }
-
         public static bool operator ==(Vector2 a, Vector2 b)
         {
             return a.X == b.X && a.Y == b.Y;

@@ -64,16 +64,6 @@ namespace Engine.ObjectSystem
             get { return this.owner_; }
         }
 
-        internal bool IsLoaded
-        {
-            get { return this.loaded_; }
-        }
-
-        internal bool IsStarted
-        {
-            get { return this.started_; }
-        }
-
         protected internal bool IsDisposed
         {
             get { return this.disposed_; }

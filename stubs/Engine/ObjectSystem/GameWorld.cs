@@ -126,11 +126,6 @@ namespace Engine.ObjectSystem
             get { return this.loadRaised_; }
         }
 
-        internal bool IsStartRaised
-        {
-            get { return this.startRaised_; }
-        }
-
         /// <summary>
         /// Calls <c>OnLoad</c> on every component that has not had it yet.
         /// </summary>
