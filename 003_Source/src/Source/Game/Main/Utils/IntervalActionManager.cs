@@ -43,27 +43,27 @@ namespace GartaLix.ObjectSystem.Utils
         }
 
         public IntervalAction RegisterOneTimeAction(IntervalActionId id, float time, float random, bool reset = true,
-            IntervalActionEventHandler handler = null, IntervalActionEventArgs args = null)
+            IntervalActionEventHandler param0 = null, IntervalActionEventArgs param1 = null)
         {
             IntervalAction action = GetOneTimeAction(id);
             if (action != null)
             {
                 if (reset)
                 {
-                    action.Set(time, random, handler, args);
+                    action.Set(time, random, param0, param1);
                 }
                 return action;
             }
 
-            action = new IntervalAction(IntervalActionType.OneTime, id, time, random, handler, args);
+            action = new IntervalAction(IntervalActionType.OneTime, id, time, random, param0, param1);
             actions_.Add(action);
             return action;
         }
 
         public IntervalAction RegisterContinuousAction(float interval, float random,
-            IntervalActionEventHandler handler, IntervalActionEventArgs args = null)
+            IntervalActionEventHandler handler, IntervalActionEventArgs param0 = null)
         {
-            IntervalAction action = new IntervalAction(IntervalActionType.Continuous, IntervalActionId.None, interval, random, handler, args);
+            IntervalAction action = new IntervalAction(IntervalActionType.Continuous, IntervalActionId.None, interval, random, handler, param0);
             actions_.Add(action);
             return action;
         }

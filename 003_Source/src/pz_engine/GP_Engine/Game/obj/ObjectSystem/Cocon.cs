@@ -357,7 +357,7 @@ namespace GartaLix.ObjectSystem
 						this.respawnInterspace_,
 						0.0f,
 						new IntervalActionEventHandler(OnIntervalRessurectEnemies),
-						args: null);
+						param0: null);
 				}
 			}
 
@@ -805,8 +805,8 @@ namespace GartaLix.ObjectSystem
 															 	respawnStateTimer_,
 															 	0.0f,
 																reset: true,
-																handler: null,
-																args: null);
+																param0: null,
+																param1: null);
 				}
 			}
 		}
