@@ -43,20 +43,6 @@ namespace GartaLix.ObjectSystem.Weapons
             vfxPrepareShoot_ = null;
         }
 
-        public override void OnActivate()
-        {
-            base.OnActivate();
-
-            StopPrepareShootVfx();
-        }
-
-        public override void OnDeactivate()
-        {
-            base.OnDeactivate();
-
-            StopPrepareShootVfx();
-        }
-
         public override bool StartShooting()
         {
             bool isSuccessfull = base.StartShooting();
@@ -83,10 +69,9 @@ namespace GartaLix.ObjectSystem.Weapons
             if (vfxPrepareShoot_ == null)
                 return;
 
-            //the effect lives only while the owner is alive and the weapon is shooting
+            //the effect lives only while the owner is alive (StopShooting ends it otherwise)
             GameplayStatesUser gStatesUser = Owner as GameplayStatesUser;
-            bool ownerDying = gStatesUser != null && gStatesUser.IsDyingOrDead;
-            if (ownerDying || IsShooting == false)
+            if (gStatesUser != null && gStatesUser.IsDyingOrDead)
                 StopPrepareShootVfx();
         }
 

@@ -160,11 +160,6 @@ namespace GartaLix.ObjectSystem.Weapons
             return false;
         }
 
-        public override void StopShooting()
-        {
-            base.StopShooting();
-        }
-
         #endregion
 
         #region Building
