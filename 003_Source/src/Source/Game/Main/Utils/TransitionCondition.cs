@@ -1,6 +1,0 @@
-#region References
-#endregion
-
-namespace GartaLix.ObjectSystem.Utils
-{
-}
