@@ -23,18 +23,7 @@ namespace Engine.Physics
         Category14 = 1 << 14,
         Category15 = 1 << 15,
 
-        // Other spellings the game uses for the same categories.
-        Category09 = Category9,
-        CategoriesFlag2 = Category2,
-        CategoriesFlag3 = Category3,
-        CategoriesFlag9 = Category9,
-        CategoriesFlag11 = Category11,
-        CategoriesFlag12 = Category12,
-        CategoriesFlag15 = Category15,
-        A10 = Category10,
-        A11 = Category11,
-        A12 = Category12,
-        A13 = Category13,
+        // Names the game gives some categories.
         C = Category11,
         AiRayCast = Category5,
         StaticGeometry = Category1,

@@ -2352,7 +2352,7 @@ namespace GartaLix.ObjectSystem
          cc.CollisionDetection = true;
          cc.CollisionResponse = false;
          cc.CollisionCategory = CollisionCategories.C;
-         cc.CollisionMask = CollisionCategories.A10 | CollisionCategories.A11 | CollisionCategories.A12 | CollisionCategories.A13;
+         cc.CollisionMask = CollisionCategories.Category10 | CollisionCategories.Category11 | CollisionCategories.Category12 | CollisionCategories.Category13;
          cc.Radius = GlobalConfig.NPC_LOGIC_COLLISIONS_ENLARGE * pattern.RigidBodyRadius;
          cc.Height = 2.0f;
          cc.Center = Vector3.UnitY * GlobalConfig.WEAPON_GUN_OFFSET_Y;

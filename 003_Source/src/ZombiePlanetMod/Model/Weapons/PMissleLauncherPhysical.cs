@@ -130,24 +130,24 @@ namespace GartaLix.ObjectSystem.Model.Weapons
             cylVolume.CollisionDetection = true;
             cylVolume.CollisionResponse = false;	
 
-			cylVolume.CollisionCategory = CollisionCategories.CategoriesFlag9;
+			cylVolume.CollisionCategory = CollisionCategories.Category9;
             if (isZombie)
             {
-                cylVolume.CollisionMask = CollisionCategories.CategoriesFlag3;
-                cylVolume.CollisionMask |= CollisionCategories.CategoriesFlag15;
+                cylVolume.CollisionMask = CollisionCategories.Category3;
+                cylVolume.CollisionMask |= CollisionCategories.Category15;
             }
             else
             {
-                cylVolume.CollisionMask = CollisionCategories.CategoriesFlag12;
+                cylVolume.CollisionMask = CollisionCategories.Category12;
             }
 
             if (AffectsCocons)
             {
-                cylVolume.CollisionMask |= CollisionCategories.CategoriesFlag11;
+                cylVolume.CollisionMask |= CollisionCategories.Category11;
             }
             if (CollideWithFloor)
             {
-                cylVolume.CollisionMask |= CollisionCategories.CategoriesFlag2;
+                cylVolume.CollisionMask |= CollisionCategories.Category2;
             }
 
 

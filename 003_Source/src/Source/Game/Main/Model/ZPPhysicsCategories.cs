@@ -10,6 +10,6 @@ namespace GartaLix.ObjectSystem.Model
 	public static class ZPPhysicsCategories
 	{
 		public const CollisionCategories ENEMIES = CollisionCategories.C;
-		public const CollisionCategories NPC_TARGETS = CollisionCategories.A10 | CollisionCategories.A11 | CollisionCategories.A12 | CollisionCategories.A13;
+		public const CollisionCategories NPC_TARGETS = CollisionCategories.Category10 | CollisionCategories.Category11 | CollisionCategories.Category12 | CollisionCategories.Category13;
 	}
 }

@@ -355,7 +355,7 @@ namespace GartaLix.ObjectSystem.Bosses
                 CollisionDetection = true,
                 CollisionResponse = false,
                 CollisionCategory = CollisionCategories.Category12,
-                CollisionMask = CollisionCategories.Category09 | CollisionCategories.Category10 | CollisionCategories.Category13 | CollisionCategories.Category14,
+                CollisionMask = CollisionCategories.Category9 | CollisionCategories.Category10 | CollisionCategories.Category13 | CollisionCategories.Category14,
                 Radius = 1.0f * GlobalConfig.NPC_LOGIC_COLLISIONS_ENLARGE * pattern.RigidBodyRadius,
                 Height = 2.0f,
                 Center = Vector3.UnitY * GlobalConfig.WEAPON_GUN_OFFSET_Y,
