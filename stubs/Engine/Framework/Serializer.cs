@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
@@ -28,9 +27,7 @@ namespace Engine.Framework
         {
             { "Vector2", new[] { "X", "Y" } },
             { "Vector3", new[] { "X", "Y", "Z" } },
-            { "Vector4", new[] { "X", "Y", "Z", "W" } },
             { "Color3", new[] { "R", "G", "B" } },
-            { "Color4", new[] { "R", "G", "B", "A" } },
         };
 
         private readonly Type type_;
@@ -94,7 +91,7 @@ namespace Engine.Framework
 
             writer.WriteStartElement(XmlConvert.EncodeLocalName(name));
 
-            if (type != declaredType && type != Nullable.GetUnderlyingType(declaredType) && !type.IsGenericType)
+            if (type != declaredType && !type.IsGenericType)
             {
                 writer.WriteAttributeString(TypeAttributeName, type.Name);
             }
@@ -181,30 +178,9 @@ namespace Engine.Framework
                 return ((float)value).ToString("R", CultureInfo.InvariantCulture);
             }
 
-            if (value is double)
-            {
-                return ((double)value).ToString("R", CultureInfo.InvariantCulture);
-            }
-
             if (type.IsEnum)
             {
                 return value.ToString();
-            }
-
-            if (value is DateTime)
-            {
-                return XmlConvert.ToString((DateTime)value, XmlDateTimeSerializationMode.RoundtripKind);
-            }
-
-            if (value is TimeSpan)
-            {
-                return XmlConvert.ToString((TimeSpan)value);
-            }
-
-            if (value is Size)
-            {
-                Size size = (Size)value;
-                return size.Width.ToString(CultureInfo.InvariantCulture) + " " + size.Height.ToString(CultureInfo.InvariantCulture);
             }
 
             string[] members;
@@ -213,7 +189,7 @@ namespace Engine.Framework
                 string[] parts = new string[members.Length];
                 for (int i = 0; i < members.Length; i++)
                 {
-                    float component = Convert.ToSingle(GetMemberValue(value, members[i]), CultureInfo.InvariantCulture);
+                    float component = (float)type.GetField(members[i]).GetValue(value);
                     parts[i] = component.ToString("R", CultureInfo.InvariantCulture);
                 }
 
@@ -221,19 +197,6 @@ namespace Engine.Framework
             }
 
             return Convert.ToString(value, CultureInfo.InvariantCulture);
-        }
-
-        private static object GetMemberValue(object value, string name)
-        {
-            Type type = value.GetType();
-
-            PropertyInfo property = type.GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
-            if (property != null)
-            {
-                return property.GetValue(value, null);
-            }
-
-            return type.GetField(name, BindingFlags.Public | BindingFlags.Instance).GetValue(value);
         }
 
         #endregion
@@ -246,18 +209,12 @@ namespace Engine.Framework
             document.Load(stream);
 
             XmlElement root = document.DocumentElement;
-            Type type = this.type_;
-            string name = XmlConvert.DecodeName(root.LocalName);
+            Type type = this.ResolveType(XmlConvert.DecodeName(root.LocalName), this.type_);
 
-            if (type.Name != name && type.FullName != name)
-            {
-                type = this.ResolveType(name, this.type_);
-            }
-
-            return this.ReadValue(root, type, null);
+            return this.ReadValue(root, type);
         }
 
-        private object ReadValue(XmlElement element, Type declaredType, object existing)
+        private object ReadValue(XmlElement element, Type declaredType)
         {
             Type type = declaredType;
 
@@ -265,12 +222,6 @@ namespace Engine.Framework
             if (typeName.Length > 0)
             {
                 type = this.ResolveType(typeName, declaredType);
-            }
-
-            Type underlying = Nullable.GetUnderlyingType(type);
-            if (underlying != null)
-            {
-                type = underlying;
             }
 
             if (IsSimple(type))
@@ -281,15 +232,12 @@ namespace Engine.Framework
             Type itemType = GetItemType(type);
             if (itemType != null)
             {
-                return this.ReadCollection(element, type, itemType, existing);
+                IList list = (IList)CreateInstance(type);
+                this.ReadCollection(element, itemType, list);
+                return list;
             }
 
-            object value = existing;
-            if (value == null || value.GetType() != type)
-            {
-                value = CreateInstance(type);
-            }
-
+            object value = CreateInstance(type);
             List<PropertyInfo> properties = GetSerializableProperties(type);
 
             foreach (XmlNode node in element.ChildNodes)
@@ -309,16 +257,17 @@ namespace Engine.Framework
 
                 if (IsWritable(property))
                 {
-                    object propertyValue = this.ReadValue(child, property.PropertyType, null);
+                    object propertyValue = this.ReadValue(child, property.PropertyType);
                     property.SetValue(value, propertyValue, null);
                 }
                 else
                 {
                     // A get-only collection is filled in place.
                     object current = property.GetValue(value, null);
-                    if (current != null && GetItemType(current.GetType()) != null)
+                    Type currentItemType = (current != null) ? GetItemType(current.GetType()) : null;
+                    if (currentItemType != null)
                     {
-                        this.ReadCollection(child, current.GetType(), GetItemType(current.GetType()), current);
+                        this.ReadCollection(child, currentItemType, (IList)current);
                     }
                 }
             }
@@ -326,9 +275,9 @@ namespace Engine.Framework
             return value;
         }
 
-        private object ReadCollection(XmlElement element, Type type, Type itemType, object existing)
+        private void ReadCollection(XmlElement element, Type itemType, IList list)
         {
-            List<object> items = new List<object>();
+            list.Clear();
             foreach (XmlNode node in element.ChildNodes)
             {
                 XmlElement child = node as XmlElement;
@@ -337,65 +286,9 @@ namespace Engine.Framework
                     continue;
                 }
 
-                Type elementType = itemType;
-                string name = XmlConvert.DecodeName(child.LocalName);
-                if (child.GetAttribute(TypeAttributeName).Length == 0 && itemType.Name != name && itemType.FullName != name)
-                {
-                    elementType = this.ResolveType(name, itemType);
-                }
-
-                items.Add(this.ReadValue(child, elementType, null));
+                Type elementType = this.ResolveType(XmlConvert.DecodeName(child.LocalName), itemType);
+                list.Add(this.ReadValue(child, elementType));
             }
-
-            if (type.IsArray)
-            {
-                Array array = existing as Array;
-                if (array == null)
-                {
-                    array = Array.CreateInstance(itemType, items.Count);
-                }
-
-                for (int i = 0; i < items.Count && i < array.Length; i++)
-                {
-                    array.SetValue(items[i], i);
-                }
-
-                return array;
-            }
-
-            object collection = existing;
-            if (collection == null)
-            {
-                Type collectionType = type;
-                if (type.IsInterface || type.IsAbstract)
-                {
-                    collectionType = typeof(List<>).MakeGenericType(itemType);
-                }
-
-                collection = CreateInstance(collectionType);
-            }
-
-            IList list = collection as IList;
-            if (list != null)
-            {
-                list.Clear();
-                foreach (object item in items)
-                {
-                    list.Add(item);
-                }
-
-                return collection;
-            }
-
-            Type collectionInterface = typeof(ICollection<>).MakeGenericType(itemType);
-            collectionInterface.GetMethod("Clear").Invoke(collection, null);
-            MethodInfo add = collectionInterface.GetMethod("Add");
-            foreach (object item in items)
-            {
-                add.Invoke(collection, new object[] { item });
-            }
-
-            return collection;
         }
 
         private static object ParseSimple(string text, Type type)
@@ -417,41 +310,15 @@ namespace Engine.Framework
                 return float.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
             }
 
-            if (type == typeof(double))
-            {
-                return double.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
-            }
-
             if (type.IsEnum)
             {
                 return Enum.Parse(type, text);
             }
 
-            if (type == typeof(DateTime))
-            {
-                return XmlConvert.ToDateTime(text, XmlDateTimeSerializationMode.RoundtripKind);
-            }
-
-            if (type == typeof(TimeSpan))
-            {
-                return XmlConvert.ToTimeSpan(text);
-            }
-
-            if (type == typeof(Guid))
-            {
-                return new Guid(text);
-            }
-
-            if (type == typeof(Size))
-            {
-                float[] size = ParseFloats(text, 2);
-                return new Size((int)size[0], (int)size[1]);
-            }
-
             string[] members;
             if (vectorMembers_.TryGetValue(type.Name, out members))
             {
-                return CreateVector(type, members, ParseFloats(text, members.Length));
+                return CreateVector(type, ParseFloats(text, members.Length));
             }
 
             return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
@@ -474,7 +341,7 @@ namespace Engine.Framework
             return values;
         }
 
-        private static object CreateVector(Type type, string[] members, float[] values)
+        private static object CreateVector(Type type, float[] values)
         {
             Type[] parameterTypes = new Type[values.Length];
             object[] arguments = new object[values.Length];
@@ -484,36 +351,11 @@ namespace Engine.Framework
                 arguments[i] = values[i];
             }
 
-            ConstructorInfo constructor = type.GetConstructor(parameterTypes);
-            if (constructor != null)
-            {
-                return constructor.Invoke(arguments);
-            }
-
-            object vector = Activator.CreateInstance(type);
-            for (int i = 0; i < members.Length; i++)
-            {
-                PropertyInfo property = type.GetProperty(members[i], BindingFlags.Public | BindingFlags.Instance);
-                if (property != null)
-                {
-                    property.SetValue(vector, values[i], null);
-                }
-                else
-                {
-                    type.GetField(members[i], BindingFlags.Public | BindingFlags.Instance).SetValue(vector, values[i]);
-                }
-            }
-
-            return vector;
+            return type.GetConstructor(parameterTypes).Invoke(arguments);
         }
 
         private static object CreateInstance(Type type)
         {
-            if (type.IsValueType)
-            {
-                return Activator.CreateInstance(type);
-            }
-
             ConstructorInfo constructor = type.GetConstructor(
                 BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null);
             if (constructor == null || type.IsAbstract)
@@ -572,42 +414,24 @@ namespace Engine.Framework
 
         private static bool IsSimple(Type type)
         {
-            return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal)
-                || type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(Guid) || type == typeof(Size)
+            return type.IsPrimitive || type.IsEnum || type == typeof(string)
                 || (vectorMembers_.ContainsKey(type.Name) && type.Namespace != null && type.Namespace.StartsWith("Engine"));
         }
 
         /// <summary>
-        /// Gets the item type of an array, IList or ICollection&lt;T&gt;, or null when the type is no collection.
+        /// Gets the item type of a list (a List&lt;T&gt; or a class derived from one), or null when the type is no list.
         /// </summary>
         private static Type GetItemType(Type type)
         {
-            if (type == typeof(string))
-            {
-                return null;
-            }
-
-            if (type.IsArray)
-            {
-                return type.GetElementType();
-            }
-
-            if (type.IsInterface && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(ICollection<>))
-            {
-                return type.GetGenericArguments()[0];
-            }
-
-            foreach (Type implemented in type.GetInterfaces())
-            {
-                if (implemented.IsGenericType && implemented.GetGenericTypeDefinition() == typeof(ICollection<>))
-                {
-                    return implemented.GetGenericArguments()[0];
-                }
-            }
-
             if (typeof(IList).IsAssignableFrom(type))
             {
-                return typeof(object);
+                foreach (Type implemented in type.GetInterfaces())
+                {
+                    if (implemented.IsGenericType && implemented.GetGenericTypeDefinition() == typeof(IList<>))
+                    {
+                        return implemented.GetGenericArguments()[0];
+                    }
+                }
             }
 
             return null;
