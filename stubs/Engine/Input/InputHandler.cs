@@ -91,7 +91,7 @@ namespace Engine.Input
 
         public static bool IsMouseButtonDown(MouseButton button)
         {
-            return (current_ != null) && current_.buttonsDown_.Contains(ToMouseButtons(button));
+            return (current_ != null) && current_.buttonsDown_.Contains((MouseButtons)button);
         }
 
         /// <summary>
@@ -224,32 +224,12 @@ namespace Engine.Input
             get { return (Game.Instance != null) ? Game.Instance.GameState : null; }
         }
 
-        private static MouseButtons ToMouseButtons(MouseButton button)
+        /// <summary>
+        /// Gets whether the game states hear of the button's presses and releases: the left, right and middle ones.
+        /// </summary>
+        private static bool IsGameButton(MouseButtons buttons)
         {
-            switch (button)
-            {
-                case MouseButton.Right:
-                    return MouseButtons.Right;
-                case MouseButton.Middle:
-                    return MouseButtons.Middle;
-                default:
-                    return MouseButtons.Left;
-            }
-        }
-
-        private static MouseButton? ToMouseButton(MouseButtons buttons)
-        {
-            switch (buttons)
-            {
-                case MouseButtons.Left:
-                    return MouseButton.Left;
-                case MouseButtons.Right:
-                    return MouseButton.Right;
-                case MouseButtons.Middle:
-                    return MouseButton.Middle;
-                default:
-                    return null;
-            }
+            return (buttons == MouseButtons.Left) || (buttons == MouseButtons.Right) || (buttons == MouseButtons.Middle);
         }
 
         private bool IsDown(InputBindings.Binding binding)
@@ -304,9 +284,8 @@ namespace Engine.Input
         {
             this.buttonsDown_.Add(e.Button);
 
-            MouseButton? button = ToMouseButton(e.Button);
             GameState state = CurrentState;
-            if ((state != null) && button.HasValue)
+            if ((state != null) && IsGameButton(e.Button))
             {
                 state.RaiseMouseButtonPressed(new MouseButtonEventArgs());
             }
@@ -316,9 +295,8 @@ namespace Engine.Input
         {
             this.buttonsDown_.Remove(e.Button);
 
-            MouseButton? button = ToMouseButton(e.Button);
             GameState state = CurrentState;
-            if ((state != null) && button.HasValue)
+            if ((state != null) && IsGameButton(e.Button))
             {
                 state.RaiseMouseButtonReleased(new MouseButtonEventArgs());
             }
@@ -329,13 +307,12 @@ namespace Engine.Input
             System.Drawing.Size size = this.mouseControl_.ClientSize;
             float x = (size.Width > 0) ? (float)e.X / size.Width : 0.0f;
             float y = (size.Height > 0) ? (float)e.Y / size.Height : 0.0f;
-            bool xChanged = x != this.mouseX_;
-            bool yChanged = y != this.mouseY_;
+            bool moved = (x != this.mouseX_) || (y != this.mouseY_);
             this.mouseX_ = x;
             this.mouseY_ = y;
 
             GameState state = CurrentState;
-            if ((state != null) && (xChanged || yChanged))
+            if ((state != null) && moved)
             {
                 state.RaiseMouseAxisChanged(new MouseAxisEventArgs());
             }

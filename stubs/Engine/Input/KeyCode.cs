@@ -73,10 +73,11 @@ namespace Engine.Input
         Left = 8
     }
 
+    /// <summary>
+    /// A mouse button; each value is the value of the matching <see cref="MouseButtons"/> button.
+    /// </summary>
     public enum MouseButton
     {
-        Left,
-        Right,
-        Middle
+        Left = (int)MouseButtons.Left
     }
 }
