@@ -12,7 +12,6 @@ namespace Engine.Framework
         private static GameWorldState current_;
 
         private GameWorld gameWorld_;
-        private double time_;
         private double timeScaleFactor_ = 1.0;
 
         public GameWorldState(string path)
@@ -58,11 +57,11 @@ namespace Engine.Framework
         }
 
         /// <summary>
-        /// Gets the time since the state started, in seconds, scaled by <see cref="TimeScaleFactor"/>.
+        /// Gets the time since the state started, in seconds, scaled by <see cref="TimeScaleFactor"/>: its world's time.
         /// </summary>
         public double Time
         {
-            get { return this.time_; }
+            get { return this.gameWorld_.Time; }
         }
 
         public double TimeScaleFactor
@@ -101,9 +100,7 @@ namespace Engine.Framework
             base.OnUpdate(e);
 
             float timeStep = (float)(e.TimeStep * this.timeScaleFactor_);
-            this.time_ += timeStep;
-
-            this.gameWorld_.Update(new UpdateEventArgs((float)this.time_, timeStep));
+            this.gameWorld_.Update(new UpdateEventArgs(this.gameWorld_.Time + timeStep, timeStep));
         }
     }
 }

@@ -30,17 +30,7 @@ namespace Engine.ObjectSystem
         /// </summary>
         public GameWorld GameWorld
         {
-            get
-            {
-                GameWorld world = this.owner_ as GameWorld;
-                if (world != null)
-                {
-                    return world;
-                }
-
-                GameObject gameObject = this.owner_ as GameObject;
-                return (gameObject != null) ? gameObject.GameWorld : null;
-            }
+            get { return WorldOf(this.owner_); }
         }
 
         /// <summary>
@@ -81,9 +71,7 @@ namespace Engine.ObjectSystem
 
         internal void SetOwner(ComponentObject owner)
         {
-            GameWorld oldWorld = this.GameWorld;
-            GameWorld newWorld = (owner is GameObject) ? ((GameObject)owner).GameWorld : owner as GameWorld;
-            bool worldChanges = oldWorld != newWorld;
+            bool worldChanges = this.GameWorld != WorldOf(owner);
 
             if (worldChanges)
             {
@@ -213,6 +201,15 @@ namespace Engine.ObjectSystem
 
         protected virtual void OnAxisChanged(AxisEventArgs e)
         {
+        }
+
+        /// <summary>
+        /// Gets the world of an owner: the owner itself, or the world of the owning game object.
+        /// </summary>
+        private static GameWorld WorldOf(ComponentObject owner)
+        {
+            GameObject gameObject = owner as GameObject;
+            return (gameObject != null) ? gameObject.GameWorld : owner as GameWorld;
         }
     }
 

@@ -181,11 +181,14 @@ namespace Engine.ObjectSystem
             }
 
             List<Component> components = this.CollectComponents();
-            foreach (Component component in components)
+            if (this.startRaised_)
             {
-                if (component.GameWorld == this && this.startRaised_)
+                foreach (Component component in components)
                 {
-                    component.RaiseStart(new StartEventArgs(null));
+                    if (component.GameWorld == this)
+                    {
+                        component.RaiseStart(new StartEventArgs(null));
+                    }
                 }
             }
 
