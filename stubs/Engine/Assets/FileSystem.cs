@@ -9,21 +9,12 @@ namespace Engine.FileSystem
     /// </summary>
     public class DpkFileSystem
     {
-        private static DpkFileSystem default_;
-        private readonly string name_;
-        private readonly string archivePath_;
-        private readonly FileAccess access_;
-
         public DpkFileSystem(string name, string archivePath, FileAccess access)
         {
-            name_ = name;
-            archivePath_ = archivePath;
-            access_ = access;
         }
 
         public void MakeDefault()
         {
-            default_ = this;
         }
     }
 

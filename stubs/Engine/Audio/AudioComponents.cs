@@ -19,9 +19,6 @@ namespace Engine.ObjectSystem
 
     public class EventMusic : GameWorldComponent
     {
-        private float fadeDuration_;
-        private bool fadingIn_;
-
         public EventMusic()
         {
             Gain = 1.0f;
@@ -33,14 +30,10 @@ namespace Engine.ObjectSystem
 
         public void FadeIn(float duration)
         {
-            fadeDuration_ = duration;
-            fadingIn_ = true;
         }
 
         public void FadeOut(float duration)
         {
-            fadeDuration_ = duration;
-            fadingIn_ = false;
         }
     }
 }

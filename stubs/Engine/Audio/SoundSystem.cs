@@ -1,6 +1,5 @@
 // Stand-in for the absent engine: the OpenAL sound system and the world's audio environment, which play nothing.
 using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Engine.Math;
 
@@ -8,17 +7,12 @@ namespace Engine.Audio
 {
     public class ALSoundSystem : IDisposable
     {
-        private static string libraryPath_;
-        private readonly Dictionary<int, float> gains_ = new Dictionary<int, float>();
-
         public static void LoadLibrary(string path)
         {
-            libraryPath_ = path;
         }
 
         public void SetGain(int category, float gain)
         {
-            gains_[category] = gain;
         }
 
         public void Dispose()
@@ -59,9 +53,6 @@ namespace Engine.Audio
     /// </summary>
     public class Voice
     {
-        private readonly string path_;
-        private readonly bool streamed_;
-
         public Voice(string path)
             : this(path, false)
         {
@@ -69,8 +60,6 @@ namespace Engine.Audio
 
         public Voice(string path, bool streamed)
         {
-            path_ = path;
-            streamed_ = streamed;
             Gain = 1.0f;
             Pitch = 1.0f;
             ConeInnerAngle = 360.0f;

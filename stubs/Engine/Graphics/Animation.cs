@@ -41,43 +41,31 @@ namespace Engine.Graphics
 
     public class AnimationBlender
     {
-        private string current_;
-
         public void SwitchTo(string name)
         {
-            current_ = name;
         }
 
         public void CrossfadeTo(string name, float duration, bool restart = false)
         {
-            current_ = name;
         }
 
         public void PlayOnce(string name)
         {
-            current_ = name;
         }
     }
 
     public class MaterialMixer
     {
-        private Color3? ambientColor_;
-        private Color3? diffuseColor_;
-        private string shaderTechniqueName_;
-
         public void SetAmbientColor(Color3 color)
         {
-            ambientColor_ = color;
         }
 
         public void SetDiffuseColor(Color3 color)
         {
-            diffuseColor_ = color;
         }
 
         public void SetShaderTechniqueName(string techniqueName)
         {
-            shaderTechniqueName_ = techniqueName;
         }
     }
 }

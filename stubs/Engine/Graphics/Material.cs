@@ -66,12 +66,8 @@ namespace Engine.Graphics
 
     public class Shader : IDisposable
     {
-        private readonly string path_;
-        private readonly Dictionary<string, object> parameters_ = new Dictionary<string, object>();
-
         public Shader(string path)
         {
-            path_ = path;
         }
 
         public string TechniqueName { get; set; }
@@ -85,44 +81,36 @@ namespace Engine.Graphics
 
         public void SetParameterInt32(string name, int value)
         {
-            parameters_[name] = value;
         }
 
         public void SetParameterSingle(string name, float value)
         {
-            parameters_[name] = value;
         }
 
         public void SetParameterVector2(string name, Vector2 value)
         {
-            parameters_[name] = value;
         }
 
         public void SetParameterVector4Array(string name, Vector4[] value)
         {
-            parameters_[name] = value;
         }
 
         public void SetParameterMatrix4Array(string name, Matrix4[] value)
         {
-            parameters_[name] = value;
         }
 
         public void SetParameterMap(string name, Map value)
         {
-            parameters_[name] = value;
         }
 
         public void Dispose()
         {
-            parameters_.Clear();
         }
     }
 
     public class Map
     {
         private readonly Texture texture_;
-        private WrapMode wrapMode_;
 
         public Map(Texture texture)
         {
@@ -149,7 +137,6 @@ namespace Engine.Graphics
 
         public void SetWrapMode(WrapMode wrapMode)
         {
-            wrapMode_ = wrapMode;
         }
     }
 

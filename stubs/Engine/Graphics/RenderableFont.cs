@@ -11,12 +11,10 @@ namespace Engine.Graphics
         private const float GlyphWidthFactor = 0.5f;
         private const float LineHeightFactor = 1.2f;
 
-        private readonly string path_;
         private readonly float size_;
 
         public RenderableFont(string path, float size)
         {
-            path_ = path;
             size_ = size;
             OutlineColor = Color3.Black;
             ShadowColor = Color3.Black;

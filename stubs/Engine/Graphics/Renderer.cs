@@ -49,19 +49,8 @@ namespace Engine.Graphics
 
     public class GLRenderer : Renderer
     {
-        private readonly IntPtr handle_;
-        private readonly PixelFormat pixelFormat_;
-        private readonly DepthStencilFormat depthStencilFormat_;
-        private readonly int samples_;
-        private readonly GLExtensions extensions_;
-
         public GLRenderer(IntPtr handle, PixelFormat pixelFormat, DepthStencilFormat depthStencilFormat, int samples, GLExtensions extensions)
         {
-            handle_ = handle;
-            pixelFormat_ = pixelFormat;
-            depthStencilFormat_ = depthStencilFormat;
-            samples_ = samples;
-            extensions_ = extensions;
         }
     }
 }

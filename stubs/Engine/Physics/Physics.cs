@@ -47,16 +47,12 @@ namespace Engine.Physics
     /// </summary>
     public class Shape
     {
-        private readonly object volume_;
-
         public Shape(Box box)
         {
-            volume_ = box;
         }
 
         public Shape(Cone cone)
         {
-            volume_ = cone;
         }
     }
 
@@ -103,26 +99,19 @@ namespace Engine.Physics
 
     public class Ghost : Collider
     {
-        private readonly Shape shape_;
-
         public Ghost(string name, Shape shape)
             : base(name)
         {
-            shape_ = shape;
         }
     }
 
     public class RigidBody : IDisposable
     {
         private readonly string name_;
-        private readonly float radius_;
-        private readonly float height_;
 
-        private RigidBody(string name, RigidBodyType type, float radius, float height)
+        private RigidBody(string name, RigidBodyType type)
         {
             name_ = name;
-            radius_ = radius;
-            height_ = height;
             RigidBodyType = type;
             Orientation = Matrix3.Identity;
             AngularFactor = new Vector3(1.0f, 1.0f, 1.0f);
@@ -175,12 +164,12 @@ namespace Engine.Physics
 
         public static RigidBody CreateCapsule(string name, RigidBodyType type, float radius, float height)
         {
-            return new RigidBody(name, type, radius, height);
+            return new RigidBody(name, type);
         }
 
         public static RigidBody CreateCylinder(string name, RigidBodyType type, float radius, float height)
         {
-            return new RigidBody(name, type, radius, height);
+            return new RigidBody(name, type);
         }
 
         public void ApplyLinearImpulse(Vector3 impulse)
