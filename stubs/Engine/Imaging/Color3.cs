@@ -1,6 +1,4 @@
 // Stand-in for the absent engine: RGB colour with float channels (0..1).
-using System.Globalization;
-
 namespace Engine.Imaging
 {
     public struct Color3
@@ -47,11 +45,6 @@ namespace Engine.Imaging
         public override int GetHashCode()
         {
             return R.GetHashCode() ^ (G.GetHashCode() << 2) ^ (B.GetHashCode() >> 2);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "{0} {1} {2}", R, G, B);
         }
     }
 }

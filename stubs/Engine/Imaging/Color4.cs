@@ -1,6 +1,4 @@
 // Stand-in for the absent engine: RGBA colour with float channels (0..1).
-using System.Globalization;
-
 namespace Engine.Imaging
 {
     public struct Color4
@@ -26,31 +24,6 @@ namespace Engine.Imaging
             G = rgb.G;
             B = rgb.B;
             A = a;
-        }
-
-        public static bool operator ==(Color4 a, Color4 b)
-        {
-            return a.R == b.R && a.G == b.G && a.B == b.B && a.A == b.A;
-        }
-
-        public static bool operator !=(Color4 a, Color4 b)
-        {
-            return !(a == b);
-        }
-
-        public override bool Equals(object obj)
-        {
-            return obj is Color4 && this == (Color4)obj;
-        }
-
-        public override int GetHashCode()
-        {
-            return R.GetHashCode() ^ (G.GetHashCode() << 2) ^ (B.GetHashCode() >> 2) ^ (A.GetHashCode() << 4);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "{0} {1} {2} {3}", R, G, B, A);
         }
     }
 }

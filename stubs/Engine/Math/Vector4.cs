@@ -1,6 +1,4 @@
 // Stand-in for the absent engine: 4D vector value.
-using System.Globalization;
-
 namespace Engine.Math
 {
     public struct Vector4
@@ -16,11 +14,6 @@ namespace Engine.Math
             Y = y;
             Z = z;
             W = w;
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "{0} {1} {2} {3}", X, Y, Z, W);
         }
     }
 }
