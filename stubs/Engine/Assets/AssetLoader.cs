@@ -5,11 +5,6 @@ namespace Engine.Framework
 {
     public static class AssetLoader
     {
-        static AssetLoader()
-        {
-            ModelCacheEnabled = true;
-        }
-
         public static bool ModelCacheEnabled { get; set; }
 
         public static LayeredGeometry LoadLayeredGeometry(string path)

@@ -7,11 +7,6 @@ namespace Engine.ObjectSystem
 
     public class BackgroundMusic : GameWorldComponent
     {
-        public BackgroundMusic()
-        {
-            Gain = 1.0f;
-        }
-
         public string MusicPath { get; set; }
 
         public float Gain { get; set; }
@@ -19,11 +14,6 @@ namespace Engine.ObjectSystem
 
     public class EventMusic : GameWorldComponent
     {
-        public EventMusic()
-        {
-            Gain = 1.0f;
-        }
-
         public string MusicPath { get; set; }
 
         public float Gain { get; set; }

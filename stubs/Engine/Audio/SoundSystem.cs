@@ -36,11 +36,6 @@ namespace Engine.Audio
 
     public class LowPassFilter : IDisposable
     {
-        public LowPassFilter()
-        {
-            GainHF = 1.0f;
-        }
-
         public float GainHF { get; set; }
 
         public void Dispose()
@@ -53,18 +48,8 @@ namespace Engine.Audio
     /// </summary>
     public class Voice
     {
-        public Voice(string path)
-            : this(path, false)
+        public Voice(string path, bool streamed = false)
         {
-        }
-
-        public Voice(string path, bool streamed)
-        {
-            Gain = 1.0f;
-            Pitch = 1.0f;
-            ConeInnerAngle = 360.0f;
-            ConeOuterAngle = 360.0f;
-            Transformation = AffineTransform.Identity;
         }
 
         public int Category { get; set; }

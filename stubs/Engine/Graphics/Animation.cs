@@ -10,11 +10,6 @@ namespace Engine.Graphics
 
     public class Animation
     {
-        public Animation()
-        {
-            Weight = 1.0f;
-        }
-
         public string Name { get; set; }
 
         public AnimationPlayMode PlayMode { get; set; }

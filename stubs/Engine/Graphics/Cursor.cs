@@ -3,11 +3,6 @@ namespace Engine.Graphics
 {
     public class Cursor : System.IDisposable
     {
-        public Cursor()
-        {
-            Visible = true;
-        }
-
         public string TextureAtlasPath { get; set; }
 
         public int ImageIndex { get; set; }

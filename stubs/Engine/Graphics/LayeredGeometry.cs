@@ -54,10 +54,7 @@ namespace Engine.Graphics
 
         public GeometryLayer()
         {
-            Visible = true;
             Opacity = 1.0f;
-            Color = Color3.White;
-            Transformation = AffineTransform.Identity;
         }
 
         public string Name { get; set; }

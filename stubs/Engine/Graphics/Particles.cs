@@ -17,7 +17,6 @@ namespace Engine.Graphics
         public Emitter()
         {
             Opacity = 1.0f;
-            Transformation = AffineTransform.Identity;
         }
 
         public string Name { get; set; }

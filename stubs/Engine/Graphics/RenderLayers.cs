@@ -39,13 +39,6 @@ namespace Engine.Graphics
 
     public class RenderOptions
     {
-        public RenderOptions()
-        {
-            LightingEnabled = true;
-            PostProcessEnabled = true;
-            PreProcessEnabled = true;
-        }
-
         public RenderLayers LayerMask { get; set; }
 
         public RenderCategories RenderMask { get; set; }

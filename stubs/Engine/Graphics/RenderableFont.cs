@@ -16,10 +16,6 @@ namespace Engine.Graphics
         public RenderableFont(string path, float size)
         {
             size_ = size;
-            OutlineColor = Color3.Black;
-            ShadowColor = Color3.Black;
-            OutlineOpacity = 1.0f;
-            ShadowOpacity = 1.0f;
         }
 
         public FontCoordSystem CoordSystem { get; set; }

@@ -27,7 +27,6 @@ namespace Engine.ObjectSystem
             model_ = model;
             RiggedObject rigged = model as RiggedObject;
             motionMixer_ = (rigged != null) ? rigged.MotionMixer : new MotionMixer();
-            LayerMask = RenderLayers.Main_Bit;
         }
 
         public string ModelPath { get; set; }
@@ -120,11 +119,6 @@ namespace Engine.ObjectSystem
 
     public class BoxRenderer : GameObjectComponent
     {
-        public BoxRenderer()
-        {
-            Visible = true;
-        }
-
         public Vector3 Dimensions { get; set; }
 
         public bool Visible { get; set; }
@@ -133,12 +127,6 @@ namespace Engine.ObjectSystem
     public class ParticleEmitter : GameObjectComponent
     {
         private readonly NamedCollection<Emitter> emitters_ = new NamedCollection<Emitter>(emitter => emitter.Name);
-
-        public ParticleEmitter()
-        {
-            TurnedOn = true;
-            InheritVelocity = true;
-        }
 
         public string EmitterName { get; set; }
 
@@ -174,8 +162,6 @@ namespace Engine.ObjectSystem
     {
         public PerspectiveCamera()
         {
-            NearClipPlane = 0.1f;
-            FarClipPlane = 1000.0f;
             ZoomFactor = 1.0f;
         }
 
@@ -188,11 +174,6 @@ namespace Engine.ObjectSystem
 
     public class ShadowMapRenderer : GameObjectComponent
     {
-        public ShadowMapRenderer()
-        {
-            Enabled = true;
-        }
-
         public bool Enabled { get; set; }
     }
 

@@ -85,7 +85,6 @@ namespace Engine.Graphics
             Visible = true;
             Lighting = true;
             AffectedByFog = true;
-            DepthTest = true;
         }
 
         public MaterialCollection Materials

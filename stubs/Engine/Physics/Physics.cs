@@ -61,8 +61,6 @@ namespace Engine.Physics
         protected Collider(string name)
         {
             Name = name;
-            Orientation = Matrix3.Identity;
-            CollisionResponse = true;
         }
 
         public string Name { get; private set; }
@@ -113,13 +111,8 @@ namespace Engine.Physics
         {
             name_ = name;
             RigidBodyType = type;
-            Orientation = Matrix3.Identity;
             AngularFactor = new Vector3(1.0f, 1.0f, 1.0f);
             Mass = 1.0f;
-            InfluencedByGravity = true;
-            SimulationEnabled = true;
-            CollisionDetection = true;
-            CollisionResponse = true;
         }
 
         public string Name
