@@ -14,7 +14,7 @@ namespace Engine.Graphics
 
         public float AspectRatio
         {
-            get { return viewFrustum_.AspectRatio; }
+            get { return ViewFrustum.AspectRatio; }
         }
 
         public AffineTransform ViewTransformation
@@ -28,18 +28,8 @@ namespace Engine.Graphics
     /// </summary>
     public class ViewFrustum
     {
-        private const float DefaultAspectRatio = 16.0f / 9.0f;
-        private const float DefaultTanHalfFieldOfView = 0.5773503f;
-
-        public ViewFrustum()
-        {
-            AspectRatio = DefaultAspectRatio;
-            TanHalfFieldOfView = DefaultTanHalfFieldOfView;
-        }
-
-        public float AspectRatio { get; set; }
-
-        private float TanHalfFieldOfView { get; set; }
+        internal const float AspectRatio = 16.0f / 9.0f;
+        private const float TanHalfFieldOfView = 0.5773503f;
 
         public Vector3 Unproject(Vector2 screenPosition, float depth)
         {
