@@ -7,11 +7,6 @@ namespace Engine.ObjectSystem
 
     public class BackgroundMusic : GameWorldComponent
     {
-        public BackgroundMusic()
-        {
-            Gain = 1.0f;
-        }
-
         public string MusicPath { get; set; }
 
         public float Gain { get; set; }
@@ -19,28 +14,16 @@ namespace Engine.ObjectSystem
 
     public class EventMusic : GameWorldComponent
     {
-        private float fadeDuration_;
-        private bool fadingIn_;
-
-        public EventMusic()
-        {
-            Gain = 1.0f;
-        }
-
         public string MusicPath { get; set; }
 
         public float Gain { get; set; }
 
         public void FadeIn(float duration)
         {
-            fadeDuration_ = duration;
-            fadingIn_ = true;
         }
 
         public void FadeOut(float duration)
         {
-            fadeDuration_ = duration;
-            fadingIn_ = false;
         }
     }
 }

@@ -11,17 +11,11 @@ namespace Engine.Graphics
         private const float GlyphWidthFactor = 0.5f;
         private const float LineHeightFactor = 1.2f;
 
-        private readonly string path_;
         private readonly float size_;
 
         public RenderableFont(string path, float size)
         {
-            path_ = path;
             size_ = size;
-            OutlineColor = Color3.Black;
-            ShadowColor = Color3.Black;
-            OutlineOpacity = 1.0f;
-            ShadowOpacity = 1.0f;
         }
 
         public FontCoordSystem CoordSystem { get; set; }
