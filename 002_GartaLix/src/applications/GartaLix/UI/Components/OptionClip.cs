@@ -1,5 +1,3 @@
-using System;
-
 using Engine.Graphics;
 
 using GartaLix.ObjectSystem.UI.Generic;
@@ -41,7 +39,7 @@ namespace GartaLix.UI.Components
 		private HitTestArea hitArea_;
 		private DisplayClip selector_;
 		private TextClip nameLabel_;
-		private string soundIdHover_ = "default_button_hover";
+		private const string soundIdHover_ = "default_button_hover";
 
 		#endregion
 
@@ -120,8 +118,7 @@ namespace GartaLix.UI.Components
 		{
 			base.SetEnable(enable);
 
-			if (hitArea_ != null)
-				hitArea_.Enabled = enable;
+			hitArea_.Enabled = enable;
 		}
 
 		public override bool CanAcceptFocus()
@@ -133,8 +130,8 @@ namespace GartaLix.UI.Components
 		{
 			base.OnEnterFocus(playSound);
 
-			if (playSound && !focused_ && !String.IsNullOrEmpty(soundIdHover_))
-				Stage.PlaySound(soundIdHover_);
+			if (playSound && !focused_)
+				PlayClickSound();
 
 			focused_ = true;
 			selector_.Opacity = 1.0f;
@@ -162,8 +159,7 @@ namespace GartaLix.UI.Components
 
 		private void PlayClickSound()
 		{
-			if (!String.IsNullOrEmpty(soundIdHover_))
-				Stage.PlaySound(soundIdHover_);
+			Stage.PlaySound(soundIdHover_);
 		}
 	}
 }

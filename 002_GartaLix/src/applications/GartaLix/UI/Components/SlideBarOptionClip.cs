@@ -1,5 +1,3 @@
-using System;
-
 using Engine.Graphics;
 using Engine.Math;
 
