@@ -34,11 +34,10 @@ namespace GartaLix.UI.Stages
         private SlideButton butBuy_;
         private SlideButton butReset_;
 
-        private string soundIdHover_ = string.Empty;
+        private const string soundIdHover_ = "default_button_hover";
 
         private PowerUpgradeButton butCurrentUpgrade_;
 
-        private DisplayClip upgradeListGrip_;
         private List<List<PowerUpgradeButton>> upgradeRows_ = new List<List<PowerUpgradeButton>>();
         private Dictionary<PowerUpgradeButton, PowerDefinition.PowerType> upgradePowers_ = new Dictionary<PowerUpgradeButton, PowerDefinition.PowerType>();
 
@@ -89,7 +88,7 @@ namespace GartaLix.UI.Stages
             if (playerProfile_ == null)
                 return;
 
-            upgradeListGrip_ = rootClip.CreateChild(null, false);
+            DisplayClip upgradeListGrip = rootClip.CreateChild(null, false);
 
             foreach (PowerDefinition powerDefinition in GameModel.ConfigRaw.PowerDefinitions)
             {
@@ -108,7 +107,7 @@ namespace GartaLix.UI.Stages
                     PowerUpgradeButton button = new PowerUpgradeButton(this, info);
                     button.SetUpgradeLocked(locked);
                     button.OnClick = (UiActionEventArgs e) => { OnClickUpgradeBtn(); };
-                    upgradeListGrip_.AddChild(button);
+                    upgradeListGrip.AddChild(button);
 
                     row.Add(button);
                     upgradePowers_.Add(button, powerDefinition.ObjectType);
@@ -140,8 +139,6 @@ namespace GartaLix.UI.Stages
             InputMgr.HandlerClickedBack = butBack_.OnClick;
             InputMgr.SetDefaultInteractiveItem(butBack_);
             InputMgr.HandlerClickedActionButton = butReset_.OnClick;
-
-            soundIdHover_ = "default_button_hover";
 
             if (playerProfile_ != null)
                 RefreshSkillPoints();
@@ -225,8 +222,7 @@ namespace GartaLix.UI.Stages
 
         private void PlayClickSnd()
         {
-            if (!string.IsNullOrEmpty(soundIdHover_))
-                PlaySound(soundIdHover_);
+            PlaySound(soundIdHover_);
         }
 
         private void OnClickBackBtn()
