@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 
 using Engine.Framework;
 using Engine.Math;
@@ -22,8 +21,6 @@ namespace GartaLix.Tests
     /// </summary>
     public sealed class LevelWorld : IDisposable
     {
-        private static readonly MethodInfo StateUpdate_ = typeof(GameState).GetMethod("OnUpdate", BindingFlags.Instance | BindingFlags.NonPublic);
-
         private readonly string tempDir_;
         private readonly Host game_;
         private readonly ZombiePlanetWorldState state_;
@@ -120,7 +117,7 @@ namespace GartaLix.Tests
                 float step = Math.Min(seconds, 0.1f);
                 seconds -= step;
                 this.time_ += step;
-                StateUpdate_.Invoke(this.state_, new object[] { new UpdateEventArgs(this.time_, step) });
+                Host.UpdateState(this.state_, this.time_, step);
             }
         }
 

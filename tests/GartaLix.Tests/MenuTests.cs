@@ -181,7 +181,6 @@ namespace GartaLix.Tests
             private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
             private const float Step = 0.1f;
 
-            private static readonly MethodInfo StateUpdate_ = typeof(GameState).GetMethod("OnUpdate", Private);
             private static readonly MethodInfo SetInputMode_ = typeof(InputHandlerUi).GetMethod("SetInputMode", Private);
 
             private readonly Host game_;
@@ -273,7 +272,7 @@ namespace GartaLix.Tests
                 for (; seconds > 0.0f && this.game_.GameState == this.state_; seconds -= Step)
                 {
                     this.time_ += Step;
-                    StateUpdate_.Invoke(this.state_, new object[] { new UpdateEventArgs(this.time_, Step) });
+                    Host.UpdateState(this.state_, this.time_, Step);
                 }
             }
 

@@ -21,7 +21,6 @@ namespace GartaLix.Tests
     /// </summary>
     public class StartTests
     {
-        private static readonly MethodInfo StateUpdate_ = typeof(GameState).GetMethod("OnUpdate", BindingFlags.Instance | BindingFlags.NonPublic);
         private static readonly MethodInfo StateKeyReleased_ = typeof(GameState).GetMethod("OnKeyReleased", BindingFlags.Instance | BindingFlags.NonPublic);
 
         [Fact]
@@ -33,11 +32,11 @@ namespace GartaLix.Tests
                 game.LoadOptions();
                 game.StartSession();
                 game.ShowIntro();
-                StateUpdate_.Invoke(game.GameState, new object[] { new UpdateEventArgs(2.5f, 2.5f) });
+                Host.UpdateState(game.GameState, 2.5f, 2.5f);
                 game.Update();
                 Assert.IsType<IntroState>(game.GameState);
 
-                StateUpdate_.Invoke(game.GameState, new object[] { new UpdateEventArgs(3.0f, 0.5f) });
+                Host.UpdateState(game.GameState, 3.0f, 0.5f);
                 game.Update();
                 Assert.IsType<MainMenuState>(game.GameState);
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 
 using Engine.Framework;
 using Engine.Math;
@@ -21,6 +22,8 @@ namespace GartaLix.Tests
         /// The one display mode the tests offer to the options.
         /// </summary>
         public static readonly Vector2 DisplaySize = new Vector2(1280.0f, 720.0f);
+
+        private static readonly MethodInfo StateUpdate_ = typeof(GameState).GetMethod("OnUpdate", BindingFlags.Instance | BindingFlags.NonPublic);
 
         public Host()
         {
@@ -115,6 +118,14 @@ namespace GartaLix.Tests
         {
             this.GameState = new IntroState();
             this.Update();
+        }
+
+        /// <summary>
+        /// Updates a game state by one step of the given length, as <c>Game.Update</c> does by the steps of its clock.
+        /// </summary>
+        public static void UpdateState(GameState state, float time, float step)
+        {
+            StateUpdate_.Invoke(state, new object[] { new UpdateEventArgs(time, step) });
         }
     }
 
