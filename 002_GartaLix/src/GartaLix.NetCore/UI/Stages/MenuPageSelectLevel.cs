@@ -282,9 +282,9 @@ namespace GartaLix.UI.Stages
 
 				for( int starIdx = 0; starIdx < levelButton.ChallengeStars.Length; ++starIdx )
 				{
-					levelButton.ChallengeStars[0][1].Opacity = (mapInfo.Challenge1Completed) ? 1.0f : 0.0f;
-					levelButton.ChallengeStars[1][1].Opacity = (mapInfo.Challenge2Completed) ? 1.0f : 0.0f;
-					levelButton.ChallengeStars[2][1].Opacity = (mapInfo.Challenge3Completed) ? 1.0f : 0.0f;
+					if( starIdx == 0 ) levelButton.ChallengeStars[starIdx][1].Opacity = (mapInfo.Challenge1Completed) ? 1.0f : 0.0f;
+					if( starIdx == 1 ) levelButton.ChallengeStars[starIdx][1].Opacity = (mapInfo.Challenge2Completed) ? 1.0f : 0.0f;
+					if( starIdx == 2 ) levelButton.ChallengeStars[starIdx][1].Opacity = (mapInfo.Challenge3Completed) ? 1.0f : 0.0f;
 				}
 
 			}

@@ -118,7 +118,7 @@ namespace GartaLix.UI.Components
 			if ( !focused_ && Stage.InputMgr.GetInputMode () != InputHandlerUi.InputMode.Mouse ) return;
 
 			// handle
-			base.OnClickLeft ();
+			base.OnClickRight ();
 
 			if ( curSelectionIndex_ < selections_.Count - 1 )
 				curSelectionIndex_++;
