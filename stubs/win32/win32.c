@@ -3,6 +3,14 @@
 #include <stddef.h>
 #include <stdint.h>
 
+#define ENUM_CURRENT_SETTINGS (-1)
+#define ENUM_REGISTRY_SETTINGS (-2)
+
+#define DM_BITSPERPEL 0x00040000
+#define DM_PELSWIDTH 0x00080000
+#define DM_PELSHEIGHT 0x00100000
+#define DM_DISPLAYFREQUENCY 0x00400000
+
 #define DISP_CHANGE_SUCCESSFUL 0
 
 #define FALLBACK_WIDTH 1024
@@ -10,18 +18,57 @@
 
 typedef int32_t BOOL;
 
-/* DEVMODE as Win32.cs declares it (explicit offsets), up to the fields Win32.cs reads back: bits per pixel and size. */
+/* DEVMODE as Win32.cs declares it: the display form of DEVMODEA, 124 bytes, ANSI names. */
 typedef struct
 {
-    char unread[104];
+    char dmDeviceName[32];
+    int16_t dmSpecVersion;
+    int16_t dmDriverVersion;
+    int16_t dmSize;
+    int16_t dmDriverExtra;
+    int32_t dmFields;
+    int32_t dmPositionX;
+    int32_t dmPositionY;
+    int32_t dmDisplayOrientation;
+    int32_t dmDisplayFixedOutput;
+    int16_t dmColor;
+    int16_t dmDuplex;
+    int16_t dmYResolution;
+    int16_t dmTTOption;
+    int16_t dmCollate;
+    char dmFormName[32];
+    int16_t dmLogPixels;
     int32_t dmBitsPerPel;
     int32_t dmPelsWidth;
     int32_t dmPelsHeight;
+    int32_t dmDisplayFlags;
+    int32_t dmDisplayFrequency;
 } DEVMODE;
 
+_Static_assert(offsetof(DEVMODE, dmFields) == 40, "DEVMODE layout");
 _Static_assert(offsetof(DEVMODE, dmBitsPerPel) == 104, "DEVMODE layout");
 _Static_assert(offsetof(DEVMODE, dmPelsWidth) == 108, "DEVMODE layout");
 _Static_assert(offsetof(DEVMODE, dmPelsHeight) == 112, "DEVMODE layout");
+_Static_assert(offsetof(DEVMODE, dmDisplayFrequency) == 120, "DEVMODE layout");
+_Static_assert(sizeof(DEVMODE) == 124, "DEVMODE layout");
+
+/* RAMP as Win32.cs declares it: 256 red, green and blue 16-bit entries. */
+typedef struct
+{
+    uint16_t Red[256];
+    uint16_t Green[256];
+    uint16_t Blue[256];
+} RAMP;
+
+/* DEV_BROADCAST_DEVICEINTERFACE as Win32.cs declares it (sequential, one name char). */
+typedef struct
+{
+    int32_t dbcc_size;
+    int32_t dbcc_devicetype;
+    int32_t dbcc_reserved;
+    uint8_t dbcc_classguid[16];
+    char dbcc_name;
+} DEV_BROADCAST_DEVICEINTERFACE;
 
 static int screen_width_;
 static int screen_height_;
@@ -89,16 +136,18 @@ BOOL EnumDisplaySettings(const char *deviceName, int32_t modeNum, DEVMODE *devMo
     {
         return 0;
     }
-    /* the one mode is number 0 */
-    if (modeNum != 0)
+    if (modeNum != 0 && modeNum != ENUM_CURRENT_SETTINGS && modeNum != ENUM_REGISTRY_SETTINGS)
     {
         return 0;
     }
 
     query_screen_size();
+    devMode->dmFields = DM_BITSPERPEL | DM_PELSWIDTH | DM_PELSHEIGHT | DM_DISPLAYFREQUENCY;
     devMode->dmBitsPerPel = 32;
     devMode->dmPelsWidth = screen_width_;
     devMode->dmPelsHeight = screen_height_;
+    devMode->dmDisplayFlags = 0;
+    devMode->dmDisplayFrequency = 60;
     return 1;
 }
 
@@ -115,14 +164,14 @@ void *GetDC(void *hWnd)
     return (void *)1;
 }
 
-BOOL SetDeviceGammaRamp(void *hDC, void *ramp)
+BOOL SetDeviceGammaRamp(void *hDC, RAMP *ramp)
 {
     (void)hDC;
     (void)ramp;
     return 1;
 }
 
-void *RegisterDeviceNotification(void *hRecipient, void *notificationFilter, int32_t flags)
+void *RegisterDeviceNotification(void *hRecipient, DEV_BROADCAST_DEVICEINTERFACE *notificationFilter, int32_t flags)
 {
     (void)hRecipient;
     (void)notificationFilter;
