@@ -144,6 +144,30 @@ namespace GartaLix.Tests
             }
         }
 
+        [Fact]
+        public void AnInfectedBaseDropsItsShieldOnceItsWaveIsKilledAndChromeHacksIt()
+        {
+            using (LevelWorld level = LevelWorld.Create("level_01", WithInfectedBase))
+            {
+                NPCController chrome = level.LevelManager.Player2;
+                Cocon infected = level.GameWorld.GameObjects["base"].Components.TryGetItemOfType<Cocon>();
+                List<NPCController> enemies = SpawnWave(level);
+
+                Assert.True(infected.IsShieldEnabled());
+                foreach (NPCController enemy in enemies)
+                {
+                    enemy.OnDamageByWeapon(chrome.WeaponSlotPrimary.GetActiveWeapon(), 1000.0f, false, false);
+                }
+                level.Update(0.5f);
+                Assert.False(infected.IsShieldEnabled());
+
+                chrome.GetWeaponBuilder().ActionManipulateInit();
+                Assert.Same(infected, chrome.GetWeaponBuilder().GetHackTarget());
+                level.Update(GlobalConfig.HACKING_TIME_LIMIT + 0.5f);
+                Assert.Equal(Cocon.ObjectType.Base, infected.ObjType);
+            }
+        }
+
         private static List<NPCController> SpawnWave(LevelWorld level)
         {
             // the portal spawns one enemy every 2 s, then shields them in its safe area for 3 s more
@@ -169,6 +193,14 @@ namespace GartaLix.Tests
             GameObject baseObject = new GameObject("base", new RiggedMeshRenderer(), new Cocon());
             baseObject.Position = BasePosition;
             world.GameObjects.Add(baseObject);
+        }
+
+        private static void WithInfectedBase(GameWorld world)
+        {
+            WithBase(world);
+            world.GameObjects["base"].Components.TryGetItemOfType<Cocon>().ObjType = Cocon.ObjectType.BaseInfected;
+            // an enemy far outside the group keeps the level going
+            ScriptHelpers.InitNpc(world, "ZombieBasic", "straggler", PortalPosition + new Vector3(500.0f, 0.0f, 0.0f));
         }
 
         private static void WithWave(GameWorld world)

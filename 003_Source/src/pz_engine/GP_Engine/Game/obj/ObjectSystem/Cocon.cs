@@ -860,7 +860,7 @@ namespace GartaLix.ObjectSystem
 			if (IsHackingInProgress())
 				return;
 
-			if (LevelMgr.EnemiesMgr.GetCurrentState() != EnemiesManager.ManagerState.WaitForDie)
+			if (LevelMgr.EnemiesMgr.GetCurrentState() != EnemiesManager.ManagerState.WaitForTrigger)
 				return;
 
 			shieldTimer_ -= e.TimeStep;
@@ -889,7 +889,7 @@ namespace GartaLix.ObjectSystem
 			if(IsShieldEnabledForTutorial == true)
 				return true;
 
-			if(LevelMgr.EnemiesMgr.GetCurrentState() == EnemiesManager.ManagerState.WaitForDie &&
+			if(LevelMgr.EnemiesMgr.GetCurrentState() == EnemiesManager.ManagerState.WaitForTrigger &&
 				LevelMgr.EnemiesMgr.CheckCurrentGroupAllEnemiesAreDead())
 			{
 				// Make base hackable right away
