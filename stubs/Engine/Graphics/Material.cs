@@ -142,14 +142,22 @@ namespace Engine.Graphics
 
     public class Texture : Map
     {
+        private readonly System.Drawing.Image baseImage_;
+
         public Texture(string path)
             : base(path)
         {
         }
 
+        public Texture(System.Drawing.Image image)
+            : base((string)null)
+        {
+            baseImage_ = image;
+        }
+
         public System.Drawing.Image BaseImage
         {
-            get { return null; }
+            get { return baseImage_; }
         }
     }
 }
