@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 
@@ -47,16 +48,24 @@ namespace GartaLix.Tests
             using (new ConfigHome())
             {
                 string worldName;
-                Dictionary<int, Vector3> playerPositions = new Dictionary<int, Vector3>();
+                Dictionary<int, Vector3[]> playerPaths = new Dictionary<int, Vector3[]>();
                 Dictionary<int, bool> playerAi = new Dictionary<int, bool>();
                 using (LevelWorld level = CreateLoggedLevel("level_01"))
                 {
                     worldName = level.GameWorld.Name;
-                    level.Update(1.5f);
                     NPCController[] players = { level.LevelManager.Player1, level.LevelManager.Player2 };
+
+                    // both players stand on one spot for the first logged position; player 1 walks diagonally to the next
+                    Vector3 start = players[0].GameObject.Position;
+                    Vector3 walkEnd = start + new Vector3(6.0f, 0.0f, 6.0f);
+                    players[1].SetPhysicsPosition(start);
+                    level.Update(1.5f);
+                    players[0].SetPhysicsPosition(walkEnd);
+                    level.Update(1.0f);
+                    playerPaths[1] = new[] { start, walkEnd };
+                    playerPaths[2] = new[] { start, start };
                     for (int id = 1; id <= 2; id++)
                     {
-                        playerPositions[id] = players[id - 1].GameObject.Position;
                         playerAi[id] = players[id - 1].IsControlledByAi();
                     }
 
@@ -72,14 +81,24 @@ namespace GartaLix.Tests
                 Assert.Equal(LevelManager.LevelStatus.Victory, end.LvlStatus);
 
                 List<Session.GSActionPlayerPosition> positions = data.LoggedActions.OfType<Session.GSActionPlayerPosition>().ToList();
-                Assert.Equal(new[] { 1, 2 }, positions.Select(p => p.PlayerId).OrderBy(id => id));
+                for (int id = 1; id <= 2; id++)
+                {
+                    Assert.Equal(playerPaths[id], positions.Where(p => p.PlayerId == id).Select(p => p.Position));
+                }
                 foreach (Session.GSActionPlayerPosition position in positions)
                 {
-                    Assert.Equal(playerPositions[position.PlayerId], position.Position);
                     Assert.Equal(playerAi[position.PlayerId], position.IsControlledByAi);
                 }
 
-                Assert.True(((GeometricObject)analysed.Scene.Objects.FindByName(MovementLayerName)).Visible);
+                GeometricObject layer = (GeometricObject)analysed.Scene.Objects.FindByName(MovementLayerName);
+                Assert.True(layer.Visible);
+
+                // the walk is the diagonal of the layer's picture: lit halfway along it, dark in the corners off it
+                Bitmap image = (Bitmap)layer.Materials[0].ColorMap.TextureImage.BaseImage;
+                Assert.Equal(image.Width, image.Height);
+                Assert.NotEqual(Color.Black.ToArgb(), image.GetPixel(image.Width / 2, image.Height / 2).ToArgb());
+                Assert.Equal(Color.Black.ToArgb(), image.GetPixel(image.Width - 1, 0).ToArgb());
+                Assert.Equal(Color.Black.ToArgb(), image.GetPixel(0, image.Height - 1).ToArgb());
                 analysed.Dispose();
             }
         }

@@ -278,8 +278,28 @@ namespace GartaLix.ObjectSystem.Tools
 
             geometricObject_.Position = new Vector3(originX_ + 0.5f * sizeX * texelSize_, height_, originZ_ + 0.5f * sizeZ * texelSize_);
             material_.Opacity = hasData ? Functions.Clamp(maxValue_, 0.0F, 1.0F) : 0.0F;
+            material_.ColorMap = hasData ? new Texture(BuildImage(sizeX, sizeZ)) : null;
 
             UpdateMaterial();
+        }
+
+        /// <summary>
+        /// The layer's picture: one pixel per grid cell, the scheme colour scaled by the cell's value over the largest.
+        /// </summary>
+        private System.Drawing.Bitmap BuildImage(int sizeX, int sizeZ)
+        {
+            Color3 color = GetSchemeColor(colorScheme_);
+            float scale = (maxValue_ > 0.0f) ? 1.0f / maxValue_ : 0.0f;
+            System.Drawing.Bitmap image = new System.Drawing.Bitmap(sizeX, sizeZ);
+            for (int x = 0; x < sizeX; x++)
+            {
+                for (int z = 0; z < sizeZ; z++)
+                {
+                    float value = grid_[x, z] * scale;
+                    image.SetPixel(x, z, System.Drawing.Color.FromArgb((int)(255 * color.R * value), (int)(255 * color.G * value), (int)(255 * color.B * value)));
+                }
+            }
+            return image;
         }
 
         private void UpdateMaterial()
