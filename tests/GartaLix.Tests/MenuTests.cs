@@ -7,6 +7,7 @@ using Engine.Math;
 
 using GartaLix.GameStates;
 using GartaLix.ObjectSystem.GameData;
+using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.UI.Components;
 using GartaLix.ObjectSystem.UI.Generic;
 using GartaLix.ObjectSystem.UI.Generic.Components;
@@ -100,6 +101,11 @@ namespace GartaLix.Tests
         [Fact]
         public void ChoosingALevelStoresItInTheProfileAndOpensTheOverview()
         {
+            // the first level won unlocks the second on the next start
+            AppSession.Instance.ActiveProfile.OnLevelCompleted(new MapInfo());
+            menu_.Dispose();
+            menu_ = new Menu();
+
             // the level selection opens on the profile's level, the first; the second is chosen
             menu_.Press(Accept, Right, Accept);
             Assert.Same(menu_.Page(MainMenuPageId.Overwiew), menu_.Current);
@@ -112,12 +118,21 @@ namespace GartaLix.Tests
         [Fact]
         public void ALockedLevelCannotBeChosen()
         {
-            // level_01 follows tutorial_02, which the new profile has not completed: the focus stays on tutorial_02
-            Assert.True(AppSession.Instance.ActiveProfile.IsLevelLocked(2));
+            // level_02 follows level_01, which the new profile has not completed: the focus stays on level_01
+            Assert.True(AppSession.Instance.ActiveProfile.IsLevelLocked(1));
 
             menu_.Press(Accept, Right, Right, Accept);
 
-            Assert.Equal(1, AppSession.Instance.ActiveProfile.SelectedMapIndex);
+            Assert.Equal(0, AppSession.Instance.ActiveProfile.SelectedMapIndex);
+        }
+
+        [Fact]
+        public void TheFirstTutorialButtonStartsTheFirstTutorial()
+        {
+            // the tutorial buttons sit above the grid's first row
+            menu_.Press(Accept, Up, Accept);
+
+            Assert.Equal("tutorial_01", ((ZombiePlanetWorldState)menu_.Game.GameState).GameWorld.Name);
         }
 
         [Fact]

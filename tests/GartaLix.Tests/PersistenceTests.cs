@@ -187,10 +187,12 @@ namespace GartaLix.Tests
                 Assert.NotNull(GameModel.FindPowerDefinition(PowerDefinition.PowerType.TurretImpulseGun));
 
                 MapDefinitionsCollection maps = config.GetAllMaps();
-                Assert.Equal(new[] { "tutorial_01", "tutorial_02", "level_01", "level_02", "level_03" }, maps.Select(map => map.Name));
+                // the level selection's grid of 27 levels, then its two tutorials
+                Assert.Equal(Enumerable.Range(1, GlobalConfig.UI_LEVEL_SELECT_LEVEL_NUM).Select(i => "level_" + i.ToString("00"))
+                    .Concat(new[] { "tutorial_01", "tutorial_02" }), maps.Select(map => map.Name));
                 AssertLinkedInOrder(maps);
-                Assert.True(maps[0].IsTutorialLevel);
-                Assert.False(maps[2].IsTutorialLevel);
+                Assert.False(maps[0].IsTutorialLevel);
+                Assert.True(maps[27].IsTutorialLevel);
             }
         }
 
