@@ -6,6 +6,7 @@ using Engine.Framework;
 using Engine.Graphics;
 using Engine.Math;
 
+using GartaLix.ObjectSystem;
 using GartaLix.ObjectSystem.GameData;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Model.GlobalSettings;
@@ -193,6 +194,20 @@ namespace GartaLix.Tests
                 AssertLinkedInOrder(maps);
                 Assert.False(maps[0].IsTutorialLevel);
                 Assert.True(maps[27].IsTutorialLevel);
+            }
+        }
+
+        [Fact]
+        public void AWonLevelRecordsTheChallengesMetInTheProfile()
+        {
+            using (LevelWorld level = LevelWorld.Create("level_01"))
+            {
+                // the check an enemy's death raises finds none left; no hero died, boosted or moved a turret
+                level.LevelManager.OnCheckEndLevel(null);
+
+                Assert.Equal(LevelManager.LevelStatus.Victory, level.LevelManager.GetLevelStatus());
+                MapInfo info = level.Profile.ActiveMapInfo;
+                Assert.True(info.Challenge1Completed && info.Challenge2Completed && info.Challenge3Completed);
             }
         }
 
