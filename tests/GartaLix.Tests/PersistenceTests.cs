@@ -6,6 +6,7 @@ using Engine.Framework;
 using Engine.Graphics;
 using Engine.Math;
 
+using GartaLix.ObjectSystem;
 using GartaLix.ObjectSystem.GameData;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Model.GlobalSettings;
@@ -187,10 +188,26 @@ namespace GartaLix.Tests
                 Assert.NotNull(GameModel.FindPowerDefinition(PowerDefinition.PowerType.TurretImpulseGun));
 
                 MapDefinitionsCollection maps = config.GetAllMaps();
-                Assert.Equal(new[] { "tutorial_01", "tutorial_02", "level_01", "level_02", "level_03" }, maps.Select(map => map.Name));
+                // the level selection's grid of 27 levels, then its two tutorials
+                Assert.Equal(Enumerable.Range(1, GlobalConfig.UI_LEVEL_SELECT_LEVEL_NUM).Select(i => "level_" + i.ToString("00"))
+                    .Concat(new[] { "tutorial_01", "tutorial_02" }), maps.Select(map => map.Name));
                 AssertLinkedInOrder(maps);
-                Assert.True(maps[0].IsTutorialLevel);
-                Assert.False(maps[2].IsTutorialLevel);
+                Assert.False(maps[0].IsTutorialLevel);
+                Assert.True(maps[27].IsTutorialLevel);
+            }
+        }
+
+        [Fact]
+        public void AWonLevelRecordsTheChallengesMetInTheProfile()
+        {
+            using (LevelWorld level = LevelWorld.Create("level_01"))
+            {
+                // the check an enemy's death raises finds none left; no hero died, boosted or moved a turret
+                level.LevelManager.OnCheckEndLevel(null);
+
+                Assert.Equal(LevelManager.LevelStatus.Victory, level.LevelManager.GetLevelStatus());
+                MapInfo info = level.Profile.ActiveMapInfo;
+                Assert.True(info.Challenge1Completed && info.Challenge2Completed && info.Challenge3Completed);
             }
         }
 
