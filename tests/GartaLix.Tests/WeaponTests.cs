@@ -91,6 +91,24 @@ namespace GartaLix.Tests
             }
         }
 
+        [Fact]
+        public void BuiltTurretFiresAtAnEnemyInRangeAndDamagesIt()
+        {
+            using (LevelWorld level = LevelWorld.Create("level_01", WithUpgradeSlot))
+            {
+                NPCController chrome = level.LevelManager.Player2;
+                level.LevelManager.IncreaseMoney(200);
+                chrome.HandleMenuAction(chrome.GetEquipmentGroup().Slots.FindIndex(slot => slot.ObjectType == PowerDefinition.PowerType.TurretImpulseGun));
+                Press(chrome);
+                NPCController enemy = PlaceEnemy(level, chrome, 10.0f);
+                ScriptHelpers.RefreshEnemyList(level.LevelManager);
+                // its missiles fly at the pattern's default speed of 1 m/s
+                level.Update(10.0f);
+
+                Assert.True(enemy.LifePoints.Value < enemy.MaxLifePoints);
+            }
+        }
+
         private static readonly Vector3 UpgradeSlotPosition = LevelWorld.SpawnPosition + new Vector3(-1.5f, 0.0f, 2.0f);
 
         private static void WithUpgradeSlot(GameWorld world)
