@@ -5,6 +5,7 @@ using Engine.Math;
 using Engine.ObjectSystem;
 
 using GartaLix.ObjectSystem;
+using GartaLix.ObjectSystem.Bosses;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.Weapons;
@@ -106,6 +107,23 @@ namespace GartaLix.Tests
                 level.Update(10.0f);
 
                 Assert.True(enemy.LifePoints.Value < enemy.MaxLifePoints);
+            }
+        }
+
+        [Fact]
+        public void AntQueenSpawnsInABossLevelAndHerDeathWinsIt()
+        {
+            using (LevelWorld level = LevelWorld.Create("level_01", world => world.Components.TryGetItemOfType<LevelManager>().CreateBossControllerAntQueen()))
+            {
+                BossAntQueen queen = level.GameWorld.GameObjects["BossAntQueen_GO"].Components.TryGetItemOfType<BossAntQueen>();
+                Assert.Equal(GameplayStatesUser.GameplayStates.Default, queen.GetGameplayState());
+                Assert.NotNull(queen.LeftLeg.WeaponSlotPrimary.GetActiveWeapon());
+
+                // as her dead state kills her (her update needs the joints of her model, which the stand-in's models lack)
+                queen.DoDamageFromNowhere(queen.MaxLifePoints * 2.0f);
+                level.Update(0.5f);
+
+                Assert.Equal(LevelManager.LevelStatus.Victory, level.LevelManager.GetLevelStatus());
             }
         }
 
