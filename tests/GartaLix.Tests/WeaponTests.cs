@@ -127,6 +127,18 @@ namespace GartaLix.Tests
             }
         }
 
+        [Fact]
+        public void AnEffectPlayedByNameIsActive()
+        {
+            using (LevelWorld level = LevelWorld.Create("level_01"))
+            {
+                VfxInstance effect = level.LevelManager.VfxMgr.PlayOnPosition("BaseWreck", LevelWorld.SpawnPosition, false);
+                level.Update(0.1f);
+
+                Assert.True(effect.IsActive());
+            }
+        }
+
         private static readonly Vector3 UpgradeSlotPosition = LevelWorld.SpawnPosition + new Vector3(-1.5f, 0.0f, 2.0f);
 
         private static void WithUpgradeSlot(GameWorld world)
