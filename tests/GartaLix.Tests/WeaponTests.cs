@@ -5,6 +5,7 @@ using Engine.Math;
 using Engine.ObjectSystem;
 
 using GartaLix.ObjectSystem;
+using GartaLix.ObjectSystem.Bosses;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.Weapons;
@@ -88,6 +89,53 @@ namespace GartaLix.Tests
                 Assert.Equal(UpgradeSlotPosition.Z, turret.GameObject.Position.Z, 3);
                 Assert.True(turret.GetUpgradeSlot().IsOccupied());
                 Assert.Equal(200 - power.GetCostInLevel(), manager.GetMoney());
+            }
+        }
+
+        [Fact]
+        public void BuiltTurretFiresAtAnEnemyInRangeAndDamagesIt()
+        {
+            using (LevelWorld level = LevelWorld.Create("level_01", WithUpgradeSlot))
+            {
+                NPCController chrome = level.LevelManager.Player2;
+                level.LevelManager.IncreaseMoney(200);
+                chrome.HandleMenuAction(chrome.GetEquipmentGroup().Slots.FindIndex(slot => slot.ObjectType == PowerDefinition.PowerType.TurretImpulseGun));
+                Press(chrome);
+                NPCController enemy = PlaceEnemy(level, chrome, 10.0f);
+                ScriptHelpers.RefreshEnemyList(level.LevelManager);
+                // its missiles fly at the pattern's default speed of 1 m/s
+                level.Update(10.0f);
+
+                Assert.True(enemy.LifePoints.Value < enemy.MaxLifePoints);
+            }
+        }
+
+        [Fact]
+        public void AntQueenSpawnsInABossLevelAndHerDeathWinsIt()
+        {
+            using (LevelWorld level = LevelWorld.Create("level_01", world => world.Components.TryGetItemOfType<LevelManager>().CreateBossControllerAntQueen()))
+            {
+                BossAntQueen queen = level.GameWorld.GameObjects["BossAntQueen_GO"].Components.TryGetItemOfType<BossAntQueen>();
+                Assert.Equal(GameplayStatesUser.GameplayStates.Default, queen.GetGameplayState());
+                Assert.NotNull(queen.LeftLeg.WeaponSlotPrimary.GetActiveWeapon());
+
+                // as her dead state kills her (her update needs the joints of her model, which the stand-in's models lack)
+                queen.DoDamageFromNowhere(queen.MaxLifePoints * 2.0f);
+                level.Update(0.5f);
+
+                Assert.Equal(LevelManager.LevelStatus.Victory, level.LevelManager.GetLevelStatus());
+            }
+        }
+
+        [Fact]
+        public void AnEffectPlayedByNameIsActive()
+        {
+            using (LevelWorld level = LevelWorld.Create("level_01"))
+            {
+                VfxInstance effect = level.LevelManager.VfxMgr.PlayOnPosition("BaseWreck", LevelWorld.SpawnPosition, false);
+                level.Update(0.1f);
+
+                Assert.True(effect.IsActive());
             }
         }
 
