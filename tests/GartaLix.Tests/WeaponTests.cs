@@ -119,7 +119,9 @@ namespace GartaLix.Tests
                 Assert.Equal(GameplayStatesUser.GameplayStates.Default, queen.GetGameplayState());
                 Assert.NotNull(queen.LeftLeg.WeaponSlotPrimary.GetActiveWeapon());
 
-                // as her dead state kills her (her update needs the joints of her model, which the stand-in's models lack)
+                // she stands her ground, then falls as her dead state kills her
+                level.Update(5.0f);
+                Assert.False(queen.IsDyingOrDead);
                 queen.DoDamageFromNowhere(queen.MaxLifePoints * 2.0f);
                 level.Update(0.5f);
 

@@ -1,4 +1,5 @@
 // Stand-in for the absent engine: the rendering components of game objects and worlds, which draw nothing.
+using Engine.Framework;
 using Engine.Graphics;
 using Engine.Math;
 
@@ -101,6 +102,11 @@ namespace Engine.ObjectSystem
         public MaterialMixer MaterialMixer
         {
             get { return materialMixer_; }
+        }
+
+        protected override void OnUpdate(UpdateEventArgs e)
+        {
+            model_.Position = GameObject.Position;
         }
     }
 
