@@ -20,6 +20,9 @@ namespace Engine.Graphics
             createMissing_ = createMissing;
         }
 
+        /// <summary>
+        /// Finds the named item; a collection made with a factory for missing items adds a blank one first.
+        /// </summary>
         public T FindByName(string name)
         {
             foreach (T item in this)
@@ -30,22 +33,19 @@ namespace Engine.Graphics
                 }
             }
 
-            return null;
-        }
-
-        /// <summary>
-        /// Finds the named item; a collection made with a factory for missing items adds a blank one first.
-        /// </summary>
-        public T TryGetNamedItem(string name)
-        {
-            T item = FindByName(name);
-            if (item == null && createMissing_ != null)
+            if (createMissing_ == null)
             {
-                item = createMissing_(name);
-                Add(item);
+                return null;
             }
 
-            return item;
+            T missing = createMissing_(name);
+            Add(missing);
+            return missing;
+        }
+
+        public T TryGetNamedItem(string name)
+        {
+            return FindByName(name);
         }
 
         protected override void InsertItem(int index, T item)

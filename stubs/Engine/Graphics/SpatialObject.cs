@@ -71,22 +71,6 @@ namespace Engine.Graphics
     {
     }
 
-    /// <summary>
-    /// The models are not shipped: every joint the game asks for by name is a blank placeholder at the model's origin.
-    /// </summary>
-    public class JointCollection : NamedCollection<Joint>
-    {
-        public JointCollection(SpatialObject model)
-            : base(joint => joint.Name, null, name => new Joint { Name = name, Parent = model })
-        {
-        }
-
-        public new Joint FindByName(string name)
-        {
-            return TryGetNamedItem(name);
-        }
-    }
-
     public abstract class Modifier
     {
     }
@@ -128,16 +112,19 @@ namespace Engine.Graphics
 
     public class RiggedObject : GeometricObject
     {
-        private readonly JointCollection joints_;
+        private readonly NamedCollection<Joint> joints_;
         private readonly NamedCollection<Animation> controllers_ = new NamedCollection<Animation>(animation => animation.Name);
         private readonly MotionMixer motionMixer_ = new MotionMixer();
 
+        /// <summary>
+        /// The models are not shipped: every joint the game asks for by name is a blank placeholder at the model's origin.
+        /// </summary>
         public RiggedObject()
         {
-            joints_ = new JointCollection(this);
+            joints_ = new NamedCollection<Joint>(joint => joint.Name, null, name => new Joint { Name = name, Parent = this });
         }
 
-        public JointCollection Joints
+        public NamedCollection<Joint> Joints
         {
             get { return joints_; }
         }
