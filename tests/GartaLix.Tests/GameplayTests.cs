@@ -104,6 +104,7 @@ namespace GartaLix.Tests
             using (LevelWorld level = LevelWorld.Create("level_01", WithWave))
             {
                 NPCController chrome = level.LevelManager.Player2;
+                Assert.True(level.Profile.IsLevelLocked(1));
                 foreach (NPCController enemy in SpawnWave(level))
                 {
                     enemy.OnDamageByWeapon(chrome.WeaponSlotPrimary.GetActiveWeapon(), 1000.0f, false, false);
@@ -113,6 +114,8 @@ namespace GartaLix.Tests
                 Assert.Equal(LevelManager.LevelStatus.Victory, level.LevelManager.GetLevelStatus());
                 MapInfo info = level.Profile.ActiveMapInfo;
                 Assert.Equal(1, info.CompleteCounter);
+                // the grid's second level is unlocked by winning the first
+                Assert.False(level.Profile.IsLevelLocked(1));
                 Assert.True(info.PlayTime > 0.0f);
                 Assert.Equal(level.LevelManager.PlayResults.Player2Score, info.Player2Score);
                 Assert.True(info.Player2Score > 0);
