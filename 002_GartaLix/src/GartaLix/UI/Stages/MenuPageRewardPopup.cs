@@ -121,6 +121,9 @@ namespace GartaLix.UI.Stages
         {
             iconCye_.Opacity = 0.0f; iconChrome_.Opacity = 0.0f; iconCyeChrome_.Opacity = 0.0f;
 
+            if (powerDef == null)
+                return;
+
             if (powerDef.ObjectClass == PowerDefinition.PowerClass.GameFeature)
             {
                 if (powerDef.ObjectType == PowerDefinition.PowerType.PowerShootCye)
