@@ -188,6 +188,10 @@ namespace GartaLix.UI.Stages
 			base.InputMgr.HandlerClickedBack = this.butBack_.OnClick;
 			base.InputMgr.SetDefaultInteractiveItem(this.butBack_);
 			base.InputMgr.HandlerClickedActionButton = this.butReset_.OnClick;
+			if (this.playerProfile_ == null)
+			{
+				return;
+			}
 			if (this.wrongConf_)
 			{
 				Console.WriteLine("Wrong upgrade configuration - button rearrangement not possible");
