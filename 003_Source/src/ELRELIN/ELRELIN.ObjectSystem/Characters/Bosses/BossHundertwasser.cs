@@ -190,6 +190,11 @@ namespace GartaLix.ObjectSystem.Bosses
         #region IntervalActions
         internal void OnIntervalAttack(Utils.IntervalActionEventArgs e)
         {
+            if (IsDizzy())
+            {
+                dizzyCnt_ -= attackDelay_;
+            }
+
             if (!CanPerformAction())
             {
                 return;
