@@ -40,6 +40,7 @@ namespace GartaLix.ObjectSystem.VanishSystem
         string externalDetector_ = "";
         VanishBehavior behavior_;
         Vector3 basicScale_ = new Vector3(1.0f, 1.0f, 1.0f);
+        bool basicScaleCaptured_ = false;
 
         public VanishUser()
         {
@@ -61,6 +62,12 @@ namespace GartaLix.ObjectSystem.VanishSystem
             base.OnUpdate(e);
 
             if ((base.GameObject == null) || base.GameObject.MeshRenderer == null) return;
+
+            if (!basicScaleCaptured_)
+            {
+                basicScale_ = base.GameObject.LocalScale;
+                basicScaleCaptured_ = true;
+            }
 
             userOpacity_.Update(e.TimeStep);
 
