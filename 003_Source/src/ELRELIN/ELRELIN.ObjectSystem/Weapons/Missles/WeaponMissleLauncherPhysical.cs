@@ -87,7 +87,7 @@ namespace GartaLix.ObjectSystem.Weapons
 
             if (this.GetPattern().IsUsingChargedAttack && !this.GetPattern().LauncherUseRepetition && HoldTimer >= GlobalConfig.WEAPON_CHARGE_DELAY)
             {
-                animPowerPunch_.PlayOnce(Owner.GameWorld);
+                if (animPowerPunch_ != null) animPowerPunch_.PlayOnce(Owner.GameWorld);
                 DoSingleShoot(true);
             }
             else
