@@ -1,4 +1,5 @@
 #region Using Statements
+using System.Collections.Generic;
 using Engine.Framework;
 using Engine.Graphics;
 using Engine.Imaging;
@@ -159,36 +160,37 @@ namespace GartaLix.ObjectSystem.UI.Generic.Components
 		/// </summary>
 		public InteractiveClip FindActiveSibling(SiblingSearchMode mode)
 		{
+			HashSet<InteractiveClip> visited = new HashSet<InteractiveClip>();
 			switch (mode)
 			{
 				case SiblingSearchMode.Up:
 					InteractiveClip upTraverser = FocusSiblingUp;
 
-					while (upTraverser != null && upTraverser != this && !(upTraverser.IsEnabled()))
+					while (upTraverser != null && upTraverser != this && !(upTraverser.IsEnabled()) && visited.Add(upTraverser))
 						upTraverser = upTraverser.FocusSiblingUp;
 
-					return upTraverser;
+					return (upTraverser == null || upTraverser == this || upTraverser.IsEnabled()) ? upTraverser : null;
 				case SiblingSearchMode.Down:
 					InteractiveClip downTraverser = FocusSiblingDown;
 
-					while (downTraverser != null && downTraverser != this && !(downTraverser.IsEnabled()))
+					while (downTraverser != null && downTraverser != this && !(downTraverser.IsEnabled()) && visited.Add(downTraverser))
 						downTraverser = downTraverser.FocusSiblingDown;
 
-					return downTraverser;
+					return (downTraverser == null || downTraverser == this || downTraverser.IsEnabled()) ? downTraverser : null;
 				case SiblingSearchMode.Left:
 					InteractiveClip leftTraverser = FocusSiblingLeft;
 
-					while (leftTraverser != null && leftTraverser != this && !(leftTraverser.IsEnabled()))
+					while (leftTraverser != null && leftTraverser != this && !(leftTraverser.IsEnabled()) && visited.Add(leftTraverser))
 						leftTraverser = leftTraverser.FocusSiblingLeft;
 
-					return leftTraverser;
+					return (leftTraverser == null || leftTraverser == this || leftTraverser.IsEnabled()) ? leftTraverser : null;
 				case SiblingSearchMode.Right:
 					InteractiveClip rightTraverser = FocusSiblingRight;
 
-					while (rightTraverser != null && rightTraverser != this && !(rightTraverser.IsEnabled()))
+					while (rightTraverser != null && rightTraverser != this && !(rightTraverser.IsEnabled()) && visited.Add(rightTraverser))
 						rightTraverser = rightTraverser.FocusSiblingRight;
 
-					return rightTraverser;
+					return (rightTraverser == null || rightTraverser == this || rightTraverser.IsEnabled()) ? rightTraverser : null;
 				default:
 					return null;
 			}
