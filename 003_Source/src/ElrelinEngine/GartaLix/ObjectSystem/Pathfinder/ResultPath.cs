@@ -129,7 +129,7 @@ public class ResultPath
 		if( prev != null )
 		{
 			Vector3 pointOnSegment = CalculatePositionOnSegment(prev.GetTestPosition(), current.GetTestPosition(), userPosition);
-			float sqLength = ( current.GetTestPosition() - pointOnSegment ).LengthSquared;
+			float sqLength = ( pointOnSegment - userPosition ).LengthSquared;
 			if( closestSqLength > sqLength )
 			{
 				closestPointOnPath = pointOnSegment;
@@ -140,7 +140,7 @@ public class ResultPath
 		if( next != null )
 		{
 			Vector3 pointOnSegment = CalculatePositionOnSegment(current.GetTestPosition(), next.GetTestPosition(), userPosition);
-			float sqLength = ( current.GetTestPosition() - pointOnSegment ).LengthSquared;
+			float sqLength = ( pointOnSegment - userPosition ).LengthSquared;
 			if( closestSqLength > sqLength )
 			{
 				closestPointOnPath = pointOnSegment;
