@@ -51,6 +51,8 @@ namespace GartaLix.ObjectSystem.AI.PotentialSystem.Relations
                 repulsive_.ForceMaxRepulsive = 60;
             }
             
+            SetForceDescriptorAttractive(attractive_);
+            SetForceDescriptorOther(repulsive_);
             return base.Update(e);
         }
     }
