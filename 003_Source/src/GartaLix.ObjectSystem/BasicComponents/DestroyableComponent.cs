@@ -376,6 +376,7 @@ namespace GartaLix.ObjectSystem.BasicComponents
 
 			//vulnerable effect
 			float vulnerable_damage_mult = this.IsVulnerable ? GlobalConfig.WEAPON_ELEMENT_COMBO_MULTIPLIER : 1;
+			damage *= vulnerable_damage_mult;
 
 			//DAMAGE TYPE: ENEMY IMMUNITY
 			if( weapon.Pattern.DamageTypeProp == WeaponPattern.DamageType.DamageTypeA )
@@ -669,7 +670,7 @@ namespace GartaLix.ObjectSystem.BasicComponents
 			IncreaseDamageAbsorbed( points_taken );
 
 			//@@POWER KILL_COUNTER
-			if( points > lifePoints_.Value && weapon != null )
+			if( lifePoints_.Value <= 0 && weapon != null )
 			{
 				PowerEquipmentSlot pes = weapon.GetLinkedPowerSlot();
 
