@@ -101,6 +101,8 @@ namespace GartaLix.ObjectSystem.Fx
                 return;
 
             mainData_.EjectionAngle = Functions.Lerp(firstData_.EjectionAngle, secondData_.EjectionAngle, l);
+            mainData_.EmissionMode = firstData_.EmissionMode;
+            mainData_.EmitterShape = firstData_.EmitterShape;
             mainData_.EmissionRate = (int)Functions.Lerp((float)firstData_.EmissionRate, (float)secondData_.EmissionRate, l);
             mainData_.EmitterRadius = Functions.Lerp(firstData_.EmitterRadius, secondData_.EmitterRadius, l);
             mainData_.EmitterSize = new Vector3(  Functions.Lerp(firstData_.EmitterSize.X, secondData_.EmitterSize.X, l),
