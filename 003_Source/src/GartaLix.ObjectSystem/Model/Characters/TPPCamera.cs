@@ -272,7 +272,7 @@ namespace GartaLix.ObjectSystem
 
         void UpdateCameraParametersMulti( float timeStep )
         {
-            if( !levelManager_.IsGameFinished() )
+            if( (object)levelManager_ == null || !levelManager_.IsGameFinished() )
             {
                 var controlledGameObject = ControlledGameObject;
                 if( controlledGameObject == null )
