@@ -150,7 +150,8 @@ namespace GartaLix.ObjectSystem.UI.Stages
             this.RootClip.DynaOpacity.InitializeLinear(4.0f, true);
             mapSize_ = new Vector2(miniMapGfx_.GeomLayer.Width, miniMapGfx_.GeomLayer.Height);
 
-            SetActiveMap(AppSession.Instance.ActiveProfile.ActiveMap.Name);
+            if (AppSession.Instance != null && AppSession.Instance.ActiveProfile != null)
+                SetActiveMap(AppSession.Instance.ActiveProfile.ActiveMap.Name);
         }
 
         public override void OnUpdate(UpdateEventArgs e)
