@@ -14,7 +14,7 @@ namespace GartaLix.ObjectSystem.Utils
         {
             Int32 level = 0;
 
-            while (exp > ExperienceSystemManager.CalculateExpFromLevel(level + 1))
+            while (exp >= ExperienceSystemManager.CalculateExpFromLevel(level + 1))
             {
                 level++;
             }
