@@ -153,7 +153,7 @@ namespace GartaLix.ObjectSystem.Fx
         /// </returns>
         protected bool IsParentVisible()
 		{
-			if (IsUsingGameObject()) return GameObject.MeshRenderer.Visible;
+			if (IsUsingGameObject()) return GameObject.MeshRenderer == null || GameObject.MeshRenderer.Visible;
 			return RiggedObject.Visible && RiggedObject.HasOwner;
 		}
 
