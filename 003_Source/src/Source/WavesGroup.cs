@@ -50,6 +50,9 @@ namespace GartaLix.ObjectSystem.Model
 
         public SingleWave FindWaveToSpawn()
         {
+            if (waves_ == null)
+                return null;
+
             foreach (SingleWave wave in waves_)
             {
                 if (!wave.AlreadySpawned())
@@ -61,6 +64,9 @@ namespace GartaLix.ObjectSystem.Model
         // NOTE: Ez akkor teljesül, ha ha már minden wave ki volt küldve koconokból, és minden ellenfél meg van halva  
         internal bool AllEnemiesAreDead()
         {
+            if (waves_ == null)
+                return true;
+
             foreach (SingleWave wave in waves_)
             {
                 if (!wave.AllEnemiesAreDead())
