@@ -89,6 +89,11 @@ namespace GartaLix.ObjectSystem.UI.Generic.Components
 			GeometryLayer geomLayer = base.GeomLayer;
 			if (string.IsNullOrEmpty(text))
 			{
+				foreach (KeyValuePair<string, RichTextClip.GfxSymbolGroup> current in this.symbols_)
+				{
+					current.Value.ResetFreeIndex();
+					current.Value.UpdateVisibility();
+				}
 				return;
 			}
 			if (this.trim_ == RichTextClip.TrimType.RemoveLastEol)
