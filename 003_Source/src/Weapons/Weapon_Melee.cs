@@ -116,7 +116,10 @@ namespace GartaLix.ObjectSystem.Weapons
                 }
             }            
 
-            animPowerCharge_.DynaWeight.SetValue(HoldTimer > GlobalConfig.WEAPON_CHARGE_DELAY ? 1f : 0f);
+            if (animPowerCharge_ != null)
+            {
+                animPowerCharge_.DynaWeight.SetValue(HoldTimer > GlobalConfig.WEAPON_CHARGE_DELAY ? 1f : 0f);
+            }
         }
 
         public override bool StartShooting()
@@ -150,6 +153,7 @@ namespace GartaLix.ObjectSystem.Weapons
         {
             float basicMultiplier = 0.6f;
 
+            if (animPunchHandR_ != null)
             switch (animIndex_)
             {
                 case 0:
@@ -210,7 +214,8 @@ namespace GartaLix.ObjectSystem.Weapons
 			{
 				float basicMultiplier = 1f;
 
-				LockTimer = basicMultiplier * animPowerPunch_.PlayOnce(Owner.GameWorld);
+				if (animPowerPunch_ != null)
+					LockTimer = basicMultiplier * animPowerPunch_.PlayOnce(Owner.GameWorld);
 
                 float powerShotMultipler = Model.GameModel.ConfigRaw.GetVariousSettings().CyePowershotMultiplier;
 
