@@ -221,7 +221,7 @@ namespace GartaLix.ObjectSystem.Bosses
 
             for (int i = 0; i < GolemsCnt; i++)
             {
-                golems_[i].ShowUpWithDelay(bossSpawnPoints_[i].GameObject.Position);
+                golems_[i].ShowUpWithDelay(bossSpawnPoints_[i < bossSpawnPoints_.Count ? i : 0].GameObject.Position);
             }
         }
 
