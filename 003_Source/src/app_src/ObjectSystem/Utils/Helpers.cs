@@ -111,7 +111,7 @@ namespace GartaLix.ObjectSystem.Utils
         static public float FadeValue(float fade01, float maxValue, float fadeStart, float fadeTotal)
         {
             float m = maxValue / (fadeTotal - fadeStart);
-            float n = fadeTotal / (fadeTotal - fadeStart);
+            float n = maxValue * fadeTotal / (fadeTotal - fadeStart);
 
             float ret = - m * fade01 + n;
             if (ret > maxValue)
@@ -397,12 +397,14 @@ namespace GartaLix.ObjectSystem.Utils
             if (oldDissolve == 0 && dissolve > 0)
             {
                 renderer.MaterialMixer.SetShaderTechniqueName("Dissolve");
-                renderer.LayerMask = RenderLayers.TEST_LAYER;
+                if (changeRenderLayer)
+                    renderer.LayerMask = RenderLayers.TEST_LAYER;
             }
             else if (oldDissolve > 0 && dissolve == 0)
             {
                 renderer.MaterialMixer.SetShaderTechniqueName(null);
-                renderer.LayerMask = RenderLayers.Terrain;
+                if (changeRenderLayer)
+                    renderer.LayerMask = RenderLayers.Terrain;
             }
 
             renderer.Dissolve = dissolve;
