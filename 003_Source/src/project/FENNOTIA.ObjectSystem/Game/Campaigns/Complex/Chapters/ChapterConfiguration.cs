@@ -157,6 +157,9 @@ namespace GartaLix.ObjectSystem.Model
             }
 
             spawned_ = true;
+            if (waveEntries_ == null)
+                return;
+
             foreach (WaveEntry entry in waveEntries_)
             {
                 entry.SpawnWaveEntry(spawner);
@@ -166,6 +169,9 @@ namespace GartaLix.ObjectSystem.Model
         /// <exporttogde />
         internal bool AllEnemiesAreDead()
         {
+            if (waveEntries_ == null)
+                return true;
+
             foreach (WaveEntry entry in waveEntries_)
             {
                 if (entry.AllEnemiesAreDead() == false)
