@@ -119,6 +119,8 @@ namespace GartaLix.Tests
                 Assert.True(info.PlayTime > 0.0f);
                 Assert.Equal(level.LevelManager.PlayResults.Player2Score, info.Player2Score);
                 Assert.True(info.Player2Score > 0);
+                // the experience a level needs reaches that level
+                Assert.Equal(2, ExperienceSystemManager.CalculateLevelFromExp(ExperienceSystemManager.CalculateExpFromLevel(2)));
             }
         }
 
