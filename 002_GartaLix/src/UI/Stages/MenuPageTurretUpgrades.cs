@@ -105,40 +105,40 @@ namespace GartaLix.UI.Stages
 			this.iconList_ = new Dictionary<PowerDefinition.PowerType, DisplayClip>();
 			this.lockList_ = new Dictionary<PowerDefinition.PowerType, DisplayClip>();
 			this.inactiveList_ = new Dictionary<PowerDefinition.PowerType, DisplayClip>();
-			int num = 1;
-			using (List<PowerDefinition>.Enumerator enumerator = GameModel.ConfigRaw.PowerDefinitions.GetEnumerator())
+			int weaponIndex = 1;
+			using (List<PowerDefinition>.Enumerator powerEnumerator = GameModel.ConfigRaw.PowerDefinitions.GetEnumerator())
 			{
-				while (enumerator.MoveNext())
+				while (powerEnumerator.MoveNext())
 				{
-					PowerDefinition powerDefinition = enumerator.Current;
+					PowerDefinition powerDefinition = powerEnumerator.Current;
 					if (powerDefinition.ObjectClass == PowerDefinition.PowerClass.EquipmentPlayerChrome)
 					{
 						PowerInfo powerInfo = this.playerProfile_.FindPowerInfoForPowerDef(powerDefinition);
-						bool flag = powerInfo.Status == PowerInfo.InfoStatus.NotAvailable;
-						DisplayClip displayClip = this.weaponListGrip_.CreateChild("weapon_background_" + num, true);
-						this.weaponList_.Add(powerDefinition.ObjectType, displayClip);
-						DisplayClip displayClip2 = displayClip.CreateChild(powerDefinition.ObjectType.ToString(), true);
-						displayClip2.Opacity = (flag ? 0f : 1f);
-						this.iconList_.Add(powerDefinition.ObjectType, displayClip2);
-						DisplayClip displayClip3 = displayClip.CreateChild("lock_icon", true);
-						displayClip3.Opacity = (flag ? 1f : 0f);
-						this.lockList_.Add(powerDefinition.ObjectType, displayClip3);
-						DisplayClip displayClip4 = displayClip.CreateChild("inactive_upgrades", true);
-						displayClip4.Opacity = (flag ? 1f : 0f);
-						this.inactiveList_.Add(powerDefinition.ObjectType, displayClip4);
-						Dictionary<PowerDefinition.PowerUpgradeType, TurretUpgradeButton> dictionary = new Dictionary<PowerDefinition.PowerUpgradeType, TurretUpgradeButton>();
-						int num2 = 1;
-						using (List<UpgradeInfo>.Enumerator enumerator2 = powerInfo.UpgradeInfoSet.GetEnumerator())
+						bool notAvailable = powerInfo.Status == PowerInfo.InfoStatus.NotAvailable;
+						DisplayClip weaponBackground = this.weaponListGrip_.CreateChild("weapon_background_" + weaponIndex, true);
+						this.weaponList_.Add(powerDefinition.ObjectType, weaponBackground);
+						DisplayClip icon = weaponBackground.CreateChild(powerDefinition.ObjectType.ToString(), true);
+						icon.Opacity = (notAvailable ? 0f : 1f);
+						this.iconList_.Add(powerDefinition.ObjectType, icon);
+						DisplayClip lockIcon = weaponBackground.CreateChild("lock_icon", true);
+						lockIcon.Opacity = (notAvailable ? 1f : 0f);
+						this.lockList_.Add(powerDefinition.ObjectType, lockIcon);
+						DisplayClip inactiveUpgrades = weaponBackground.CreateChild("inactive_upgrades", true);
+						inactiveUpgrades.Opacity = (notAvailable ? 1f : 0f);
+						this.inactiveList_.Add(powerDefinition.ObjectType, inactiveUpgrades);
+						Dictionary<PowerDefinition.PowerUpgradeType, TurretUpgradeButton> upgradeButtons = new Dictionary<PowerDefinition.PowerUpgradeType, TurretUpgradeButton>();
+						int upgradeIndex = 1;
+						using (List<UpgradeInfo>.Enumerator upgradeEnumerator = powerInfo.UpgradeInfoSet.GetEnumerator())
 						{
-							while (enumerator2.MoveNext())
+							while (upgradeEnumerator.MoveNext())
 							{
-								UpgradeInfo info = enumerator2.Current;
-								TurretUpgradeButton turretUpgradeButton = new TurretUpgradeButton(this, info, "button_" + num + "_" + num2, "selector_" + num2, string.Concat(new object[]
+								UpgradeInfo info = upgradeEnumerator.Current;
+								TurretUpgradeButton turretUpgradeButton = new TurretUpgradeButton(this, info, "button_" + weaponIndex + "_" + upgradeIndex, "selector_" + upgradeIndex, string.Concat(new object[]
 								{
 									"SP_",
 									powerDefinition.ObjectType,
 									"_",
-									num2
+									upgradeIndex
 								}), MenuWrapper.GetFont(FontType.DescriptionSmall));
 								turretUpgradeButton.SetUpgradeLocked(powerInfo.Status == PowerInfo.InfoStatus.NotAvailable);
 								turretUpgradeButton.OnClick = delegate(UiActionEventArgs e)
@@ -146,23 +146,23 @@ namespace GartaLix.UI.Stages
 									this.OnClickUpgradeBtn();
 								};
 								this.upgradeListGrip_.AddChild(turretUpgradeButton);
-								dictionary.Add(info.Type, turretUpgradeButton);
-								num2++;
+								upgradeButtons.Add(info.Type, turretUpgradeButton);
+								upgradeIndex++;
 							}
 						}
-						if (dictionary.Count != MenuPageTurretUpgrades.chromeUpgradeTypesNumber_)
+						if (upgradeButtons.Count != MenuPageTurretUpgrades.chromeUpgradeTypesNumber_)
 						{
 							Console.WriteLine(string.Concat(new object[]
 							{
 								"WARNING: ",
 								powerDefinition.ObjectType,
 								" has wrong update number: ",
-								dictionary.Count
+								upgradeButtons.Count
 							}));
 							this.wrongConf_ = true;
 						}
-						this.upgradeList_.Add(powerDefinition.ObjectType, dictionary);
-						num++;
+						this.upgradeList_.Add(powerDefinition.ObjectType, upgradeButtons);
+						weaponIndex++;
 					}
 				}
 			}
@@ -197,46 +197,46 @@ namespace GartaLix.UI.Stages
 				Console.WriteLine("Wrong upgrade configuration - button rearrangement not possible");
 				return;
 			}
-			using (Dictionary<PowerDefinition.PowerType, DisplayClip>.Enumerator enumerator = this.weaponList_.GetEnumerator())
+			using (Dictionary<PowerDefinition.PowerType, DisplayClip>.Enumerator weaponEnumerator = this.weaponList_.GetEnumerator())
 			{
-				while (enumerator.MoveNext())
+				while (weaponEnumerator.MoveNext())
 				{
-					KeyValuePair<PowerDefinition.PowerType, DisplayClip> keyValuePair = enumerator.Current;
-					keyValuePair.Value.SetHorizontalAlign(DisplayClip.HorizontalAlign.Left);
-					keyValuePair.Value.SetVerticalAlign(DisplayClip.VerticalAlign.Bottom);
-					this.iconList_[keyValuePair.Key].PosX = 0f;
-					this.iconList_[keyValuePair.Key].PosY = 0f;
-					this.lockList_[keyValuePair.Key].PosX = 0f;
-					this.lockList_[keyValuePair.Key].PosY = 0f;
-					this.inactiveList_[keyValuePair.Key].PosX = 0f;
-					this.inactiveList_[keyValuePair.Key].PosY = 0f;
-					this.inactiveList_[keyValuePair.Key].PosX = this.inactiveList_[keyValuePair.Key].PosX + MenuPageTurretUpgrades.startingUpgradePosX_;
-					this.inactiveList_[keyValuePair.Key].PosY = this.inactiveList_[keyValuePair.Key].PosY + MenuPageTurretUpgrades.inactiveOffsetPosY_;
+					KeyValuePair<PowerDefinition.PowerType, DisplayClip> weapon = weaponEnumerator.Current;
+					weapon.Value.SetHorizontalAlign(DisplayClip.HorizontalAlign.Left);
+					weapon.Value.SetVerticalAlign(DisplayClip.VerticalAlign.Bottom);
+					this.iconList_[weapon.Key].PosX = 0f;
+					this.iconList_[weapon.Key].PosY = 0f;
+					this.lockList_[weapon.Key].PosX = 0f;
+					this.lockList_[weapon.Key].PosY = 0f;
+					this.inactiveList_[weapon.Key].PosX = 0f;
+					this.inactiveList_[weapon.Key].PosY = 0f;
+					this.inactiveList_[weapon.Key].PosX = this.inactiveList_[weapon.Key].PosX + MenuPageTurretUpgrades.startingUpgradePosX_;
+					this.inactiveList_[weapon.Key].PosY = this.inactiveList_[weapon.Key].PosY + MenuPageTurretUpgrades.inactiveOffsetPosY_;
 				}
 			}
-			List<TurretUpgradeButton> list = new List<TurretUpgradeButton>();
-			foreach (KeyValuePair<PowerDefinition.PowerType, Dictionary<PowerDefinition.PowerUpgradeType, TurretUpgradeButton>> keyValuePair2 in this.upgradeList_)
+			List<TurretUpgradeButton> upgradeButtons = new List<TurretUpgradeButton>();
+			foreach (KeyValuePair<PowerDefinition.PowerType, Dictionary<PowerDefinition.PowerUpgradeType, TurretUpgradeButton>> weaponUpgrades in this.upgradeList_)
 			{
-				int num = 0;
-				foreach (KeyValuePair<PowerDefinition.PowerUpgradeType, TurretUpgradeButton> keyValuePair3 in keyValuePair2.Value)
+				int row = 0;
+				foreach (KeyValuePair<PowerDefinition.PowerUpgradeType, TurretUpgradeButton> upgrade in weaponUpgrades.Value)
 				{
-					keyValuePair3.Value.PosX = this.weaponList_[keyValuePair2.Key].PosX + MenuPageTurretUpgrades.startingUpgradePosX_;
-					keyValuePair3.Value.UpdateClipsPositionX(MenuPageTurretUpgrades.startingUpgradePosX_);
-					keyValuePair3.Value.PosY = this.weaponList_[keyValuePair2.Key].PosY + MenuPageTurretUpgrades.startingUpgradePosY_ + (float)num * MenuPageTurretUpgrades.upgradeButtonsOffsetY_;
-					keyValuePair3.Value.UpdateClipsPositionY(MenuPageTurretUpgrades.startingUpgradePosY_ + (float)num * MenuPageTurretUpgrades.upgradeButtonsOffsetY_);
-					num++;
-					list.Add(keyValuePair3.Value);
+					upgrade.Value.PosX = this.weaponList_[weaponUpgrades.Key].PosX + MenuPageTurretUpgrades.startingUpgradePosX_;
+					upgrade.Value.UpdateClipsPositionX(MenuPageTurretUpgrades.startingUpgradePosX_);
+					upgrade.Value.PosY = this.weaponList_[weaponUpgrades.Key].PosY + MenuPageTurretUpgrades.startingUpgradePosY_ + row * MenuPageTurretUpgrades.upgradeButtonsOffsetY_;
+					upgrade.Value.UpdateClipsPositionY(MenuPageTurretUpgrades.startingUpgradePosY_ + row * MenuPageTurretUpgrades.upgradeButtonsOffsetY_);
+					row++;
+					upgradeButtons.Add(upgrade.Value);
 				}
 			}
-			for (int i = 0; i < list.Count; i++)
+			for (int i = 0; i < upgradeButtons.Count; i++)
 			{
 				if (i > 0)
 				{
-					list[i].FocusSiblingUp = list[i - 1];
+					upgradeButtons[i].FocusSiblingUp = upgradeButtons[i - 1];
 				}
-				if (i < list.Count - 1)
+				if (i < upgradeButtons.Count - 1)
 				{
-					list[i].FocusSiblingDown = list[i + 1];
+					upgradeButtons[i].FocusSiblingDown = upgradeButtons[i + 1];
 				}
 			}
 			this.soundIdHover_ = "default_button_hover";
@@ -244,8 +244,8 @@ namespace GartaLix.UI.Stages
 			{
 				this.playerProfile_.ChromeSkillPoints.ToString()
 			});
-			base.InputMgr.SetDefaultInteractiveItem(list[0]);
-			base.InputMgr.SetFocusedItem(list[0]);
+			base.InputMgr.SetDefaultInteractiveItem(upgradeButtons[0]);
+			base.InputMgr.SetFocusedItem(upgradeButtons[0]);
 			base.InputMgr.InitAdditionalHandlersForUpgrades();
 		}
 
@@ -290,13 +290,13 @@ namespace GartaLix.UI.Stages
 				this.infoContentLbl_.Text = string.Empty;
 				return;
 			}
-			foreach (KeyValuePair<PowerDefinition.PowerType, Dictionary<PowerDefinition.PowerUpgradeType, TurretUpgradeButton>> keyValuePair in this.upgradeList_)
+			foreach (KeyValuePair<PowerDefinition.PowerType, Dictionary<PowerDefinition.PowerUpgradeType, TurretUpgradeButton>> weaponUpgrades in this.upgradeList_)
 			{
-				foreach (KeyValuePair<PowerDefinition.PowerUpgradeType, TurretUpgradeButton> keyValuePair2 in keyValuePair.Value)
+				foreach (KeyValuePair<PowerDefinition.PowerUpgradeType, TurretUpgradeButton> upgrade in weaponUpgrades.Value)
 				{
-					if (keyValuePair2.Value == button)
+					if (upgrade.Value == button)
 					{
-						this.UpdateTextInfo(keyValuePair.Key, keyValuePair2.Key);
+						this.UpdateTextInfo(weaponUpgrades.Key, upgrade.Key);
 					}
 				}
 			}
@@ -306,13 +306,13 @@ namespace GartaLix.UI.Stages
 		{
 			PowerInfo powerInfo = this.playerProfile_.FindPowerInfoByType(powType);
 			UpgradeInfo upgradeInfoByType = (powerInfo != null) ? powerInfo.GetUpgradeInfoByType(upType) : null;
-			int num = (upgradeInfoByType != null) ? upgradeInfoByType.Rank : 0;
+			int rank = (upgradeInfoByType != null) ? upgradeInfoByType.Rank : 0;
 			PowerUpgradeDefinition powerUpgradeDefinition = GameModel.FindPowerUpgradeDefinition(powType, upType);
-			float num2 = (powerUpgradeDefinition != null) ? Math.Abs(powerUpgradeDefinition.ParamValue) : 0f;
-			num2 *= 100f;
-			string current = num2.ToString();
-			num2 *= (float)num;
-			string newValue = (100f + num2).ToString();
+			float percent = (powerUpgradeDefinition != null) ? Math.Abs(powerUpgradeDefinition.ParamValue) : 0f;
+			percent *= 100f;
+			string current = percent.ToString();
+			percent *= rank;
+			string newValue = (100f + percent).ToString();
 			this.infoTitleLbl_.Text = Helpers.GetStringtableText("power_name_" + powType, new string[0]);
 			this.infoSubtitleLbl_.Text = Helpers.GetStringtableText("upgrade_subinfo_" + upType, new string[0]);
 			this.infoContentLbl_.Text = Helpers.GetStringtableText("chrome_upgrade_info_" + upType, new string[]
@@ -360,13 +360,13 @@ namespace GartaLix.UI.Stages
 				{
 					this.playerProfile_.ChromeSkillPoints.ToString()
 				});
-				foreach (KeyValuePair<PowerDefinition.PowerType, Dictionary<PowerDefinition.PowerUpgradeType, TurretUpgradeButton>> keyValuePair in this.upgradeList_)
+				foreach (KeyValuePair<PowerDefinition.PowerType, Dictionary<PowerDefinition.PowerUpgradeType, TurretUpgradeButton>> weaponUpgrades in this.upgradeList_)
 				{
-					foreach (KeyValuePair<PowerDefinition.PowerUpgradeType, TurretUpgradeButton> keyValuePair2 in keyValuePair.Value)
+					foreach (KeyValuePair<PowerDefinition.PowerUpgradeType, TurretUpgradeButton> upgrade in weaponUpgrades.Value)
 					{
-						if (keyValuePair2.Value == this.butCurrentUpgrade_)
+						if (upgrade.Value == this.butCurrentUpgrade_)
 						{
-							this.UpdateTextInfo(keyValuePair.Key, keyValuePair2.Key);
+							this.UpdateTextInfo(weaponUpgrades.Key, upgrade.Key);
 						}
 					}
 				}
@@ -409,13 +409,13 @@ namespace GartaLix.UI.Stages
 			{
 				this.playerProfile_.ChromeSkillPoints.ToString()
 			});
-			foreach (KeyValuePair<PowerDefinition.PowerType, Dictionary<PowerDefinition.PowerUpgradeType, TurretUpgradeButton>> keyValuePair in this.upgradeList_)
+			foreach (KeyValuePair<PowerDefinition.PowerType, Dictionary<PowerDefinition.PowerUpgradeType, TurretUpgradeButton>> weaponUpgrades in this.upgradeList_)
 			{
-				foreach (KeyValuePair<PowerDefinition.PowerUpgradeType, TurretUpgradeButton> keyValuePair2 in keyValuePair.Value)
+				foreach (KeyValuePair<PowerDefinition.PowerUpgradeType, TurretUpgradeButton> upgrade in weaponUpgrades.Value)
 				{
-					if (keyValuePair2.Value == this.butCurrentUpgrade_)
+					if (upgrade.Value == this.butCurrentUpgrade_)
 					{
-						this.UpdateTextInfo(keyValuePair.Key, keyValuePair2.Key);
+						this.UpdateTextInfo(weaponUpgrades.Key, upgrade.Key);
 					}
 				}
 			}
