@@ -74,9 +74,9 @@ namespace GartaLix.ObjectSystem.UI.Generic.Components
 		}
 		public void CreateSymbols()
 		{
-			foreach (KeyValuePair<string, RichTextClip.GfxSymbolGroup> current in this.symbols_)
+			foreach (KeyValuePair<string, RichTextClip.GfxSymbolGroup> symbol in this.symbols_)
 			{
-				current.Value.CreateSymbols();
+				symbol.Value.CreateSymbols();
 			}
 		}
 		protected override void OnCreationCompleted()
@@ -89,10 +89,10 @@ namespace GartaLix.ObjectSystem.UI.Generic.Components
 			GeometryLayer geomLayer = base.GeomLayer;
 			if (string.IsNullOrEmpty(text))
 			{
-				foreach (KeyValuePair<string, RichTextClip.GfxSymbolGroup> current in this.symbols_)
+				foreach (KeyValuePair<string, RichTextClip.GfxSymbolGroup> symbol in this.symbols_)
 				{
-					current.Value.ResetFreeIndex();
-					current.Value.UpdateVisibility();
+					symbol.Value.ResetFreeIndex();
+					symbol.Value.UpdateVisibility();
 				}
 				return;
 			}
@@ -109,14 +109,14 @@ namespace GartaLix.ObjectSystem.UI.Generic.Components
 				text = text.TrimEnd(RichTextClip.EolCharacters);
 			}
 			this.textGroup_ = new RichTextClip.TextGroup();
-			Vector2 vector = RichTextClip.ReferenceSizeNoLayer;
+			Vector2 referenceSize = RichTextClip.ReferenceSizeNoLayer;
 			if (geomLayer != null)
 			{
-				vector = new Vector2((float)geomLayer.Width, (float)geomLayer.Height);
+				referenceSize = new Vector2(geomLayer.Width, geomLayer.Height);
 			}
-			this.textGroup_.Rebuild(text, this.font_, this.symbols_, vector);
+			this.textGroup_.Rebuild(text, this.font_, this.symbols_, referenceSize);
 			Vector2 symbolsCustomOffset = this.symbolsCustomOffset_;
-			symbolsCustomOffset -= 0.5f * vector;
+			symbolsCustomOffset -= 0.5f * referenceSize;
 			this.textGroup_.RepositionSymbols(this.symbols_, symbolsCustomOffset, base.TextAlignment);
 		}
 		protected override void PaintText()
@@ -129,21 +129,21 @@ namespace GartaLix.ObjectSystem.UI.Generic.Components
 			{
 				return;
 			}
-			Vector2 zero = Vector2.Zero;
+			Vector2 textPos = Vector2.Zero;
 			AffineTransform transformation = base.Transformation;
 			Vector3 origin = transformation.Origin;
-			zero = new Vector2(origin.X, base.Transformation.Origin.Y);
+			textPos = new Vector2(origin.X, base.Transformation.Origin.Y);
 			GeometryLayer geomLayer = base.GeomLayer;
 			if (geomLayer != null)
 			{
-				zero.X += geomLayer.X;
-				zero.Y += geomLayer.Y;
+				textPos.X += geomLayer.X;
+				textPos.Y += geomLayer.Y;
 			}
 			else
 			{
-				zero -= 0.5f * RichTextClip.ReferenceSizeNoLayer;
+				textPos -= 0.5f * RichTextClip.ReferenceSizeNoLayer;
 			}
-			this.textGroup_.PaintText(this.font_, zero, this.TextColor, base.CalculatedOpacity, base.TextAlignment);
+			this.textGroup_.PaintText(this.font_, textPos, this.TextColor, base.CalculatedOpacity, base.TextAlignment);
 		}
 		internal void InitAllControlsSymbols(int iconsPerSymbol)
 		{
@@ -229,8 +229,7 @@ namespace GartaLix.ObjectSystem.UI.Generic.Components
 				}
 				this.pos_.X = prevWord.pos_.X + prevWord.size_.X;
 				this.pos_.Y = prevWord.pos_.Y;
-				bool result = this.pos_.X + this.size_.X > lineSizeX;
-				if (result)
+				if (this.pos_.X + this.size_.X > lineSizeX)
 				{
 					this.text_ = text;
 					this.RecalculateWordSize(font, symbols);
@@ -245,11 +244,11 @@ namespace GartaLix.ObjectSystem.UI.Generic.Components
 				{
 					RichTextClip.GfxSymbolGroup gfxSymbolGroup = symbols[this.text_];
 					this.size_.X = gfxSymbolGroup.GetWidth();
-					this.size_.Y = (float)font.GetTextHeight(" ");
+					this.size_.Y = font.GetTextHeight(" ");
 					return;
 				}
-				this.size_.X = (float)font.GetTextWidth(this.text_);
-				this.size_.Y = (float)font.GetTextHeight(this.text_);
+				this.size_.X = font.GetTextWidth(this.text_);
+				this.size_.Y = font.GetTextHeight(this.text_);
 			}
 			private bool CheckIfTextIsSymbol(Dictionary<string, RichTextClip.GfxSymbolGroup> symbols, string text)
 			{
@@ -313,17 +312,17 @@ namespace GartaLix.ObjectSystem.UI.Generic.Components
 			public override string ToString()
 			{
 				string text = "";
-				foreach (RichTextClip.TextWord current in this.words_)
+				foreach (RichTextClip.TextWord word in this.words_)
 				{
-					text += current.ToString();
+					text += word.ToString();
 				}
 				return text;
 			}
 			internal void PaintText(RenderableFont font, Vector2 basePos, Color3 color, float opacity)
 			{
-				foreach (RichTextClip.TextWord current in this.words_)
+				foreach (RichTextClip.TextWord word in this.words_)
 				{
-					current.PaintText(font, basePos, color, opacity);
+					word.PaintText(font, basePos, color, opacity);
 				}
 			}
 			internal void AddWord(RichTextClip.TextWord word)
@@ -333,13 +332,13 @@ namespace GartaLix.ObjectSystem.UI.Generic.Components
 			internal void Recalculate(RenderableFont font)
 			{
 				this.size_ = Vector2.Zero;
-				this.size_.Y = (float)font.GetTextHeight(" ");
-				foreach (RichTextClip.TextWord current in this.words_)
+				this.size_.Y = font.GetTextHeight(" ");
+				foreach (RichTextClip.TextWord word in this.words_)
 				{
-					this.size_.X = this.size_.X + current.Size.X;
-					if (this.size_.Y < current.Size.Y)
+					this.size_.X = this.size_.X + word.Size.X;
+					if (this.size_.Y < word.Size.Y)
 					{
-						this.size_.Y = current.Size.Y;
+						this.size_.Y = word.Size.Y;
 					}
 				}
 			}
@@ -349,9 +348,9 @@ namespace GartaLix.ObjectSystem.UI.Generic.Components
 			}
 			internal void RepositionSymbols(Dictionary<string, RichTextClip.GfxSymbolGroup> symbols, Vector2 basePos)
 			{
-				foreach (RichTextClip.TextWord current in this.words_)
+				foreach (RichTextClip.TextWord word in this.words_)
 				{
-					current.RepositionSymbols(symbols, basePos);
+					word.RepositionSymbols(symbols, basePos);
 				}
 			}
 		}
@@ -380,9 +379,9 @@ namespace GartaLix.ObjectSystem.UI.Generic.Components
 			public override string ToString()
 			{
 				string text = "";
-				foreach (RichTextClip.TextLine current in this.lines_)
+				foreach (RichTextClip.TextLine line in this.lines_)
 				{
-					text += current.ToString();
+					text += line.ToString();
 				}
 				return text;
 			}
@@ -393,33 +392,32 @@ namespace GartaLix.ObjectSystem.UI.Generic.Components
 				{
 					' '
 				};
-				string[] array = text.Split(separator);
-				foreach (KeyValuePair<string, RichTextClip.GfxSymbolGroup> current in symbols)
+				string[] wordTexts = text.Split(separator);
+				foreach (KeyValuePair<string, RichTextClip.GfxSymbolGroup> symbol in symbols)
 				{
-					RichTextClip.GfxSymbolGroup value = current.Value;
-					array = RichTextClip.TextParagraph.SplitArrayByMarkerId(array, value.TextMarker);
+					wordTexts = RichTextClip.TextParagraph.SplitArrayByMarkerId(wordTexts, symbol.Value.TextMarker);
 				}
-				RichTextClip.TextWord textWord = null;
-				int num = array.Length;
-				if (num == 0)
+				RichTextClip.TextWord prevWord = null;
+				int wordCount = wordTexts.Length;
+				if (wordCount == 0)
 				{
 					return;
 				}
 				RichTextClip.TextLine textLine = new RichTextClip.TextLine();
-				for (int i = 0; i < num; i++)
+				for (int i = 0; i < wordCount; i++)
 				{
-					string text2 = array[i];
+					string wordText = wordTexts[i];
 					bool isAnyWordInLine = textLine.IsAnyWordInLine();
-					RichTextClip.TextWord textWord2 = new RichTextClip.TextWord();
-					bool flag = textWord2.Rebuild(text2, font, symbols, isAnyWordInLine, textWord, refSize.X);
-					if (flag)
+					RichTextClip.TextWord word = new RichTextClip.TextWord();
+					bool startsNewLine = word.Rebuild(wordText, font, symbols, isAnyWordInLine, prevWord, refSize.X);
+					if (startsNewLine)
 					{
 						textLine.Recalculate(font);
 						this.lines_.Add(textLine);
 						textLine = new RichTextClip.TextLine();
 					}
-					textLine.AddWord(textWord2);
-					textWord = textWord2;
+					textLine.AddWord(word);
+					prevWord = word;
 				}
 				textLine.Recalculate(font);
 				this.lines_.Add(textLine);
@@ -427,56 +425,54 @@ namespace GartaLix.ObjectSystem.UI.Generic.Components
 			}
 			private static string[] SplitArrayByMarkerId(string[] textsToSplit, string markerId)
 			{
-				List<string> list = new List<string>();
+				List<string> pieces = new List<string>();
 				string[] separator = new string[]
 				{
 					markerId
 				};
-				string[] array = textsToSplit;
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < textsToSplit.Length; i++)
 				{
-					string text = array[i];
-					string[] array2 = text.Split(separator, StringSplitOptions.None);
-					int num = array2.Length;
-					for (int j = 0; j < num; j++)
+					string textToSplit = textsToSplit[i];
+					string[] parts = textToSplit.Split(separator, StringSplitOptions.None);
+					int partCount = parts.Length;
+					for (int j = 0; j < partCount; j++)
 					{
-						string item = array2[j];
-						list.Add(item);
-						if (j != num - 1)
+						pieces.Add(parts[j]);
+						if (j != partCount - 1)
 						{
-							list.Add(markerId);
+							pieces.Add(markerId);
 						}
 					}
 				}
-				return list.ToArray();
+				return pieces.ToArray();
 			}
 			private void Recalculate()
 			{
 				this.size_ = Vector2.Zero;
-				foreach (RichTextClip.TextLine current in this.lines_)
+				foreach (RichTextClip.TextLine line in this.lines_)
 				{
-					if (this.size_.X < current.Size.X)
+					if (this.size_.X < line.Size.X)
 					{
-						this.size_.X = current.Size.X;
+						this.size_.X = line.Size.X;
 					}
-					this.size_.Y += current.Size.Y;
+					this.size_.Y += line.Size.Y;
 				}
 			}
 			internal Vector2 PaintText(RenderableFont font, Vector2 basePos, Color3 color, float opacity)
 			{
-				foreach (RichTextClip.TextLine current in this.lines_)
+				foreach (RichTextClip.TextLine line in this.lines_)
 				{
-					current.PaintText(font, basePos, color, opacity);
-					basePos.Y += current.Size.Y;
+					line.PaintText(font, basePos, color, opacity);
+					basePos.Y += line.Size.Y;
 				}
 				return basePos;
 			}
 			internal Vector2 RepositionSymbols(Dictionary<string, RichTextClip.GfxSymbolGroup> symbols, Vector2 basePos)
 			{
-				foreach (RichTextClip.TextLine current in this.lines_)
+				foreach (RichTextClip.TextLine line in this.lines_)
 				{
-					current.RepositionSymbols(symbols, basePos);
-					basePos.Y += current.Size.Y;
+					line.RepositionSymbols(symbols, basePos);
+					basePos.Y += line.Size.Y;
 				}
 				return basePos;
 			}
@@ -485,7 +481,7 @@ namespace GartaLix.ObjectSystem.UI.Generic.Components
 		{
 			private List<RichTextClip.TextParagraph> paragraphs_ = new List<RichTextClip.TextParagraph>();
 			private Vector2 size_ = Vector2.Zero;
-			private Vector2 refefenceSize_ = Vector2.Zero;
+			private Vector2 referenceSize_ = Vector2.Zero;
 			
 			public TextGroup()
 			{
@@ -493,85 +489,84 @@ namespace GartaLix.ObjectSystem.UI.Generic.Components
 			internal void Rebuild(string text, RenderableFont font, Dictionary<string, RichTextClip.GfxSymbolGroup> symbols, Vector2 refSize)
 			{
 				this.paragraphs_ = new List<RichTextClip.TextParagraph>();
-				this.refefenceSize_ = refSize;
-				string[] array = text.Split(RichTextClip.EolCharacters);
-				RichTextClip.TextParagraph textParagraph = null;
-				string[] array2 = array;
-				for (int i = 0; i < array2.Length; i++)
+				this.referenceSize_ = refSize;
+				string[] paragraphTexts = text.Split(RichTextClip.EolCharacters);
+				RichTextClip.TextParagraph prevParagraph = null;
+				for (int i = 0; i < paragraphTexts.Length; i++)
 				{
-					string text2 = array2[i];
-					RichTextClip.TextParagraph textParagraph2 = new RichTextClip.TextParagraph();
-					textParagraph2.Rebuild(text2, font, symbols, refSize, textParagraph);
-					this.paragraphs_.Add(textParagraph2);
-					textParagraph = textParagraph2;
+					string paragraphText = paragraphTexts[i];
+					RichTextClip.TextParagraph paragraph = new RichTextClip.TextParagraph();
+					paragraph.Rebuild(paragraphText, font, symbols, refSize, prevParagraph);
+					this.paragraphs_.Add(paragraph);
+					prevParagraph = paragraph;
 				}
 				this.Recalculate();
 			}
 			private void Recalculate()
 			{
 				this.size_ = Vector2.Zero;
-				foreach (RichTextClip.TextParagraph current in this.paragraphs_)
+				foreach (RichTextClip.TextParagraph paragraph in this.paragraphs_)
 				{
-					if (this.size_.X < current.Size.X)
+					if (this.size_.X < paragraph.Size.X)
 					{
-						this.size_.X = current.Size.X;
+						this.size_.X = paragraph.Size.X;
 					}
-					this.size_.Y += current.Size.Y;
+					this.size_.Y += paragraph.Size.Y;
 				}
 			}
 			private Vector2 CalculateAlignmentOffset(TextAlignment alignment)
 			{
-				Vector2 zero = Vector2.Zero;
+				Vector2 offset = Vector2.Zero;
 				if ((alignment & TextAlignment.Left) != 0)
 				{
-					zero.X = 0f;
+					offset.X = 0f;
 				}
 				else if ((alignment & TextAlignment.Right) != 0)
 				{
-					zero.X = this.refefenceSize_.X - this.size_.X;
+					offset.X = this.referenceSize_.X - this.size_.X;
 				}
 				else
 				{
-					zero.X = 0.5f * (this.refefenceSize_.X - this.size_.X);
+					offset.X = 0.5f * (this.referenceSize_.X - this.size_.X);
 				}
 				if ((alignment & TextAlignment.Top) != 0)
 				{
-					zero.Y = 0f;
+					offset.Y = 0f;
 				}
 				else if ((alignment & TextAlignment.Bottom) != 0)
 				{
-					zero.Y = this.refefenceSize_.Y - this.size_.Y;
+					offset.Y = this.referenceSize_.Y - this.size_.Y;
 				}
 				else
 				{
-					zero.Y = 0.5f * (this.refefenceSize_.Y - this.size_.Y);
+					offset.Y = 0.5f * (this.referenceSize_.Y - this.size_.Y);
 				}
-				return zero;
+				return offset;
 			}
 			internal void PaintText(RenderableFont font, Vector2 basePos, Color3 color, float opacity, TextAlignment alignment)
 			{
-				Vector2 vector = this.CalculateAlignmentOffset(alignment);
-				basePos += vector;
-				foreach (RichTextClip.TextParagraph current in this.paragraphs_)
+				Vector2 alignmentOffset = this.CalculateAlignmentOffset(alignment);
+				basePos += alignmentOffset;
+				foreach (RichTextClip.TextParagraph paragraph in this.paragraphs_)
 				{
-					basePos = current.PaintText(font, basePos, color, opacity);
+					basePos = paragraph.PaintText(font, basePos, color, opacity);
 				}
 			}
 			internal void RepositionSymbols(Dictionary<string, RichTextClip.GfxSymbolGroup> symbols, Vector2 basePos, TextAlignment alignment)
 			{
-				Vector2 vector = this.CalculateAlignmentOffset(alignment);
-				basePos += vector;
-				foreach (KeyValuePair<string, RichTextClip.GfxSymbolGroup> current in symbols)
+				Vector2 alignmentOffset = this.CalculateAlignmentOffset(alignment);
+				basePos += alignmentOffset;
+				foreach (KeyValuePair<string, RichTextClip.GfxSymbolGroup> symbol in symbols)
 				{
-					current.Value.ResetFreeIndex();
+					symbol.Value.ResetFreeIndex();
 				}
-				foreach (RichTextClip.TextParagraph current2 in this.paragraphs_)
+				foreach (RichTextClip.TextParagraph paragraph in this.paragraphs_)
 				{
-					basePos = current2.RepositionSymbols(symbols, basePos);
+					basePos = paragraph.RepositionSymbols(symbols, basePos);
 				}
-				foreach (KeyValuePair<string, RichTextClip.GfxSymbolGroup> current3 in symbols)
+				foreach (KeyValuePair<string, RichTextClip.GfxSymbolGroup> symbol in symbols)
 				{
-					current3.Value.UpdateVisibility();
+					symbol.Value.UpdateVisibility();
 				}
 			}
 		}
@@ -608,8 +603,7 @@ namespace GartaLix.ObjectSystem.UI.Generic.Components
 			{
 				for (int i = 0; i < this.maxCount_; i++)
 				{
-					DisplayClip item = this.parentForSymbols_.CreateChild(this.layerName_, true);
-					this.symbols_.Add(item);
+					this.symbols_.Add(this.parentForSymbols_.CreateChild(this.layerName_, true));
 				}
 			}
 			internal void ResetFreeIndex()
@@ -622,9 +616,9 @@ namespace GartaLix.ObjectSystem.UI.Generic.Components
 				{
 					return null;
 				}
-				DisplayClip result = this.symbols_[this.nextFreeIndex_];
+				DisplayClip symbol = this.symbols_[this.nextFreeIndex_];
 				this.nextFreeIndex_++;
-				return result;
+				return symbol;
 			}
 			internal float GetWidth()
 			{
@@ -632,25 +626,25 @@ namespace GartaLix.ObjectSystem.UI.Generic.Components
 				{
 					return 0f;
 				}
-				DisplayClip displayClip = this.symbols_[0];
-				if (displayClip.GeomLayer == null)
+				DisplayClip symbol = this.symbols_[0];
+				if (symbol.GeomLayer == null)
 				{
 					return 0f;
 				}
-				return (float)displayClip.GeomLayer.Width;
+				return symbol.GeomLayer.Width;
 			}
 			internal void UpdateVisibility()
 			{
 				for (int i = 0; i < this.symbols_.Count; i++)
 				{
-					DisplayClip displayClip = this.symbols_[i];
+					DisplayClip symbol = this.symbols_[i];
 					if (i < this.nextFreeIndex_)
 					{
-						displayClip.Opacity = 1f;
+						symbol.Opacity = 1f;
 					}
 					else
 					{
-						displayClip.Opacity = 0f;
+						symbol.Opacity = 0f;
 					}
 				}
 			}
