@@ -60,17 +60,17 @@ namespace GartaLix.UI.Components
 			PlayerProfile activeProfile = AppSession.Instance.ActiveProfile;
 			LevelEquipment levelEquip = activeProfile.LevelEquip;
 			PowerEquipmentSlot powerEquipmentSlot = levelEquip.FindEquipmentSlotByType(this.powerDef_.ObjectType);
-			bool flag = powerEquipmentSlot != null && slotGrip != null;
+			bool isEquipped = powerEquipmentSlot != null && slotGrip != null;
 			if (this.iconFull_ != null)
 			{
-				this.iconFull_.Opacity = (flag ? 1f : 0f);
+				this.iconFull_.Opacity = (isEquipped ? 1f : 0f);
 			}
 			if (slotGrip != null)
 			{
 				this.gfxGrip_.PosX = slotGrip.PosX;
 				this.gfxGrip_.PosY = slotGrip.PosY;
 			}
-			return flag;
+			return isEquipped;
 		}
 
 		private DisplayClip gfxGrip_;
