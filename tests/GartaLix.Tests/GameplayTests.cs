@@ -6,6 +6,8 @@ using Engine.Math;
 using Engine.ObjectSystem;
 
 using GartaLix.ObjectSystem;
+using GartaLix.ObjectSystem.AI.PotentialSystem;
+using GartaLix.ObjectSystem.AI.PotentialSystem.Users;
 using GartaLix.ObjectSystem.Model;
 using GartaLix.ObjectSystem.Utils;
 using GartaLix.ObjectSystem.Weapons;
@@ -39,7 +41,7 @@ namespace GartaLix.Tests
         [Fact]
         public void TriggeredWaveSpawnsFromItsSpawnerAndWalksTowardsTheHeroes()
         {
-            using (LevelWorld level = LevelWorld.Create("level_01", WithWave))
+            using (LevelWorld level = LevelWorld.Create("level_01", WithBase))
             {
                 List<NPCController> enemies = SpawnWave(level);
 
@@ -50,6 +52,13 @@ namespace GartaLix.Tests
                     Assert.True((enemy.GameObject.Position - PortalPosition).Length < 5.0f);
                     Assert.True(enemy.GetPhysicsVelocity().X < -1.0f, "walks towards the heroes: " + enemy.GetPhysicsVelocity());
                 }
+
+                // with no damaged enemy about, the shaman's profile heads for the heroes before the base
+                TargetsSelectorForPathfinder selector = ((AiUserComponent)enemies[0].AiUser).TargetsSelectorForPathFinder;
+                selector.SetSelectorProfile(TargetsSelectorForPathfinder.SelectorProfile.DamagedNPC_Players_Bases);
+                List<TargetDescriptor> goals = selector.FindTargets();
+                Assert.Equal(2, goals.Count);
+                Assert.All(goals, goal => Assert.True(goal.Target is NPCController && ((NPCController)goal.Target).IsPlayer));
             }
         }
 

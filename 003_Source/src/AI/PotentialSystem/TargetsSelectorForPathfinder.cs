@@ -136,11 +136,11 @@ namespace GartaLix.ObjectSystem.AI.PotentialSystem
                 if (targets.Count > 0)
                     return targets;
 
-                targets = FindTargetsByTypeEnum(TargetsType.Base);
+                targets = FindTargetsByTypeEnum(TargetsType.Player);
                 if (targets.Count > 0)
                     return targets;
 
-                targets = FindTargetsByTypeEnum(TargetsType.Player);
+                targets = FindTargetsByTypeEnum(TargetsType.Base);
                 if (targets.Count > 0)
                     return targets;
             }
