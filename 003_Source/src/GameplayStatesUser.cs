@@ -155,7 +155,10 @@ namespace GartaLix.ObjectSystem
 
 		private void UpdateDissolveCharacter( float timeStep )
 		{
-			if ( gameplayState_ == GameplayStates.Dying )
+			if ( gameplayState_ != GameplayStates.Dying )
+				return;
+			characterDissolve_.Update( timeStep );
+			if ( characterDissolve_.GetValue() >= 1.0F )
 				SetGameplayState( GameplayStates.ReadyToReuse );
 		}
 

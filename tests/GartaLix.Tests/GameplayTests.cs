@@ -118,7 +118,8 @@ namespace GartaLix.Tests
                 {
                     enemy.OnDamageByWeapon(chrome.WeaponSlotPrimary.GetActiveWeapon(), 1000.0f, false, false);
                 }
-                level.Update(1.0f);
+                // the dead dissolve for 1/0.75 s
+                level.Update(1.5f);
 
                 Assert.Equal(LevelManager.LevelStatus.Victory, level.LevelManager.GetLevelStatus());
                 MapInfo info = level.Profile.ActiveMapInfo;
@@ -145,6 +146,8 @@ namespace GartaLix.Tests
 
                 Assert.True(chrome.OnDamageByWeapon(enemy.WeaponSlotPrimary.GetActiveWeapon(), 1000.0f, false, false));
                 level.Update(0.1f);
+                Assert.False(chrome.IsDead, "dissolves while dying");
+                level.Update(1.3f);
                 Assert.True(chrome.IsDead);
                 // the base near his partner respawns him after the delay; his steering stays off for 0.9 s after the push
                 level.Update(GameModel.ConfigRaw.GetVariousSettings().PlayerRespawnDelay + 0.4f);
@@ -172,7 +175,7 @@ namespace GartaLix.Tests
                 {
                     enemy.OnDamageByWeapon(chrome.WeaponSlotPrimary.GetActiveWeapon(), 1000.0f, false, false);
                 }
-                level.Update(0.5f);
+                level.Update(1.5f);
                 Assert.False(infected.IsShieldEnabled());
 
                 chrome.GetWeaponBuilder().ActionManipulateInit();
