@@ -58,7 +58,7 @@ namespace GartaLix.Tests
                 selector.SetSelectorProfile(TargetsSelectorForPathfinder.SelectorProfile.DamagedNPC_Players_Bases);
                 List<TargetDescriptor> goals = selector.FindTargets();
                 Assert.Equal(2, goals.Count);
-                Assert.All(goals, goal => Assert.True(goal.Target is NPCController && ((NPCController)goal.Target).IsPlayer));
+                Assert.All(goals, goal => Assert.True(TargetsSelectorForPathfinder.CompareTargetType(goal.Target, TargetsType.Player)));
             }
         }
 
@@ -118,7 +118,7 @@ namespace GartaLix.Tests
                 {
                     enemy.OnDamageByWeapon(chrome.WeaponSlotPrimary.GetActiveWeapon(), 1000.0f, false, false);
                 }
-                // the dead dissolve for 1/0.75 s
+                // the dead take 1/0.75 s to dissolve
                 level.Update(1.5f);
 
                 Assert.Equal(LevelManager.LevelStatus.Victory, level.LevelManager.GetLevelStatus());
